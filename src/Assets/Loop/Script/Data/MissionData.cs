@@ -1,0 +1,39 @@
+using UnityEngine;
+
+internal enum MissionElement
+{
+	M_PLAY_TIME,
+	M_OPPO_DEFAULT,
+	M_OPPO_DEFAULT_ONERUN,
+	M_OPPO_SPRINTER,
+	M_OPPO_SPINTER_ONERUN,
+	M_OPPO_MAGNET,
+	M_OPPO_MAGNET_ONERUN,
+	M_OPPO_HEAVY, 
+	M_OPPO_HEAVY_ONERUN,
+	M_OPPO_GK_ALL,
+	M_OPPO_GK_CUP,
+	M_SCORE,
+	M_COMBO_ONERUN,
+	M_COMBO,
+	M_COMBO_4TH,
+	M_SUPER_BOTTLE,
+	M_SUPER_BAR,
+	M_REVIVAL,
+	M_COIN_CUP_ONERUN,
+	M_COIN_ALL,
+	M_IV_LUCKYDRAW,
+	M_FREE_LUCKYDRAW,
+
+	COUNT
+}
+
+/// <summary>
+/// Sub mission record.
+/// </summary>
+internal enum SubMissionRecord
+{
+	COMBO_3,
+	COIN_10,
+	COUNT
+}

@@ -1,0 +1,19 @@
+namespace GartaNix.SimpleJSON
+{
+	public enum JSONNodeType
+	{
+		Array = 1,
+		Object = 2,
+		String = 3,
+		Number = 4,
+		NullValue = 5,
+		Boolean = 6,
+		None = 7
+	}
+
+	public enum JSONTextMode
+	{
+		Compact = 0,
+		Indent = 1
+	}
+}

@@ -1,0 +1,43 @@
+using GartaNix;
+using UnityEngine;
+
+public class CurrencySpentTracking
+{
+    public static void Track(string item_name, int price, bool isGacha)
+    {
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(51908);
+        
+        TrackingEvents.TRACKING_ITEM_NAME its = default(TrackingEvents.TRACKING_ITEM_NAME);
+        its = TrackingUtils.ParseEnum(its, "TRACKING_ITEM_NAME_", item_name);
+        if (its != 0)
+        {
+            tev.AddParameter("item_name", (int)its);
+        }
+        else
+        {
+            tev.AddParameter("item_name", item_name);
+        }
+        
+        tev.AddParameter("price", price);
+        
+        tev.AddParameter("currency_paid", price);
+        tev.AddParameter("currency", 121384);
+        
+        //GACHA: 328921
+        //OTHER: 111547
+        if (isGacha)
+        {
+            tev.AddParameter("spend_action", 328921);
+        }
+        else
+        {
+            tev.AddParameter("spend_action", 111547);
+        }
+        
+        tev.AddParameter("purchase_location", 123359);
+        
+        tev.AddParameter("progress_index", Singleton<TrackingData>.Instance.progressIndex);
+        
+        tev.Send();
+    }
+}

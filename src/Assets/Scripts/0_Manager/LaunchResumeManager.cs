@@ -1,0 +1,44 @@
+using UnityEngine;
+using GartaNix;
+
+public class LaunchResumeManager : MonoBehaviour
+{
+    private bool isTriggerLaunch;
+
+    public void TriggerLaunchStart()
+    {
+        LoopWrapper.Instance.TriggerPointcut(GetLocationString(AdsLocation.LAUNCH_START));
+    }
+
+    public void TriggerLaunchResume()
+    {
+        LoopWrapper.Instance.TriggerPointcut(GetLocationString(AdsLocation.LAUNCH_RESUME));
+    }
+
+    private string GetLocationString(AdsLocation location)
+    {
+        return location.ToString().ToLower();
+    }
+
+    void Start()
+    {
+        isTriggerLaunch = false;
+    }
+
+    void OnApplicationPause(bool pauseStatus)
+    {
+        if (!pauseStatus)
+        {
+            TriggerLaunchResume();
+        }
+    }
+
+    void Update()
+    {
+        if(!isTriggerLaunch && LoopWrapper.Instance.IsCRMInitialized)
+        {
+            isTriggerLaunch = true;
+            TriggerLaunchStart();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DummyAnimEvent : MonoBehaviour {
+
+	void Start () {
+	}
+	
+    public void TriggerScreenShotWhenCelebratation()
+    {
+    }
+
+}

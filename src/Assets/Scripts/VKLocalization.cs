@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Text))]
+public class LocalizationText : MonoBehaviour
+{
+	void Start ()
+    {
+		GetComponent<Text>().text = Localization.Instance.GetString(name);
+    }
+}

@@ -1,0 +1,15 @@
+public enum CharacterModelName
+{
+    DEFAULT,
+    GENERIC_01,
+    GENERIC_02,
+    GENERIC_03,
+    QUICK_PASS,
+    EXTRA_BOTTLE,
+    FIRST_DRIBBLE,
+    SCORER,
+    DRIBBLER,
+    EXTRA_DURATION,
+    EXTRA_COIN,
+    EXTRA_COMBO
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public enum Language
+{
+    English,
+    French,
+    German ,
+    Spanish,
+    Russian,
+    Indonesian,
+    Vietnamese,
+    Thai,
+    Korean,
+    Chinese
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public enum GameState
+{
+	WAITING,
+	PASSING,
+	TRANSITING,
+	SHOOTING,
+	COMPLETING,
+	OVER,
+}
+
+public enum Side
+{
+	LEFT,
+	RIGHT
+}

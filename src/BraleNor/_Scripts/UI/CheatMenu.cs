@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CheatMenu : MonoBehaviour
+{
+    public GameObject debugPanel;
+    public GameObject[] groupObjects;
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class AutoDisable : MonoBehaviour
+{
+
+    [SerializeField]
+    private float timer = 0;
+
+    [SerializeField]
+    private float time = 0.5f;
+
+    void OnEnable()
+    {
+        timer = 0;
+    }
+    void OnDisable()
+    {
+
+    }
+
+    void Update()
+    {
+        if (gameObject.activeSelf)
+        {
+            timer += Time.deltaTime;
+            if (timer > time)
+                gameObject.SetActive(false);
+        }
+    }
+}
