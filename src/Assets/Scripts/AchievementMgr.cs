@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using GartaNix;
 
 public class AchievementMgr : MonoBehaviour

@@ -5,12 +5,9 @@ using AOT;
 using UnityEngine;
 
 using atlas;
-using atlas.Anubis;
 using atlas.Gaia;
-using atlas.Hestia;
 using atlas.OnlineLibsUtils;
 using atlas.SocialLib;
-using atlas.Zeus;
 
 namespace GartaNix
 {

@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Text;
 using atlas;
-using atlas.HttpClient;
 using atlas.SocialLib;
-using Mint.Util;
 using AOT;
 
 namespace GartaNix

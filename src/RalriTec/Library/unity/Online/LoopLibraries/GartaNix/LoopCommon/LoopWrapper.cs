@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GartaNix;
 using atlas;
-using MiniJSON;
 using UnityEngine;
 using Object = System.Object;
 

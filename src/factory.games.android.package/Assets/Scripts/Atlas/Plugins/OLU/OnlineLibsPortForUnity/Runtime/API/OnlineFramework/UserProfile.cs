@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
 using AOT;
-using UnityEngine.Analytics;
 
 namespace atlas.OnlineFramework
 {

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The start's command loop: builds the first scene, runs frames, reads the typed commands of DESIGN.md.
+public class Session
+{
+    readonly TextWriter output;
+
+    public Session(TextWriter output) { this.output = output; }
+
+    public void Start()
+    {
+        Host.Reset();
+        Host.BeginScene();
+        Scene.Build();
+        Host.EndScene();
+        Host.Frame();
+    }
+
+    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    // Runs one typed command; returns false once the game should end.
+    public bool Exec(string line)
+    {
+        string[] a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0) return true;
+        switch (a[0])
+        {
+            case "tap":
+                float x = a.Length > 2 ? F(a[1]) : Screen.width / 2f, y = a.Length > 2 ? F(a[2]) : Screen.height / 2f;
+                Host.Tap(x, y);
+                output.WriteLine("tapped " + x + " " + y);
+                break;
+            case "drag":
+                Host.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]));
+                output.WriteLine("dragged");
+                break;
+            case "click":
+                output.WriteLine(Click(line.Trim().Substring(5).Trim()));
+                break;
+            case "key":
+                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+                output.WriteLine("key " + a[1]);
+                break;
+            case "wait":
+                Host.Run(F(a[1]));
+                output.WriteLine("waited " + a[1] + " s");
+                break;
+            case "show":
+                Show();
+                break;
+            case "pause":
+                Host.Pause(true);
+                output.WriteLine("paused");
+                break;
+            case "resume":
+                Host.Pause(false);
+                Host.Frame();
+                output.WriteLine("resumed");
+                break;
+            case "quit":
+                Host.Quit();
+                output.WriteLine("quit");
+                return false;
+            default:
+                output.WriteLine("unknown command: " + a[0]);
+                break;
+        }
+        if (Host.QuitRequested)
+        {
+            Host.Quit();
+            output.WriteLine("the game quit");
+            return false;
+        }
+        return true;
+    }
+
+    public static string PathOf(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    public static GameObject Find(string path)
+    {
+        return Host.SceneObjects.FirstOrDefault(g => PathOf(g) == path);
+    }
+
+    string Click(string path)
+    {
+        GameObject go = Find(path);
+        if (go == null) return "no object " + path;
+        Button b = go.GetComponent<Button>();
+        if (b == null || !go.activeInHierarchy) return path + " is not an active button";
+        if (!b.interactable) return path + " is not interactable";
+        b.onClick.Invoke();
+        Host.Frame();
+        return "clicked " + path;
+    }
+
+    // Each active UI object with its Text, and whether its Button is interactable.
+    void Show()
+    {
+        foreach (GameObject go in Host.SceneObjects.ToList())
+        {
+            if (!go.activeInHierarchy) continue;
+            Text t = go.GetComponent<Text>();
+            Button b = go.GetComponent<Button>();
+            if (t == null && b == null) continue;
+            string s = PathOf(go);
+            if (t != null) s += ": \"" + t.text + "\"";
+            if (b != null) s += b.interactable ? " [button]" : " [button, not interactable]";
+            output.WriteLine(s);
+        }
+    }
+}
