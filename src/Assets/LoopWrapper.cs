@@ -9,7 +9,7 @@ namespace GartaNix
 {
     public partial class LoopWrapper : Singleton<LoopWrapper>, AdsManager.IAdsListener
     {
-        private const string FEDERATION_CHECK_URL = "https://federation.example";
+        private static readonly string FEDERATION_CHECK_URL = Environment.GetEnvironmentVariable("FEDERATION_CHECK_URL") ?? "https://federation.example";
 
         #region AdsListener
 

@@ -165,49 +165,49 @@ public class MissionMgr : MonoBehaviour
 
     void UpdateMissionData()
     {
-        GameEvent.PLAY_TIME_UPDATE += () => missionDB[(int)MissionElement.PLAY_TIME].Add(1);
+        GameEvent.PLAY_TIME_UPDATE += () => missionDB[(int)MissionElement.M_PLAY_TIME].Add(1);
 
         GameEvent.DODGE_ENEMY += (Enemy enemy) =>
         {
             Type type = enemy.GetType();
             if (type == typeof(EnemyDefault))
             {
-                missionDB[(int)MissionElement.DODGE_NET].Add(1);
-                missionDB[(int)MissionElement.DODGE_NET_INDIVIDUAL].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_DEFAULT].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_DEFAULT_ONERUN].Add(1);
             }
 
             if (type == typeof(EnemySprinter))
             {
-                missionDB[(int)MissionElement.DODGE_SPRINTER].Add(1);
-                missionDB[(int)MissionElement.DODGE_SPRINTER_INDIVIDUAL].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_SPRINTER].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_SPINTER_ONERUN].Add(1);
             }
             if (type == typeof(EnemyMagnet))
             {
-                missionDB[(int)MissionElement.DODGE_MAGNETIC_SUIT].Add(1);
-                missionDB[(int)MissionElement.DODGE_MAGNETIC_SUIT_INDIVIDUAL].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_MAGNET].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_MAGNET_ONERUN].Add(1);
             }
 
             if (type == typeof(EnemyHeavy))
             {
-                missionDB[(int)MissionElement.DODGE_HEAVYWEIGHT].Add(1);
-                missionDB[(int)MissionElement.DODGE_HEAVYWEIGHT_INDIVIDUAL].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_HEAVY].Add(1);
+                missionDB[(int)MissionElement.M_OPPO_HEAVY_ONERUN].Add(1);
             }
         };
 
         GameEvent.SHOOT_SUCCESS += () =>
         {
-            missionDB[(int)MissionElement.SHOOT_GOAL_PER_GAME].Add(1);
-            missionDB[(int)MissionElement.SHOOT_GOAL_PER_LIFETIME].Add(1);
+            missionDB[(int)MissionElement.M_OPPO_GK_ALL].Add(1);
+            missionDB[(int)MissionElement.M_OPPO_GK_CUP].Add(1);
         };
 
         GameEvent.SHOOT_UNSUCCESS += () =>
         {
-            missionDB[(int)MissionElement.SHOOT_GOAL_PER_LIFETIME].Set(0);
+            missionDB[(int)MissionElement.M_OPPO_GK_CUP].Set(0);
         };
 
         UIEvent.UI_SCORE_CHANGE += (int score) =>
         {
-            missionDB[(int)MissionElement.GET_SCORE].Set(score);
+            missionDB[(int)MissionElement.M_SCORE].Set(score);
         };
 
         GameEvent.GAIN_COMBO += (int combo) =>
@@ -215,44 +215,44 @@ public class MissionMgr : MonoBehaviour
             if (combo > 1)
             {
                 subMissionDB[0].Add(1);
-                missionDB[(int)MissionElement.COMBO_COUNT].Add(1);
+                missionDB[(int)MissionElement.M_COMBO].Add(1);
                 if (combo == 5)
                 {
-                    missionDB[(int)MissionElement.COMBO_5_TIMES].Add(1);
+                    missionDB[(int)MissionElement.M_COMBO_4TH].Add(1);
                 }
             }
         };
 
         GameEvent.ITEM_COLLECTED += () =>
         {
-            missionDB[(int)MissionElement.ITEM_COLLECTED].Add(1);
+            missionDB[(int)MissionElement.M_SUPER_BOTTLE].Add(1);
         };
 
         GameEvent.SUPER_MODE_ENABLED += () =>
         {
-            missionDB[(int)MissionElement.USE_SUPER_FEVER_MODE].Add(1);
+            missionDB[(int)MissionElement.M_SUPER_BAR].Add(1);
         };
 
         GameEvent.GAME_REVIVE += () =>
         {
-            missionDB[(int)MissionElement.USE_CONTINUE].Add(1);
+            missionDB[(int)MissionElement.M_REVIVAL].Add(1);
         };
 
         GameEvent.EARN_LEVEL_COIN += (int coin) =>
         {
-            missionDB[(int)MissionElement.EARN_COIN].Add(coin);
+            missionDB[(int)MissionElement.M_COIN_ALL].Add(coin);
             subMissionDB[1].Add(coin);
         };
         GameEvent.EARN_TOTAL_COIN += (int coin) =>
         {
-            missionDB[(int)MissionElement.EARN_COIN].Add(coin);
+            missionDB[(int)MissionElement.M_COIN_ALL].Add(coin);
         };
         GameEvent.LUCKY_DRAW += (bool isIV) =>
         {
             if (isIV)
-                missionDB[(int)MissionElement.USE_LUCKY_SPIN_IV].Add(1);
+                missionDB[(int)MissionElement.M_IV_LUCKYDRAW].Add(1);
             else
-                missionDB[(int)MissionElement.USE_LUCKY_SPIN_II].Add(1);
+                missionDB[(int)MissionElement.M_FREE_LUCKYDRAW].Add(1);
         };
 
         GameEvent.NEW_GAME_BEGIN += () =>
@@ -261,19 +261,19 @@ public class MissionMgr : MonoBehaviour
             subMissionDB[1].IsActive = true;
             subMissionDB[0].Set(0);
             subMissionDB[1].Set(0);
-            missionDB[(int)MissionElement.DODGE_NET_INDIVIDUAL].Set(0);
-            missionDB[(int)MissionElement.DODGE_SPRINTER_INDIVIDUAL].Set(0);
-            missionDB[(int)MissionElement.DODGE_MAGNETIC_SUIT_INDIVIDUAL].Set(0);
-            missionDB[(int)MissionElement.DODGE_HEAVYWEIGHT_INDIVIDUAL].Set(0);
+            missionDB[(int)MissionElement.M_OPPO_DEFAULT_ONERUN].Set(0);
+            missionDB[(int)MissionElement.M_OPPO_SPINTER_ONERUN].Set(0);
+            missionDB[(int)MissionElement.M_OPPO_MAGNET_ONERUN].Set(0);
+            missionDB[(int)MissionElement.M_OPPO_HEAVY_ONERUN].Set(0);
         };
 
-        subMissionDB[0].OnComplete += () => missionDB[(int)MissionElement.COMBO_FIRST_SUB].Add(1);
-        subMissionDB[1].OnComplete += () => missionDB[(int)MissionElement.EARN_COIN_SUB].Add(1);
+        subMissionDB[0].OnComplete += () => missionDB[(int)MissionElement.M_COMBO_ONERUN].Add(1);
+        subMissionDB[1].OnComplete += () => missionDB[(int)MissionElement.M_COIN_CUP_ONERUN].Add(1);
     }
 
     void LoadSomethingElse(JSONArray db)
     {
-        int id = (int)MissionElement.COMBO_FIRST_SUB;
+        int id = (int)MissionElement.M_COMBO_ONERUN;
         int index = 0;
         missionDB[id].SubTarget = db[id]["SubAmount"];
 
@@ -286,7 +286,7 @@ public class MissionMgr : MonoBehaviour
             subMissionDB[index].Target = missionDB[id].SubTarget;
         }
 
-        id = (int)MissionElement.EARN_COIN_SUB;
+        id = (int)MissionElement.M_COIN_CUP_ONERUN;
         index = 1;
         missionDB[id].SubTarget = db[id]["SubAmount"];
 

@@ -103,7 +103,7 @@ public class BallController : MonoBehaviour
 			AutoSnapOnGoal();
 	}
 
-	public Side CurrentSide { get { return transform.position.x < 0 ? Side.Left : Side.Right; } }
+	public Side CurrentSide { get { return transform.position.x < 0 ? Side.LEFT : Side.RIGHT; } }
 
 	private void CheckShootTuto()
 	{

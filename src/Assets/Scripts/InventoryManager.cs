@@ -658,7 +658,7 @@ public class InventoryManager : MonoBehaviour
 
         if (LoopWrapper.Instance.IsGameServiceLoggedIn())
         {
-            LoopWrapper.Instance.PostGameServiceLeaderboardScore(LoopWrapper.LeaderboardID, (long)ProgressionManager.Instance.CurrentScore, null);
+            LoopWrapper.Instance.PostGameServiceLeaderboardScore(LoopWrapper.LeaderboardID, (int)ProgressionManager.Instance.CurrentScore, null);
             m_data.isHSPostedToLb = true;
         }
 
@@ -767,7 +767,7 @@ public class InventoryManager : MonoBehaviour
             {
                 LoopWrapper.Instance.PostGameServiceLeaderboardScore(
                     LoopWrapper.LeaderboardID,
-                    (long)Instance.HighScore,
+                    (int)Instance.HighScore,
                     null);
 
                 Instance.IsHSPostedToLb = true;

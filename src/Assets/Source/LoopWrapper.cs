@@ -476,7 +476,7 @@ namespace GartaNix
 
 			IntPtr outBuf = new IntPtr(0);
 			int outSize = 0;
-			int code = SaveGameManager.LoadGame(fileName, out outBuf, out outSize);
+			int code = SaveGameManager.LoadGame(fileName, ref outBuf, ref outSize);
 			if (code != 0)
 			{
 				Utility.Log("[GartaNix.SaveHelper] Can not load file, error code: " + code);

@@ -42,7 +42,7 @@ public class AchievementRow
             {
                 LoopWrapper.Instance.PostGameServiceAchievement(_id, (LoopWrapper.SocialResultCode code) =>
                 {
-                    if (code == LoopWrapper.SocialResultCode.CodeSuccess)
+                    if (code == LoopWrapper.SocialResultCode.SUCCESSFUL)
                     {
                         TrackingGameEvent.TRACKING_ACHIEVEMENT_UNLOCKED.Raise(Id, AchievementMgr.Instance.GetTotalAchievementUnlocked());
                         IsSyncedServer = true;

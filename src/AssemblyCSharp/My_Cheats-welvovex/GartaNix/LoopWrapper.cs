@@ -147,7 +147,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() GET_USERNAME_RESULT success:" + success + " userName:" + userName + " errorMsg:" + errorMsg);
                 if (gameServiceGetUserNameResultHandler != null)
                 {
-                    gameServiceGetUserNameResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR, userName, errorMsg);
+                    gameServiceGetUserNameResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED, userName, errorMsg);
                 }
             }
                 break;
@@ -159,7 +159,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessFacebookEvent() GET_AVATAR_RESULT success:" + success + " avatarUrl:" + avatarUrl + " errorMsg:" + errorMsg);
                 if (gameServiceGetUserAvatarResultHandler != null)
                 {
-                    gameServiceGetUserAvatarResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR, avatarUrl, errorMsg);
+                    gameServiceGetUserAvatarResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED, avatarUrl, errorMsg);
                 }
             }
                 break;
@@ -179,7 +179,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() SHOW_LEADERBOARD_RESULT success:" + success);
                 if (gameServiceShowLeaderboardResultHandler != null)
                 {
-                    gameServiceShowLeaderboardResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServiceShowLeaderboardResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;
@@ -189,7 +189,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() GET_LEADERBOARDS_RESULT success:" + success);
                 if (gameServiceShowAllLeaderboardsResultHandler != null)
                 {
-                    gameServiceShowAllLeaderboardsResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServiceShowAllLeaderboardsResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;
@@ -199,7 +199,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() POST_LEADERBOARD_SCORE_RESULT success:" + success);
                 if (gameServicePostLeaderboardScoreResultHandler != null)
                 {
-                    gameServicePostLeaderboardScoreResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServicePostLeaderboardScoreResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;
@@ -209,7 +209,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() GET_ALL_ACHIEVEMENT_RESULT success:" + success);
                 if (gameServiceShowAllAchievementsResultHandler != null)
                 {
-                    gameServiceShowAllAchievementsResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServiceShowAllAchievementsResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;
@@ -219,7 +219,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() POST_ACHIEVEMENT_RESULT success:" + success);
                 if (gameServicePostAchievementResultHandler != null)
                 {
-                    gameServicePostAchievementResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServicePostAchievementResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;
@@ -229,7 +229,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() CHANGE_ACHIEVEMENT_RESULT success:" + success);
                 if (gameServiceChangeAchievementResultHandler != null)
                 {
-                    gameServiceChangeAchievementResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServiceChangeAchievementResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;
@@ -239,7 +239,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() RESET_ACHIEVEMENT_RESULT success:" + success);
                 if (gameServiceResetAchievementsResultHandler != null)
                 {
-                    gameServiceResetAchievementsResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.ERROR);
+                    gameServiceResetAchievementsResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED);
                 }
             }
                 break;

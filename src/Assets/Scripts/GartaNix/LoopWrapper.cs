@@ -5,8 +5,8 @@ using AOT;
 using UnityEngine;
 
 using atlas;
-using atlas.Gaia;
-using atlas.OnlineLibsUtils;
+using static atlas.Gaia;
+using static atlas.OnlineLibsUtils;
 using atlas.SocialLib;
 
 namespace GartaNix

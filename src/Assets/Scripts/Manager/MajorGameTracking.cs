@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using GartaNix;
 using LoopApp = GartaNix.Singleton<GartaNix.LoopWrapper>;
 
 namespace GartaNix

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GartaNix;
 using LoopApp = GartaNix.Singleton<GartaNix.LoopWrapper>;
 
 public class TrackingManager : MonoBehaviour
@@ -37,7 +38,7 @@ public class TrackingManager : MonoBehaviour
 
 	private void Update ()
 	{
-		if (LoopApp.Instance.IsOnline && ConnectToFedTracking.status == default(ConnectToFedTracking.Status))
+		if (LoopApp.Instance.IsOnline && ConnectToFedTracking.status == default(ConnectToFedTracking.ConnectToFedStatus))
 			ConnectToFedTracking.RegisterFailure ();
 	}
 }

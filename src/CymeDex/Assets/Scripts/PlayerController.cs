@@ -3,14 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum PlayerState
-{
-	RUNNING,
-	PASSING,
-	MOVING_OUT,
-	SHOT_TAKEN,
-}
-
 public class PlayerController : MonoBehaviour
 {
 	public PlayerState State = PlayerState.PASSING;
@@ -191,7 +183,7 @@ public class PlayerController : MonoBehaviour
 		
 	void PassTheBall ()
 	{
-		if (State != PlayerState.PASSING || BallController.Instance.State != BallState.READY)
+		if (State != PlayerState.PASSING || BallController.Instance.State != BallState.AT_FEET)
 			return;
 
 		if (!HasTheBall || !IsMainPlayer)

@@ -313,7 +313,7 @@ public class BallShop : MonoBehaviour
 	{
 		if (gameObject.activeSelf)
 		{
-			var watchedNumber = InventoryManager.Instance.IncreaseNumberOfAdsWatched(currentBall);
+			InventoryManager.Instance.IncreaseNumberOfAdsWatched(currentBall);
 			if (InventoryManager.Instance.GetNumberOfAdsLeft(CustomType.BALL, currentBall) <= 0)
 			{
 				InventoryManager.Instance.UnlockItem(CustomType.BALL, currentBall);

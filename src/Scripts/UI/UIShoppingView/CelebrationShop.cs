@@ -320,7 +320,7 @@ public class CelebrationShop : MonoBehaviour
 	{
 		if (gameObject.activeSelf)
 		{
-			var watchedNumber = InventoryManager.Instance.IncreaseNumberOfAdsWatched(currentCeleb);
+			InventoryManager.Instance.IncreaseNumberOfAdsWatched(currentCeleb);
 			if (InventoryManager.Instance.GetNumberOfAdsLeft(CustomType.CELEB, currentCeleb) <= 0)
 			{
 				InventoryManager.Instance.UnlockItem(CustomType.CELEB, currentCeleb);

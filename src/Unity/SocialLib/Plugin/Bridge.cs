@@ -132,42 +132,42 @@ namespace atlas
 			PrintLog("creationsettings=" + creationSettingsStr);
 			ATLAS_CreateFromJson(creationSettingsStr);
 			RegisterReadStreamingAssetCallback(ReadStreamingAsset);
-			if (ResponseValue.CALLBACK_REGISTERED != IAP.IAPManager.RegisterTransactionCompletedCallback(IAP.IAPManager.s_transactionCompletedCallback))
+			if (ResponseValue.SUCCESS != IAP.IAPManager.RegisterTransactionCompletedCallback(IAP.IAPManager.s_transactionCompletedCallback))
 			{
 				PrintLog("ATLAS C# Warning: iap transaction completed callback not registered");
 			}
 
-			if (ResponseValue.CALLBACK_REGISTERED != CRM.RegisterTriggerPointcutCallback(CRM.s_triggerPointcutCallback))
+			if (ResponseValue.SUCCESS != CRM.RegisterTriggerPointcutCallback(CRM.s_triggerPointcutCallback))
 			{
 				PrintLog("ATLAS C# Warning: trigger pointcut callback not registered");
 			}
 
-			if (ResponseValue.CALLBACK_REGISTERED != CRM.RegisterCrmConfigRefreshedCallback(CRM.s_crmConfigRefreshedCallback))
+			if (ResponseValue.SUCCESS != CRM.RegisterCrmConfigRefreshedCallback(CRM.s_crmConfigRefreshedCallback))
 			{
 				PrintLog("ATLAS C# Warning: crm refresh callback not registered");
 			}
 
-			if (ResponseValue.CALLBACK_REGISTERED != Gaia.RegisterGaiaInitCallback(Gaia.s_gaiaInitCallback))
+			if (ResponseValue.SUCCESS != Gaia.RegisterGaiaInitCallback(Gaia.s_gaiaInitCallback))
 			{
 				PrintLog("ATLAS C# Warning: gaia init callback not registered");
 			}
 
-            if (ResponseValue.CALLBACK_REGISTERED != Gaia.RegisterGaiaListDatacentersCallback(Gaia.s_gaiaListDatacentersCallback))
+            if (ResponseValue.SUCCESS != Gaia.RegisterGaiaListDatacentersCallback(Gaia.s_gaiaListDatacentersCallback))
             {
                 PrintLog("ATLAS C# Warning: gaia list datacenters callback not registered");
             }
 
-            if (ResponseValue.CALLBACK_REGISTERED != SocialLib.GLSocialManager.GLSocialRegisterAutoLoginCompletedCallback(SNS.Facebook, SocialLib.GLSocialManager.s_fbLoginChangedCompletedCallback))
+            if (ResponseValue.SUCCESS != SocialLib.GLSocialManager.GLSocialRegisterAutoLoginCompletedCallback(SNS.Facebook, SocialLib.GLSocialManager.s_fbLoginChangedCompletedCallback))
 			{
 				PrintLog("ATLAS C# Warning: facebook autologin callback not registered");
 			}
 			
-			if (ResponseValue.CALLBACK_REGISTERED != SocialLib.GLSocialManager.GLSocialRegisterAutoLoginCompletedCallback(SNS.GameCenter, SocialLib.GLSocialManager.s_gcLoginChangedCompletedCallback))
+			if (ResponseValue.SUCCESS != SocialLib.GLSocialManager.GLSocialRegisterAutoLoginCompletedCallback(SNS.GameCenter, SocialLib.GLSocialManager.s_gcLoginChangedCompletedCallback))
 			{
 				PrintLog("ATLAS C# Warning: game center autologin callback not registered");
 			}
 
-			if (ResponseValue.CALLBACK_REGISTERED != SocialLib.GLSocialManager.GLSocialRegisterAutoLoginCompletedCallback(SNS.GameAPI, SocialLib.GLSocialManager.s_gapiLoginChangedCompletedCallback))
+			if (ResponseValue.SUCCESS != SocialLib.GLSocialManager.GLSocialRegisterAutoLoginCompletedCallback(SNS.GameAPI, SocialLib.GLSocialManager.s_gapiLoginChangedCompletedCallback))
 			{
 				PrintLog("ATLAS C# Warning: gamer api autologin callback not registered");
 			}

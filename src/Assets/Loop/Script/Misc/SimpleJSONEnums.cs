@@ -1,3 +1,4 @@
+#if false // copy of Assets/_Plugins/SimpleJSON/SimpleJSONEnums.cs: the enums live once, in namespace SimpleJSON
 namespace GartaNix.SimpleJSON
 {
 	public enum JSONNodeType
@@ -17,3 +18,4 @@ namespace GartaNix.SimpleJSON
 		Indent = 1
 	}
 }
+#endif

@@ -98,7 +98,7 @@ public class SimpleTracker : MonoBehaviour
         writer.WriteLine(jsonStr);
         writer.Close();
 
-        NativeShare.Share(SystemInfo.deviceModel, filepath, string.Empty, string.Empty, "text/*", true, string.Empty);
+        LoopWrapper.Instance.NativeShare(SystemInfo.deviceModel, string.Empty, string.Empty, filepath, "text/*", true, string.Empty);
     }
 
     public void ExportToCSVFile()
@@ -135,7 +135,7 @@ public class SimpleTracker : MonoBehaviour
 
         writer.Close();
 
-        NativeShare.Share(SystemInfo.deviceModel, filepath, string.Empty, string.Empty, "text/*", true, string.Empty);
+        LoopWrapper.Instance.NativeShare(SystemInfo.deviceModel, string.Empty, string.Empty, filepath, "text/*", true, string.Empty);
     }
 
     public void ClearTrackerReport()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GartaNix;
 
 public class ProgressionManager : MonoBehaviour
 {

@@ -273,7 +273,7 @@ namespace GartaNix
 
                     // Invoke SDK's check
                     atlas.AdsManager.AdsResult result = atlas.AdsManager.CheckAdAvailable(atlas.AdsManager.AdType.INCENTIVISED, adsLocation);
-                    if (result != atlas.AdsManager.AdsResult.OK)
+                    if (result != atlas.AdsManager.AdsResult.SUCCESS)
                     {
                         // Restore the local status if we cannot get the SDK's callback
                         UpdateIVPointcutStatus(adsLocation, IV_AD_LOCATION_STATUS.NOT_AVAILABLE);
@@ -333,7 +333,7 @@ namespace GartaNix
                 mCurrentRequest = request;
                 atlas.AdsManager.AdsResult result = atlas.AdsManager.ShowIncentivized(location, waitForDelivery);
 
-                if (result != atlas.AdsManager.AdsResult.OK)
+                if (result != atlas.AdsManager.AdsResult.SUCCESS)
                 {
                     Utility.Log("[GartaNix.AdsHelper] ShowIncentivized Invoked Error=" + result);
                     if (mCurrentRequest.onAdError != null)

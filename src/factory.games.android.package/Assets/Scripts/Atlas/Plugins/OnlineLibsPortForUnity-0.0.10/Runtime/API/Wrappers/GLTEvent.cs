@@ -1,4 +1,4 @@
-using LoopWrapper;
+using static GartaNix.LoopWrapper;
 using atlas.Glot;
 
 namespace GartaNix

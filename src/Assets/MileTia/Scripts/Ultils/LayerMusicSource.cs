@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A layer of the in-game music; SoundMgr only lists them (LayerMusicSourceList).
+public class LayerMusicSource : MonoBehaviour
+{
+}

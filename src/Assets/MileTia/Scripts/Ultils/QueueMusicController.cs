@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// A queue of music clips; SoundMgr only lists them (QueueMusicList).
+public class QueueMusicController : MonoBehaviour
+{
+}
