@@ -145,7 +145,9 @@ public static partial class Scene
         if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
         if (type == typeof(GameObject)) { GameObject g = Go(owner, name); g.SetActive(false); return g; }
-        if (parts.Contains(type)) { GameObject g = Go(owner, name); return type == typeof(Transform) ? g.transform : g.GetComponent(type) ?? g.AddComponent(type); }
+        if (parts.Contains(type)) { GameObject g = Go(owner, name); return type == typeof(Transform) ? g.transform : Part(g, type); }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly
+            && !typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return Asset(type);
         if (typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return value;
         if (type.IsClass && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(Type.EmptyTypes) != null)
         {
@@ -155,6 +157,25 @@ public static partial class Scene
             return v;
         }
         return value;
+    }
+
+    // Art and sound are blank placeholders.
+    public static UnityEngine.Object Asset(Type type)
+    {
+        UnityEngine.Object a = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
+            : (UnityEngine.Object)Activator.CreateInstance(type, true);
+        a.name = type.Name;
+        return a;
+    }
+
+    public static T Asset<T>() where T : UnityEngine.Object { return (T)Asset(typeof(T)); }
+
+    // An engine component as a scene holds it: a renderer with its material.
+    public static Component Part(GameObject g, Type type)
+    {
+        Component c = g.GetComponent(type) ?? g.AddComponent(type);
+        if (c is Renderer r && r.sharedMaterials.Length == 0) r.sharedMaterial = Asset<Material>();
+        return c;
     }
 
     static object DefaultElement(GameObject owner, string name, object item)

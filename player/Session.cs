@@ -16,9 +16,16 @@ public class Session
     public void Start()
     {
         Host.Reset();
+        // the launcher scene boots the online library and loads the save before the game scene wakes
+        Host.BeginScene();
+        Scene.Launcher();
+        Host.EndScene();
+        Host.Frame();
         Host.BeginScene();
         Scene.Build();
         Host.EndScene();
+        Host.Frame();
+        Scene.MenuMain.SetActive(true);
         Host.Frame();
     }
 
@@ -96,6 +103,13 @@ public class Session
     {
         GameObject go = Find(path);
         if (go == null) return "no object " + path;
+        Toggle toggle = go.GetComponent<Toggle>();
+        if (toggle != null && go.activeInHierarchy && toggle.interactable)
+        {
+            toggle.isOn = !toggle.isOn;
+            Host.Frame();
+            return path + (toggle.isOn ? " on" : " off");
+        }
         Button b = go.GetComponent<Button>();
         if (b == null || !go.activeInHierarchy) return path + " is not an active button";
         if (!b.interactable) return path + " is not interactable";
@@ -112,9 +126,11 @@ public class Session
             if (!go.activeInHierarchy) continue;
             Text t = go.GetComponent<Text>();
             Button b = go.GetComponent<Button>();
-            if (t == null && b == null) continue;
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (t == null && b == null && toggle == null) continue;
             string s = PathOf(go);
             if (t != null) s += ": \"" + t.text + "\"";
+            if (toggle != null) s += toggle.isOn ? " [on]" : " [off]";
             if (b != null) s += b.interactable ? " [button]" : " [button, not interactable]";
             output.WriteLine(s);
         }

@@ -29,6 +29,21 @@ namespace UnityEngine.Events
                 try { a(); } catch (Exception e) { Host.Report(e); }
         }
     }
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+        internal override void Clear() { calls.Clear(); }
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> a in calls.ToArray())
+                try { a(arg0); } catch (Exception e) { Host.Report(e); }
+        }
+    }
 }
 
 namespace UnityEngine.EventSystems
@@ -69,7 +84,10 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn;
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        bool on;
+        public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
     }
 
     public class Slider : Selectable

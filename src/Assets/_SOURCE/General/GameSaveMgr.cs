@@ -61,7 +61,7 @@ public class GameSaveMgr : Singleton<GameSaveMgr>
             if (value != null)
                 SaveMgr.Instance.SaveString(key, Escape(value));
         }
-        catch (NullReferenceException)
+        catch (Exception e) when (e is NullReferenceException || e is ArgumentNullException)
         {
             Utility.LogWarning("[GameSaveMgr] " + key + " is not ready, keeping its last save");
         }
