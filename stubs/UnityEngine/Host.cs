@@ -244,7 +244,8 @@ namespace UnityEngine
         public static void Run(float seconds)
         {
             int n = (int)Math.Ceiling(seconds / FrameTime - 1e-3);
-            for (int i = 0; i < n; i++) Frame();
+            // at least a millisecond of real time a frame, so that network answers (real time) keep pace with game time
+            for (int i = 0; i < n; i++) { Frame(); System.Threading.Thread.Sleep(1); }
         }
 
         // ---- input ----
