@@ -1,0 +1,218 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using GartaNix;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+// The online library (GartaNix.LoopWrapper over the Atlas stand-in) through the start.
+public class OnlineTests
+{
+    static string Between(string output, string from, string to)
+    {
+        int a = output.IndexOf(from, StringComparison.Ordinal);
+        Assert.True(a >= 0, "missing: " + from);
+        int b = output.IndexOf(to, a, StringComparison.Ordinal);
+        return output.Substring(a, (b < 0 ? output.Length : b) - a);
+    }
+
+    [Fact]
+    public void BootOnlineReachesLaunchStartAndTracksTheFederationConnection()
+    {
+        string output = Harness.Play("wait 3", online: true);
+        Assert.Contains("[Atlas] CrmTriggerPointcut launch_start", output);
+        Assert.Contains("[Atlas] AddTrackingEvent {\"type\":106282,\"data\":{\"interaction_result\":121025}}", output);
+    }
+
+    [Fact]
+    public void BootOfflineNeverReachesLaunchStartAndThrowsNothing()
+    {
+        string output = Harness.Play("wait 6");
+        Assert.Contains("waited 6 s", output);
+        Assert.DoesNotContain("launch_start", output);
+        Assert.DoesNotContain("\"type\":106282", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void PauseSchedulesTheComebackNotificationsAndResumeFiresLaunchResume()
+    {
+        string output = Harness.Play("wait 3\npause\nresume\nwait 1", online: true);
+        string paused = Between(output, "waited 3 s", "paused");
+        string[] delays = paused.Split('\n').Where(l => l.StartsWith("[Atlas] SendLocalNotification "))
+            .Select(l => l.Split(" | ")[3]).ToArray();
+        // A fresh game has no mission, daily or hourly time-out running: only the 1/3/7-day comeback reminders.
+        Assert.Equal(new[] { "86400", "259200", "604800" }, delays);
+        Assert.DoesNotContain("CrmTriggerPointcut launch_resume", paused);
+        string resumed = Between(output, "paused", "resumed");
+        Assert.Contains("[Atlas] CancelAllLocalNotifications", resumed);
+        Assert.Contains("[Atlas] CrmTriggerPointcut launch_resume", resumed);
+    }
+}
+
+// In-process: the test host boots LoopWrapper as LoopAppUnity.Boot does and pumps frames. The native stand-in's
+// state is shared by the process, so these run alone and each test sets the stand-in's answers first.
+[CollectionDefinition("native", DisableParallelization = true)]
+public class NativeCollection { }
+
+[Collection("native")]
+public class NativeOnlineTests
+{
+    [DllImport("Atlas")] static extern void ATLAS_Test_SetRewardedAdAvailable(int available);
+    [DllImport("Atlas")] static extern void ATLAS_Test_SetPurchaseAnswer(int paid);
+    [DllImport("Atlas")] static extern void ATLAS_Test_SetIAPItems(string json);
+
+    const string Revive = "enter_section_revive_double_once";
+    static LoopWrapper lw;
+
+    public NativeOnlineTests()
+    {
+        if (lw == null)
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", Harness.NewDataDir());
+            Environment.SetEnvironmentVariable("FEDERATION_CHECK_URL", Harness.FederationUrl());
+            Host.Reset();
+            Type app = typeof(LoopWrapper).Assembly.GetType("GartaNix.LoopAppUnity");
+            object boot = typeof(MonoSingleton<>).MakeGenericType(app).GetProperty("Instance").GetValue(null);
+            app.GetMethod("Boot").Invoke(boot, new object[] { 0.05f });
+            lw = LoopWrapper.Instance;
+            Pump(() => lw.IsCRMInitialized, 15000, 5);
+            Assert.True(lw.IsCRMInitialized);
+        }
+        ATLAS_Test_SetRewardedAdAvailable(0);
+        ATLAS_Test_SetPurchaseAnswer(0);
+        ATLAS_Test_SetIAPItems("{\"items\":[{\"entry_id\":\"coins_pack\",\"name\":\"Coins\"}]}");
+        Time.timeScale = 1f;
+        Pump(() => false, 10);
+        while (lw.GetPendingReward() != null) { }
+    }
+
+    static void Pump(Func<bool> done, int frames = 300, int sleepMs = 0)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            Host.Frame();
+            if (sleepMs > 0) Thread.Sleep(sleepMs);
+        }
+    }
+
+    // The revive screen's "watch an ad" button (EnterSectionIV), asked by the game; the stand-in has an ad only when set.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void RewardedAdAskedByTheGameRewardsOnlyWhenTheStandInHasAnAd(bool adAvailable)
+    {
+        ATLAS_Test_SetRewardedAdAvailable(adAvailable ? 1 : 0);
+        bool shown = false, rewarded = false, failed = false, finished = false;
+        UnityEvent Ev(Action a) { var e = new UnityEvent(); e.AddListener(() => a()); return e; }
+        GameObject go = new GameObject("ReviveAd");
+        Scene.Add<GameManager>(go);
+        EnterSectionIV iv = Scene.Add<EnterSectionIV>(go, "adsLocation", AdsLocation.ENTER_SECTION_REVIVE_DOUBLE_ONCE,
+            "enableEvent", Ev(() => shown = true), "disableEvent", new UnityEvent(), "rewardEvent", Ev(() => rewarded = true),
+            "errorEvent", Ev(() => failed = true), "finishedEvent", Ev(() => finished = true));
+        iv.Trigger();
+        Pump(() => shown, 120);
+        Assert.Equal(adAvailable, shown);
+
+        iv.ShowIV();
+        Pump(() => finished);
+        Assert.True(finished);
+        Assert.Equal(adAvailable, rewarded);
+        Assert.Equal(!adAvailable, failed);
+        Assert.Equal(adAvailable ? 0f : 1f, Time.timeScale);   // no ad: the game resumes; a reward waits for its popup
+        UnityEngine.Object.Destroy(go);
+
+        // An ad shown with nobody listening for its reward leaves it pending for AdsRewardManager.
+        lw.TriggerIVPointcut(new LoopWrapper.AdsIvPointcutRequest(Revive, false));
+        LoopWrapper.RewardInfo pending = null;
+        Pump(() => (pending = lw.GetPendingReward()) != null, 60);
+        Assert.Equal(adAvailable, pending != null && pending.amount == 1);
+    }
+
+    [Fact]
+    public void PurchasesAreUnpaidUnlessTheStandInAnswersPaid()
+    {
+        string item = null; int result = -1;
+        lw.RegisterIAPTransactionCompletedCallback((id, r, message) => { item = id; result = r; });
+        Assert.Contains(lw.GetItems(), i => i.entry_id == "coins_pack");
+        Assert.False(lw.BuyItem("no_such_item"));
+
+        Assert.True(lw.BuyItem("coins_pack"));
+        Pump(() => item != null);
+        Assert.Equal("coins_pack", item);
+        Assert.NotEqual(0, result);
+
+        ATLAS_Test_SetPurchaseAnswer(1);
+        item = null;
+        Assert.True(lw.BuyItem("coins_pack"));
+        Pump(() => item != null);
+        Assert.Equal(0, result);
+    }
+
+    [Fact]
+    public void GameServiceLoginLeaderboardAndAchievementsTakeTheNotLoggedInBranch()
+    {
+        bool? connected = null;
+        lw.LogInGameService((code, ok, message) => connected = ok);
+        Pump(() => connected != null);
+        Assert.False(connected);
+        Assert.False(lw.IsGameServiceLoggedIn());
+
+        var codes = new System.Collections.Generic.List<LoopWrapper.SocialResultCode>();
+        lw.PostGameServiceLeaderboardScore(LoopWrapper.LeaderboardID, 10, codes.Add);
+        lw.ShowAllGameServiceLeaderboards(codes.Add);
+        Assert.All(codes, c => Assert.Equal(LoopWrapper.SocialResultCode.NOT_LOGGED_IN, c));
+        Assert.Equal(2, codes.Count);
+
+        AchievementRow achievement = new AchievementRow("score_10", 10, "gc.score_10", "gp.score_10", 10);
+        achievement.NotifyToServer();
+        Pump(() => false, 10);
+        Assert.False(achievement.IsSyncedServer);
+    }
+
+    // Coppa reads the age and country of the saved user profile (as left by a previous session).
+    [Theory]
+    [InlineData(10u, "FR", "BLOCKED")]
+    [InlineData(10u, "US", "COPPA")]
+    [InlineData(0u, "US", "SHOW_AGEGATE")]
+    [InlineData(18u, "FR", "NORMAL")]
+    public void CoppaFlowFollowsTheProfilesAgeAndCountry(uint age, string country, string flow)
+    {
+        lw.SaveFileUnSafe("UserProfile.dat", "{\"age\":0,\"gender\":0,\"username\":\"\",\"isAgeSentToSeshat\":false,\"country\":\""
+            + country + "\",\"birthday\":\"\",\"bestScore\":0}");
+        Assert.Equal(LoopWrapper.ACTION_RESULT.SUCCESSFUL, lw.SetGender(LoopWrapper.Gender.DECLINED));   // reloads the profile
+        if (age > 0) Assert.Equal(LoopWrapper.ACTION_RESULT.SUCCESSFUL, lw.SetAge(age));
+        Assert.Equal(country, lw.GetCountryCode());
+
+        object coppa = typeof(LoopWrapper).Assembly.GetType("GartaNix.Coppa").GetMethod("GetCoppaFlow").Invoke(null, null);
+        Assert.Equal(flow, coppa.ToString());
+        Assert.Equal(flow == "BLOCKED" || flow == "SHOW_AGEGATE", lw.ShouldShowAgeGate());
+    }
+
+    // Public calls nothing in the game makes: each reaches the stand-in and gets its (empty) answer.
+    [Fact]
+    public void CallsWithNoGameCallerGetTheStandInsAnswer()
+    {
+        bool? fbConnected = null, serverTimeOk = null;
+        var shares = new System.Collections.Generic.List<LoopWrapper.SocialResultCode>();
+        lw.LogInFacebook((code, ok, message) => fbConnected = ok);
+        lw.FacebookShare("I scored!", "Football", "", "Game", shares.Add);           // no picture: refused at once
+        lw.ShowPrivacyPolicy(); lw.ShowEULA(); lw.ShowTermsOfUse(); lw.ShowCustomerCare();
+        lw.ShowCustomURL("http://game.example/help", true);
+        lw.ShowGameReview(true); lw.ShowGameUpdateVersion(false); lw.ShowFacebookPage(true);
+        lw.ShowIGP();
+        lw.NativeShare("body", "subject", "http://game.example", "", "text/plain", true, "Share");
+        lw.GetServerTime((ok, time) => serverTimeOk = ok);
+        lw.RegisterGetLeaderboardCallback((response, data) => { });
+        lw.GetTopLeaderboard(); lw.GetAroundMeLeaderboard(); lw.PostScoreToLeaderboard(10);
+        Pump(() => false, 30);
+
+        Assert.False(fbConnected);
+        Assert.False(lw.IsFacebookLoggedIn());
+        Assert.Equal(new[] { LoopWrapper.SocialResultCode.FAILED }, shares);
+        Assert.NotEqual(true, serverTimeOk);
+        Assert.Equal("", lw.GetDataCenter());
+    }
+}
