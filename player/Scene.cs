@@ -85,7 +85,7 @@ public static partial class Scene
         GameObject transition = Go("Canvas/Transition", false);
         Add<TransitionScreenController>(transition, "mainContainer", Go("Canvas/Transition/Container", false),
             "cupText", Text("Canvas/Transition/Container/Cup"), "levelText", Text("Canvas/Transition/Container/Level"),
-            "levelUI", Enumerable.Range(0, LoopData.MAX_STAGE).Select(i => new TransitionScreenController.LevelUI { name = "UI_STAGE_" + (i + 1) }).ToArray());
+            "levelUI", new[] { "GROUP_1", "GROUP_2", "GROUP_3", "ROUND_16", "QUARTER_FINAL", "SEMI_FINAL", "FINAL" }.Select(n => new TransitionScreenController.LevelUI { name = "UI_LEVEL_" + n }).ToArray());
 
         Add<UIManager>(Go("Canvas"), "menuMain", MenuMain, "menuAction", MenuAction, "menuShop", MenuShop, "menuPause", MenuPause,
             "menuResult", MenuResult, "menuRevive", MenuRevive, "popupQuestion", question, "popupOK", ok, "rewardPopup", reward,
@@ -99,7 +99,7 @@ public static partial class Scene
         Add<WonCupText>(Text("Canvas/MainMenu/Cup").gameObject);
         MainMenu main = Add<MainMenu>(MenuMain, "enterSectionTrigger", Trigger(MenuMain, AdsLocation.ENTER_SECTION_MAIN_MENU_BANNER));
         Button("Canvas/MainMenu/Play", () => { MenuMain.SetActive(false); MenuShop.SetActive(true); });
-        Button("Canvas/MainMenu/LuckyDraw", main.GoToGacha);
+        Button("Canvas/MainMenu/LuckyDraw", IV("Canvas/MainMenu/GachaIV", AdsLocation.ENTER_SECTION_MAIN_MENU_GACHA, main.GoToGacha).ShowIV);
         Button("Canvas/MainMenu/Online", main.CheckOnlineStatus);
 
         // pause: music and sound toggles (on = muted), resume, home

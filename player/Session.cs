@@ -125,6 +125,7 @@ public class Session
         {
             if (!go.activeInHierarchy) continue;
             Text t = go.GetComponent<Text>();
+            if (t != null && !t.enabled) t = null;
             Button b = go.GetComponent<Button>();
             Toggle toggle = go.GetComponent<Toggle>();
             if (t == null && b == null && toggle == null) continue;

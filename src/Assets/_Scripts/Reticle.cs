@@ -106,6 +106,7 @@ public class Reticle : MonoBehaviour
     private void OnEnable()
     {
         GameEvent.INPUT_SHOOT += Freeze;
+        GameEvent.SHOOT_PHASE_START += Run;
         GameEvent.BEGIN_STAGE += Reset;
         GameEvent.GAME_REVIVE += Reset;
     }
@@ -113,6 +114,7 @@ public class Reticle : MonoBehaviour
     private void OnDisable()
     {
         GameEvent.INPUT_SHOOT -= Freeze;
+        GameEvent.SHOOT_PHASE_START -= Run;
         GameEvent.BEGIN_STAGE -= Reset;
         GameEvent.GAME_REVIVE -= Reset;
         StopAllCoroutines();

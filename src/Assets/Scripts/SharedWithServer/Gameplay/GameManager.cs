@@ -19,6 +19,8 @@ public class GameManager : MonoBehaviour
 
     [SerializeField]
     private float transitingTime = 1f;   // camera moves to the main player before the shot.
+    [SerializeField]
+    private ScreenshotCamera screenshotCamera;   // the celebration's picture, shared from the result screen.
 
     private bool isPlaying;
     private bool isPaused;
@@ -38,6 +40,7 @@ public class GameManager : MonoBehaviour
         GameEvent.SHOOT_SUCCESS         += OnShootSuccess;
         GameEvent.PASS_PHASE_FAILED     += OnPassPhaseFailed;
         GameEvent.SHOOT_PHASE_FAILED    += OnShootPhaseFailed;
+        GameEvent.SCREENSHOT_WHEN_CELEBRATATION += OnScreenshot;
     }
 
     private void OnDisable()
@@ -47,6 +50,20 @@ public class GameManager : MonoBehaviour
         GameEvent.SHOOT_SUCCESS         -= OnShootSuccess;
         GameEvent.PASS_PHASE_FAILED     -= OnPassPhaseFailed;
         GameEvent.SHOOT_PHASE_FAILED    -= OnShootPhaseFailed;
+        GameEvent.SCREENSHOT_WHEN_CELEBRATATION -= OnScreenshot;
+    }
+
+    private void OnScreenshot()
+    {
+        screenshotCamera.TakeScreenshot();
+        screenshotCamera.SaveScreenShotToFile();
+        isScreenshotTaken = true;
+    }
+
+    // The result screen's share button.
+    public void ShareScreenshot()
+    {
+        GartaNix.LoopWrapper.Instance.NativeShare("", "", "", Application.persistentDataPath + "/Share/lastResult.jpg", "image/jpeg", true, "");
     }
 
     // A touch passes the ball (the shot's touch is read by the ball's ShotController).

@@ -1,0 +1,95 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Missions, achievements, the rate popup, the cheat tools, the save, the main menu's questions and the sound toggles.
+public class MetaTests
+{
+    const string Skip = "click Canvas/Cheat/DebugPanel/Missions/SkipMission\n", Cooldown = "click Canvas/Cheat/DebugPanel/Missions/SkipCooldown\n";
+    const string Reenter = "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/Back\n";
+
+    [Fact]
+    public void ASkippedMissionPaysShowsItsRewardAndTheNextOneComesAfterTheCooldownAndIsSaved()
+    {
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play("wait 2\nshow\nclick Canvas/Cheat/Open\n" + Skip + Reenter + "show\nclick Canvas/Popups/Reward/OK\nclick Canvas/Popups/RateGame/No\n"
+            + Cooldown + "wait 1\nshow", dir);
+        Assert.Contains("Canvas/MainMenu/MissionPanel/Mission/Description: \"Play 3 games\"", output);
+        Assert.Contains("Canvas/Popups/Reward/Message: \"You got 20 coins!\"", output);
+        Assert.Contains("Canvas/MainMenu/MissionPanel/TimeOut/Time: \"2h 59m\"", output);
+        Assert.Contains("Canvas/MainMenu/MissionPanel/Mission/Description: \"Dodge 20 defenders\"", output);
+        output = Harness.Play("wait 2\nshow", dir);
+        Assert.Contains("Canvas/MainMenu/Coins: \"20\"", output);
+        Assert.Contains("Canvas/MainMenu/MissionPanel/Mission/Progress: \"0/20\"", output);
+    }
+
+    [Fact]
+    public void PlayingAGameAdvancesThePlayMission()
+    {
+        string output = Harness.Play("wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 1\nshow");
+        Assert.Contains("Canvas/ActionMenu/HUD/MissionBanner/Progress: \"1/3\"", output);
+    }
+
+    [Fact]
+    public void AnUnlockedKitAdvancesTheAchievementWhichStaysUnsyncedWhenNotLoggedIn()
+    {
+        string dir = Harness.NewDataDir();
+        Harness.Play(ShopTests.EarnBySkippingMissions(8) + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/Kits\nclick Canvas/ShopMenu/KitShop/Gacha\n"
+            + "click Canvas/ShopMenu/KitShop/Buy\nclick Canvas/ShopMenu/KitShop/Next\nclick Canvas/ShopMenu/KitShop/Next", dir);
+        string save = File.ReadAllText(Path.Combine(dir, "badass.sav"));
+        string[] rows = Regex.Match(save, "Achievement=([^;]*)").Groups[1].Value.Split(',');
+        Assert.Equal(60, rows.Length);
+        Assert.Equal("1", rows[2 * 15]);          // FOOTCUP_UNLOCKKIT_1, target 1
+        Assert.Equal("False", rows[2 * 15 + 1]);
+    }
+
+    [Fact]
+    public void TheRatePopupYesOpensTheReviewOnceAndNoAsksLater()
+    {
+        string reward = Skip + Reenter + "click Canvas/Popups/Reward/OK\nshow\n";
+        string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\n" + reward + "click Canvas/Popups/RateGame/Yes\n" + Cooldown + reward);
+        Assert.Single(Regex.Matches(output, "Canvas/Popups/RateGame/Yes \\[button\\]"));
+        Assert.Contains("[Atlas] ShowGameReview 1", output);
+        Assert.Contains("\"rate_options\":117640", output);
+
+        output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\n" + reward + "click Canvas/Popups/RateGame/No\n" + Cooldown + reward);
+        Assert.Equal(2, Regex.Matches(output, "Canvas/Popups/RateGame/Yes \\[button\\]").Count);
+        Assert.DoesNotContain("ShowGameReview", output);
+    }
+
+    [Fact]
+    public void TheCheatToolsListOneFlagPerKitAndExportTheTracker()
+    {
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\nshow\nclick Canvas/Cheat/DebugPanel/Opponent/Flag(Clone)\n"
+            + "click Canvas/Cheat/DebugPanel/Tracker/ExportJson\nclick Canvas/Cheat/DebugPanel/Tracker/ExportCsv\nclick Canvas/Cheat/DebugPanel/Tracker/Clear", dir);
+        Assert.Equal(12, Regex.Matches(output, "Canvas/Cheat/DebugPanel/Opponent/Flag\\(Clone\\) \\[button\\]").Count);
+        Assert.Contains("clicked Canvas/Cheat/DebugPanel/Opponent/Flag(Clone)", output);
+        Assert.Contains("/Share/Report.json | text/*", output);
+        Assert.Contains("/Share/Report.csv | text/*", output);
+        Assert.True(File.Exists(Path.Combine(dir, "Share", "Report.csv")));
+    }
+
+    [Fact]
+    public void EscapeAsksToQuitAndOfflineTheOnlineButtonOffersTheNetworkSettings()
+    {
+        string output = Harness.Play("wait 2\nkey escape\nshow\nclick Canvas/Popups/Question/No\nclick Canvas/MainMenu/Online\nshow\nclick Canvas/Popups/Question/Yes\n"
+            + "key escape\nclick Canvas/Popups/Question/Yes\nshow");
+        Assert.Contains("Canvas/Popups/Question/Description: \"Do you really want to quit the game?\"", output);
+        Assert.Contains("Canvas/Popups/Question/Description: \"No internet connection. Open the network settings?\"", output);
+        Assert.Contains("[Device] open Wi-Fi settings", output);
+        Assert.Contains("the game quit", output);
+    }
+
+    [Fact]
+    public void ThePauseMenusSoundTogglesMuteAndAreKeptAcrossARestart()
+    {
+        string dir = Harness.NewDataDir();
+        string play = "wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 1\nclick Canvas/ActionMenu/HUD/Pause\n";
+        string output = Harness.Play(play + "click Canvas/PauseMenu/Music\nclick Canvas/PauseMenu/Sound\n", dir);
+        Assert.Contains("Canvas/PauseMenu/Music on", output);
+        output = Harness.Play(play + "show", dir);
+        Assert.Contains("Canvas/PauseMenu/Music [on]", output);
+        Assert.Contains("Canvas/PauseMenu/Sound [on]", output);
+    }
+}
