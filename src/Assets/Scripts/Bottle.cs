@@ -49,7 +49,6 @@ public class Bottle : MonoBehaviour
 
 	private void MoveDown()
 	{
-		if (transform.position.z < 3 && transform.position.z > -2) System.Console.Error.WriteLine("DBG bottle " + transform.position + " ball " + BallController.Instance.transform.position + " " + BallController.Instance.State + " t=" + Time.time);
 		if (GameManager.Instance.State == GameState.OVER)
 			return;
 
@@ -61,7 +60,6 @@ public class Bottle : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		System.Console.Error.WriteLine("DBG hit " + other.name + " " + other.tag);
 		if (other.CompareTag("Ball"))
 		{
 			vfxItemCollect.Spawn(transform.position + vfxItemCollect.transform.position);

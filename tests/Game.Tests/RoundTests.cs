@@ -1,0 +1,153 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// A round through the start: the shop's Play, passes, the shot, stage clear, failure, result screen, tutorial, pause.
+public class RoundTests
+{
+    const string Start = "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n";
+    const string AllHints = "Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1";
+
+    static string Passes(int n, float gap = 1.5f)
+    {
+        return string.Concat(Enumerable.Repeat("tap\nwait " + gap.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n", n));
+    }
+
+    // A data folder holding a save (SaveMgr's "key=value;..." file).
+    static string Saved(string save)
+    {
+        string dir = Harness.NewDataDir();
+        File.WriteAllText(Path.Combine(dir, "badass.sav"), save);
+        return dir;
+    }
+
+    static string Inventory(int highScore, int coins)
+    {
+        return ";Inventory={\"Selection\":{\"Character\":\"char_00\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"},\"HighScore\":" + highScore
+            + ",\"TotalCoin\":" + coins + ",\"unlockedChars\":[\"char_00\"],\"unlockedKits\":[\"kit_00\"],\"unlockedBalls\":[\"ball_00\"],\"unlockedCelebs\":[\"celeb_00\"]}";
+    }
+
+    static string Stage(int stage)
+    {
+        return ";Stage={\"currentStageId\":" + stage + ",\"currentLoopID\":0,\"isTrophyPostedToLb\":false}";
+    }
+
+    static string SaveOf(string dir)
+    {
+        return File.ReadAllText(Path.Combine(dir, "badass.sav"));
+    }
+
+    [Fact]
+    public void PlayShowsTheStageThenThePassPhase()
+    {
+        string output = Harness.Play("click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 0.5\nshow\nwait 2\nshow");
+        Assert.Contains("Canvas/Transition/Container/Cup: \"Cup #1\"", output);
+        Assert.Contains("Canvas/Transition/Container/Level: \"Group stage - Match 1\"", output);
+        Assert.Contains("Canvas/ActionMenu/HUD/Pause [button]", output);
+        Assert.Equal(1, output.Split("Canvas/Transition/Container/Level").Length - 1);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void ATackleEndsTheRoundOnTheResultScreenWithItsScoreAndCoin()
+    {
+        // the first pass reaches a lit head coin; then an enemy runs through the resting ball
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play(Start + "tap\nwait 1.5\nwait 90\nshow", dir);
+        Assert.Contains("Canvas/ResultMenu/HighScore: \"1\"", output);
+        Assert.Contains("Canvas/ResultMenu/Coins: \"1\"", output);
+        Assert.Contains("\"soft_currency1_earned\":1", output);
+        Assert.DoesNotContain("Canvas/ResultMenu/Share", output);
+        Assert.Contains("\"tutorialStepList\":[0]", SaveOf(dir));
+    }
+
+    [Fact]
+    public void TheFirstGoalOnANewSaveStopsForTheShotHintsAndGivesTheWelcomeGift()
+    {
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 1\nwait 3\nshow\nclick Canvas/Tutorial/NEW_SHOOTING_PART2\nwait 1\nshow\nwait 5\nshow\n"
+            + "click Canvas/Popups/Reward/OK\nwait 0.5\nshow", dir);
+        string[] shows = output.Split("waited");
+        Assert.Contains("Canvas/Tutorial/NEW_SHOOTING_PART2 [button]", output);
+        Assert.DoesNotContain("GoalText: \"Goal\"", output.Substring(0, output.IndexOf("clicked Canvas/Tutorial/NEW_SHOOTING_PART2")));
+        Assert.Contains("Canvas/ActionMenu/HUD/GoalText: \"Goal\"", output);
+        Assert.Contains("Canvas/Popups/Reward/Title: \"Welcome gift\"", output);
+        Assert.Contains("Canvas/ActionMenu/HUD/Coins: \"101\"", output);
+        Assert.Contains("Canvas/Transition/Container/Level: \"Group stage - Match 2\"", output);
+        Assert.Contains("Stage={\"currentStageId\":1", SaveOf(dir));
+    }
+
+    [Fact]
+    public void AnEarlyShotScoresAndALateOneGoesWide()
+    {
+        string goalDir = Saved(AllHints);
+        string goal = Harness.Play(Start + Passes(9) + "tap\nwait 7\nshow", goalDir);
+        Assert.Contains("Canvas/ActionMenu/HUD/GoalText: \"Goal\"", goal);
+        Assert.DoesNotContain("Welcome gift", goal);
+        Assert.Contains("Stage={\"currentStageId\":1", SaveOf(goalDir));
+
+        string missDir = Saved(AllHints);
+        string miss = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 5\nshow", missDir);
+        Assert.DoesNotContain("GoalText: \"Goal\"", miss);
+        Assert.Contains("Canvas/ResultMenu/HighScore: \"9\"", miss);
+        Assert.Contains("Stage={\"currentStageId\":0", SaveOf(missDir));
+    }
+
+    [Fact]
+    public void ClearingTheLastStageGivesTheCupRewardAndGoesHome()
+    {
+        string dir = Saved(AllHints + Stage(6));
+        string output = Harness.Play(Start + Passes(15, 0.6f) + "wait 0.9\ntap\nwait 6\nshow\nclick Canvas/Popups/Reward/OK\nwait 3\nshow", dir);
+        Assert.Contains("Canvas/Popups/Reward/Message: \"You got 200 coins!\"", output);
+        Assert.Contains("Canvas/MainMenu/Cup: \"#2\"", output);
+        Assert.Contains("Canvas/MainMenu/HighScore: \"30\"", output);
+        string save = SaveOf(dir);
+        Assert.Contains("Stage={\"currentStageId\":0,\"currentLoopID\":1", save);
+        Assert.Contains("\"TotalCoin\":2", save);
+    }
+
+    [Fact]
+    public void AHighScoreIsKeptUnlessBeatenAndTheShopButtonShowsWhenAnItemIsAffordable()
+    {
+        string dir = Saved(AllHints + Inventory(1000, 5000));
+        string output = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 5\nshow", dir);
+        Assert.Contains("Canvas/ResultMenu/HighScore: \"1000\"", output);
+        Assert.Contains("Canvas/ResultMenu/Shop [button]", output);
+        Assert.Contains("\"HighScore\":1000", SaveOf(dir));
+
+        string beaten = Saved(AllHints + Inventory(5, 0));
+        Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 5", beaten);
+        Assert.Contains("\"HighScore\":9", SaveOf(beaten));
+    }
+
+    [Fact]
+    public void ResultScreenShopAndHomeButtonsLeaveIt()
+    {
+        string output = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 5\nclick Canvas/ResultMenu/Home\nshow", Saved(AllHints + Inventory(0, 5000)));
+        Assert.Contains("clicked Canvas/ResultMenu/Home", output);
+        Assert.Contains("Canvas/MainMenu/Play [button]", output);
+        Assert.DoesNotContain("Canvas/ResultMenu/Home [button]", output.Substring(output.LastIndexOf("clicked")));
+        output = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 5\nclick Canvas/ResultMenu/Shop\nshow", Saved(AllHints + Inventory(0, 5000)));
+        Assert.Contains("Canvas/ShopMenu/CharacterShop/Buy [button]", output);
+    }
+
+    [Fact]
+    public void ABottleTheBallMeetsCountsForTheSuperBar()
+    {
+        // bottles come from stage 3; the first reaches the pass line about 10 s into the phase
+        string output = Harness.Play(Start + "wait 9.3\n" + Passes(4, 0.4f) + "wait 90", Saved(AllHints + Stage(3)));
+        Assert.Contains("\"super_collectibles\":1", output);
+    }
+
+    [Fact]
+    public void PauseFromTheAppOrTheButtonResumesOrGoesHome()
+    {
+        string output = Harness.Play(Start + "tap\nwait 1\npause\nshow\nclick Canvas/PauseMenu/Resume\nwait 1\nshow\nclick Canvas/ActionMenu/HUD/Pause\n"
+            + "click Canvas/PauseMenu/Home\nwait 1\nshow");
+        string[] parts = output.Split("clicked");
+        Assert.Contains("Canvas/PauseMenu/Resume [button]", parts[parts.Length - 4]);
+        Assert.DoesNotContain("Canvas/PauseMenu/Resume", parts[parts.Length - 3]);
+        Assert.Contains("Canvas/MainMenu/Play [button]", parts[parts.Length - 1]);
+        Assert.DoesNotContain("Canvas/ActionMenu", parts[parts.Length - 1]);
+    }
+}
