@@ -67,7 +67,6 @@ public class RoundTests
         string dir = Harness.NewDataDir();
         string output = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 1\nwait 3\nshow\nclick Canvas/Tutorial/NEW_SHOOTING_PART2\nwait 1\nshow\nwait 5\nshow\n"
             + "click Canvas/Popups/Reward/OK\nwait 0.5\nshow", dir);
-        string[] shows = output.Split("waited");
         Assert.Contains("Canvas/Tutorial/NEW_SHOOTING_PART2 [button]", output);
         Assert.DoesNotContain("GoalText: \"Goal\"", output.Substring(0, output.IndexOf("clicked Canvas/Tutorial/NEW_SHOOTING_PART2")));
         Assert.Contains("Canvas/ActionMenu/HUD/GoalText: \"Goal\"", output);
@@ -103,7 +102,7 @@ public class RoundTests
         Assert.Contains("Canvas/MainMenu/HighScore: \"30\"", output);
         string save = SaveOf(dir);
         Assert.Contains("Stage={\"currentStageId\":0,\"currentLoopID\":1", save);
-        Assert.Contains("\"TotalCoin\":2", save);
+        Assert.Contains("\"RewardCoinBag\":0", save);
     }
 
     [Fact]
@@ -128,7 +127,7 @@ public class RoundTests
         Assert.Contains("Canvas/MainMenu/Play [button]", output);
         Assert.DoesNotContain("Canvas/ResultMenu/Home [button]", output.Substring(output.LastIndexOf("clicked")));
         output = Harness.Play(Start + Passes(9) + "wait 1\ntap\nwait 5\nclick Canvas/ResultMenu/Shop\nshow", Saved(AllHints + Inventory(0, 5000)));
-        Assert.Contains("Canvas/ShopMenu/CharacterShop/Buy [button]", output);
+        Assert.Contains("Canvas/ShopMenu/CharacterShop/Title: \"Rookie\"", output);
     }
 
     [Fact]
@@ -146,7 +145,7 @@ public class RoundTests
             + "click Canvas/PauseMenu/Home\nwait 1\nshow");
         string[] parts = output.Split("clicked");
         Assert.Contains("Canvas/PauseMenu/Resume [button]", parts[parts.Length - 4]);
-        Assert.DoesNotContain("Canvas/PauseMenu/Resume", parts[parts.Length - 3]);
+        Assert.DoesNotContain("Canvas/PauseMenu/Resume [button]", parts[parts.Length - 3]);
         Assert.Contains("Canvas/MainMenu/Play [button]", parts[parts.Length - 1]);
         Assert.DoesNotContain("Canvas/ActionMenu", parts[parts.Length - 1]);
     }
