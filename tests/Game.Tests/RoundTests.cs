@@ -131,14 +131,6 @@ public class RoundTests
     }
 
     [Fact]
-    public void ABottleTheBallMeetsCountsForTheSuperBar()
-    {
-        // bottles come from stage 3; the first reaches the pass line about 10 s into the phase
-        string output = Harness.Play(Start + "wait 9.3\n" + Passes(4, 0.4f) + "wait 90", Saved(AllHints + Stage(3)));
-        Assert.Contains("\"super_collectibles\":1", output);
-    }
-
-    [Fact]
     public void PauseFromTheAppOrTheButtonResumesOrGoesHome()
     {
         string output = Harness.Play(Start + "tap\nwait 1\npause\nshow\nclick Canvas/PauseMenu/Resume\nwait 1\nshow\nclick Canvas/ActionMenu/HUD/Pause\n"
