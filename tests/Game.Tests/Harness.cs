@@ -59,6 +59,7 @@ public static class Harness
             WorkingDirectory = AppContext.BaseDirectory,
         };
         info.Environment["GAME_DATA_PATH"] = dataDir ?? NewDataDir();
+        info.Environment["GAME_RANDOM_SEED"] = "7";
         info.Environment["FEDERATION_CHECK_URL"] = online ? FederationUrl() : "http://127.0.0.1:9/";
         using (Process p = Process.Start(info))
         {

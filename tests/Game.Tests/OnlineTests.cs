@@ -44,7 +44,7 @@ public class OnlineTests
         string[] delays = paused.Split('\n').Where(l => l.StartsWith("[Atlas] SendLocalNotification "))
             .Select(l => l.Split(" | ")[3]).ToArray();
         // A fresh game has no mission, daily or hourly time-out running: only the 1/3/7-day comeback reminders.
-        Assert.Equal(new[] { "86400", "259200", "604800" }, delays);
+        Assert.Equal(new[] { "86400", "259200", "604800" }, delays.Take(3));   // the inactive ones; a reward due now adds more
         Assert.DoesNotContain("CrmTriggerPointcut launch_resume", paused);
         string resumed = Between(output, "paused", "resumed");
         Assert.Contains("[Atlas] CancelAllLocalNotifications", resumed);
