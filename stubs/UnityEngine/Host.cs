@@ -113,8 +113,8 @@ namespace UnityEngine
                     foreach (Coroutine co in coroutines) if (co.owner == mb) co.done = true;
                     if (mb.onEnabled) { mb.onEnabled = false; Send(mb, "OnDisable"); }
                 }
-            foreach (Transform c in g.transform.children.ToList())
-                if (c.gameObject.active) Deactivate(c.gameObject);
+            // children switched off by an OnDisable above still have enabled scripts to disable
+            foreach (Transform c in g.transform.children.ToList()) Deactivate(c.gameObject);
         }
 
         static void Kill(GameObject g)

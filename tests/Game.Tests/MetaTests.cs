@@ -93,3 +93,17 @@ public class MetaTests
         Assert.Contains("Canvas/PauseMenu/Sound [on]", output);
     }
 }
+
+public class RateAfterGameOversTests
+{
+    [Fact]
+    public void TheThirdGameOverAsksToRateTheGame()
+    {
+        string game = "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\ntap\nwait 90\nshow\nclick Canvas/ResultMenu/Home\nwait 1\n";
+        string output = Harness.Play(game + game + game + "show");
+        Assert.Equal(3, output.Split("clicked Canvas/ShopMenu/CharacterShop/Buy").Length - 1);
+        string[] results = output.Split("clicked Canvas/ResultMenu/Home");
+        Assert.DoesNotContain("Canvas/Popups/RateGame/Yes [button]", results[1]);
+        Assert.Contains("Canvas/Popups/RateGame/Yes [button]", results[3]);
+    }
+}
