@@ -189,6 +189,7 @@ public class BallController : MonoBehaviour
 		State = BallState.FLYING;
 		Vector3 reticlePosition = GameObject.FindGameObjectWithTag("Reticle").transform.position;
 		Vector3 flyingVector = (reticlePosition - transform.position).normalized;
+		if (!IsShootInsideGoal(flyingVector)) GameEvent.SHOOTING_OUTSIDE_GOAl.Raise();
 		TurnOnPhysics();
 		
 		rb.velocity = flyingVector * GameSetting.Instance.NormalShootSpeed;
