@@ -22,6 +22,7 @@ public class GameManager : MonoBehaviour
     [SerializeField]
     private ScreenshotCamera screenshotCamera;   // the celebration's picture, shared from the result screen.
 
+    private string screenshotFile;
     private bool isPlaying;
     private bool isPaused;
     private bool isPopUpShowed;
@@ -56,14 +57,14 @@ public class GameManager : MonoBehaviour
     private void OnScreenshot()
     {
         screenshotCamera.TakeScreenshot();
-        screenshotCamera.SaveScreenShotToFile();
+        screenshotFile = screenshotCamera.SaveScreenShotToFile();
         isScreenshotTaken = true;
     }
 
     // The result screen's share button.
     public void ShareScreenshot()
     {
-        GartaNix.LoopWrapper.Instance.NativeShare("", "", "", Application.persistentDataPath + "/Share/lastResult.jpg", "image/jpeg", true, "");
+        GartaNix.LoopWrapper.Instance.NativeShare("", "", "", screenshotFile, "image/jpeg", true, "");
     }
 
     // A touch passes the ball (the shot's touch is read by the ball's ShotController).
@@ -93,9 +94,14 @@ public class GameManager : MonoBehaviour
 
     public void Resume()
     {
+        RunTime();
+        GameEvent.GAME_PAUSE.Raise(false);
+    }
+
+    private void RunTime()
+    {
         isPaused = false;
         Time.timeScale = 1f;
-        GameEvent.GAME_PAUSE.Raise(false);
     }
 
     // The shops' Play: stage of the save -> transition screen -> BEGIN_STAGE.
@@ -108,8 +114,7 @@ public class GameManager : MonoBehaviour
         isScreenshotTaken = false;
         reviveState = GameState.WAITING;
         State = GameState.WAITING;
-        isPaused = false;
-        Time.timeScale = 1f;
+        RunTime();
 
         GameEvent.NEW_GAME_BEGIN.Raise();
     }
@@ -124,8 +129,7 @@ public class GameManager : MonoBehaviour
         isPlaying = false;
         State = GameState.WAITING;
         reviveState = GameState.WAITING;
-        isPaused = false;
-        Time.timeScale = 1f;
+        RunTime();
 
         UIEvent.UI_BACK_TO_HOME.Raise();
     }
@@ -134,8 +138,7 @@ public class GameManager : MonoBehaviour
     public void OnRevive()
     {
         isRevived = true;
-        isPaused = false;
-        Time.timeScale = 1f;
+        RunTime();
 
         GameEvent.GAME_RESET.Raise();
         GameEvent.GAME_REVIVE.Raise();
