@@ -4,25 +4,14 @@ using UnityEngine;
 
 // The game's strings, one file per language: Resources/Localization/<Language>.json, a flat
 // key -> text object. English is loaded first and stays the fallback; a missing key reads as itself.
-public class Localization
+public class Localization : GartaNix.Singleton<Localization>
 {
-	private static Localization s_instance;
-	public static Localization Instance
-	{
-		get
-		{
-			if (s_instance == null)
-				s_instance = new Localization();
-			return s_instance;
-		}
-	}
-
 	private const string FOLDER = "Localization/";
 
 	private readonly Dictionary<string, string> m_fallback = new Dictionary<string, string>();
 	private readonly Dictionary<string, string> m_strings = new Dictionary<string, string>();
 
-	private Localization()
+	public Localization()
 	{
 		Load(Language.English, m_fallback);
 	}
