@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -35,6 +36,7 @@ public static class Harness
                     HttpListenerContext c = server.GetContext();
                     c.Response.StatusCode = 200;
                     c.Response.Close(new byte[] { (byte)'O', (byte)'K' }, false);
+                    answered[c.Request.Url.AbsolutePath] = true;
                 }
             }) { IsBackground = true }.Start();
             return Prefix;
@@ -42,6 +44,7 @@ public static class Harness
     }
 
     static string Prefix;
+    static readonly ConcurrentDictionary<string, bool> answered = new ConcurrentDictionary<string, bool>();
 
     public static string NewDataDir()
     {
@@ -60,11 +63,14 @@ public static class Harness
         };
         info.Environment["GAME_DATA_PATH"] = dataDir ?? NewDataDir();
         info.Environment["GAME_RANDOM_SEED"] = "7";
-        info.Environment["FEDERATION_CHECK_URL"] = online ? FederationUrl() : "http://127.0.0.1:9/";
+        string id = Guid.NewGuid().ToString("N");
+        info.Environment["FEDERATION_CHECK_URL"] = online ? FederationUrl() + id + "/" : "http://127.0.0.1:9/";
         using (Process p = Process.Start(info))
         {
             var err = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEndAsync();
+            // online, the game's first check is answered (real time) before any game time passes
+            for (int i = 0; online && i < 2000 && !answered.ContainsKey("/" + id + "/"); i++) Thread.Sleep(10);
             p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
             p.StandardInput.Close();
             if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException("the start did not end"); }
