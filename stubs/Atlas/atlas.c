@@ -51,6 +51,7 @@ static void *s_adLoadedCb, *s_adErrorCb, *s_adClickedCb, *s_adRequestCb, *s_adCh
             *s_adResumedMusicCb, *s_mraidExpandCb, *s_adPauseMusicCb, *s_mraidClosedCb;
 /* test-only answers */
 static int s_testRewardedAd, s_testPurchasePaid;
+static char s_testRewardName[64] = "reward";
 static char s_iapItems[8192] = "{\"items\":[]}";
 static const char *s_emptyStore = "{\"items\":[]}";
 
@@ -288,7 +289,7 @@ int ATLAS_AdsManager_ShowIncentivized(const char *location, int waitForDelivery)
     if (!s_testRewardedAd)
         return AD_IS_NOT_READY;
     post(EV_ADS, s_adViewCb, AD_INCENTIVISED, PROVIDER_GLADS, 0, 0, location, NULL);
-    post(EV_ADS_REWARD, s_adRewardCb, AD_INCENTIVISED, PROVIDER_GLADS, 1, 1, location, "reward");
+    post(EV_ADS_REWARD, s_adRewardCb, AD_INCENTIVISED, PROVIDER_GLADS, 1, 1, location, s_testRewardName);
     post(EV_ADS, s_adFinishedCb, AD_INCENTIVISED, PROVIDER_GLADS, 0, 0, location, NULL);
     return SUCCESS;
 }
@@ -401,4 +402,5 @@ int ATLAS_LoadGame(const char *name, char **data, int *dataSize)
 /* ---- test-only setters (nothing in the game or the start calls them) ---- */
 void ATLAS_Test_SetRewardedAdAvailable(int available) { s_testRewardedAd = available; }
 void ATLAS_Test_SetPurchaseAnswer(int paid) { s_testPurchasePaid = paid; }
+void ATLAS_Test_SetRewardName(const char *name) { snprintf(s_testRewardName, sizeof s_testRewardName, "%s", name); }
 void ATLAS_Test_SetIAPItems(const char *json) { snprintf(s_iapItems, sizeof s_iapItems, "%s", json ? json : "{\"items\":[]}"); }

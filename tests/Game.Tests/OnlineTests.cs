@@ -63,6 +63,7 @@ public class NativeOnlineTests
     [DllImport("Atlas")] static extern void ATLAS_Test_SetRewardedAdAvailable(int available);
     [DllImport("Atlas")] static extern void ATLAS_Test_SetPurchaseAnswer(int paid);
     [DllImport("Atlas")] static extern void ATLAS_Test_SetIAPItems(string json);
+    [DllImport("Atlas")] static extern void ATLAS_Test_SetRewardName(string name);
 
     const string Revive = "enter_section_revive_double_once";
     static LoopWrapper lw;
@@ -83,6 +84,7 @@ public class NativeOnlineTests
         }
         ATLAS_Test_SetRewardedAdAvailable(0);
         ATLAS_Test_SetPurchaseAnswer(0);
+        ATLAS_Test_SetRewardName("reward");
         ATLAS_Test_SetIAPItems("{\"items\":[{\"entry_id\":\"coins_pack\",\"name\":\"Coins\"}]}");
         Time.timeScale = 1f;
         Pump(() => false, 10);
@@ -129,6 +131,27 @@ public class NativeOnlineTests
         LoopWrapper.RewardInfo pending = null;
         Pump(() => (pending = lw.GetPendingReward()) != null, 60);
         Assert.Equal(adAvailable, pending != null && pending.amount == 1);
+    }
+
+    // A ticket reward the library leaves pending is paid by AdsRewardManager into the coin bag (saved), with its popup.
+    [Fact]
+    public void APendingTicketRewardPaysIntoTheCoinBag()
+    {
+        ATLAS_Test_SetRewardedAdAvailable(1);
+        ATLAS_Test_SetRewardName("mainmenu_ticket");
+        int shown = 0;
+        Action<int, Action> popup = (amount, ok) => shown = amount;
+        UIEvent.UI_SHOW_REWARD_POPUP += popup;
+        GameObject go = new GameObject("Rewards");
+        Scene.Add<GameSetting>(go);
+        Scene.Add<InventoryManager>(go);
+        Scene.Add<AdsRewardManager>(go);
+        lw.TriggerIVPointcut(new LoopWrapper.AdsIvPointcutRequest(Revive, false));
+        Pump(() => shown > 0, 60);
+        UIEvent.UI_SHOW_REWARD_POPUP -= popup;
+        UnityEngine.Object.Destroy(go);
+        Assert.Equal(4, shown);
+        Assert.Contains("\"RewardCoinBag\":4", System.IO.File.ReadAllText(System.IO.Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_PATH"), "badass.sav")));
     }
 
     [Fact]

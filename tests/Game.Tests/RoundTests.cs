@@ -14,7 +14,7 @@ public class RoundTests
     }
 
     // A data folder holding a save (SaveMgr's "key=value;..." file).
-    static string Saved(string save)
+    internal static string Saved(string save)
     {
         string dir = Harness.NewDataDir();
         File.WriteAllText(Path.Combine(dir, "badass.sav"), save);
@@ -90,6 +90,18 @@ public class RoundTests
         Assert.DoesNotContain("GoalText: \"Goal\"", miss);
         Assert.Contains("Canvas/ResultMenu/HighScore: \"9\"", miss);
         Assert.Contains("Stage={\"currentStageId\":0", SaveOf(missDir));
+    }
+
+    [Fact]
+    public void FourBottlesInAPassPhaseStartSuperMode()
+    {
+        // from the fourth stage bottles come down the pitch; these passes meet four of them
+        string dir = Saved(AllHints + Stage(3));
+        string passes = string.Concat(new[] { 1.5, 1, 2.5, 2.5, 1.5, 1, 2.5, 2, 2, 1.5, 1 }.Select(g => "tap\nwait " + g.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n"));
+        string output = Harness.Play(Start + passes + "tap\nwait 7", dir);
+        Assert.Contains("\"super_collectibles\":4", output);
+        string[] rows = System.Text.RegularExpressions.Regex.Match(SaveOf(dir), "Achievement=([^;]*)").Groups[1].Value.Split(',');
+        Assert.Equal("1", rows[2 * 12]);          // FOOTCUP_FULFILLSUPER_1: super mode started once
     }
 
     [Fact]
