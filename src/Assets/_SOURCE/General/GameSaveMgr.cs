@@ -49,22 +49,15 @@ public class GameSaveMgr : Singleton<GameSaveMgr>
         Utility.Log("[GameSaveMgr] Save result = " + result);
     }
 
-    // a manager that is absent or not yet started keeps the part last loaded/saved
+    // an absent manager keeps the part last loaded/saved
     void Gather(string key, UnityEngine.Object owner, Func<string> getSaveString)
     {
         if (owner == null)
             return;
 
-        try
-        {
-            string value = getSaveString();
-            if (value != null)
-                SaveMgr.Instance.SaveString(key, Escape(value));
-        }
-        catch (Exception e) when (e is NullReferenceException || e is ArgumentNullException)
-        {
-            Utility.LogWarning("[GameSaveMgr] " + key + " is not ready, keeping its last save");
-        }
+        string value = getSaveString();
+        if (value != null)
+            SaveMgr.Instance.SaveString(key, Escape(value));
     }
 
     string Get(string key)
