@@ -8,9 +8,14 @@ public class RoundTests
     const string Start = "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n";
     const string AllHints = "Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1";
 
-    static string Passes(int n, float gap = 1.5f)
+    static string Passes(int n, double gap = 1.5)
     {
-        return string.Concat(Enumerable.Repeat("tap\nwait " + gap.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n", n));
+        return PassesWithGaps(Enumerable.Repeat(gap, n).ToArray());
+    }
+
+    static string PassesWithGaps(params double[] gaps)
+    {
+        return string.Concat(gaps.Select(g => "tap\nwait " + g.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n"));
     }
 
     // A data folder holding a save (SaveMgr's "key=value;..." file).
@@ -62,6 +67,15 @@ public class RoundTests
     }
 
     [Fact]
+    public void PassesThroughEnemyCirclesScoreCombos()
+    {
+        // enemies reach the players after the first wait; two passes cross an enemy's circle: 2 points each instead of 1
+        string output = Harness.Play(Start + "wait 16\n" + PassesWithGaps(1.5, 2, 1.5, 0.5, 1.5, 1, 1.5, 1.5) + "tap\nwait 7\nshow", Saved(AllHints));
+        Assert.Contains("\"combo_count1\":2", output);
+        Assert.Contains("Canvas/ResultMenu/HighScore: \"10\"", output);
+    }
+
+    [Fact]
     public void TheFirstGoalOnANewSaveStopsForTheShotHintsAndGivesTheWelcomeGift()
     {
         string dir = Harness.NewDataDir();
@@ -97,8 +111,7 @@ public class RoundTests
     {
         // from the fourth stage bottles come down the pitch; these passes meet four of them
         string dir = Saved(AllHints + Stage(3));
-        string passes = string.Concat(new[] { 1.5, 1, 2.5, 2.5, 1.5, 1, 2.5, 2, 2, 1.5, 1 }.Select(g => "tap\nwait " + g.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n"));
-        string output = Harness.Play(Start + passes + "tap\nwait 7", dir);
+        string output = Harness.Play(Start + PassesWithGaps(1.5, 1, 2.5, 2.5, 1.5, 1, 2.5, 2, 2, 1.5, 1) + "tap\nwait 7", dir);
         Assert.Contains("\"super_collectibles\":4", output);
         string[] rows = System.Text.RegularExpressions.Regex.Match(SaveOf(dir), "Achievement=([^;]*)").Groups[1].Value.Split(',');
         Assert.Equal("1", rows[2 * 12]);          // FOOTCUP_FULFILLSUPER_1: super mode started once
@@ -108,7 +121,7 @@ public class RoundTests
     public void ClearingTheLastStageGivesTheCupRewardAndGoesHome()
     {
         string dir = Saved(AllHints + Stage(6));
-        string output = Harness.Play(Start + Passes(15, 0.6f) + "wait 0.9\ntap\nwait 6\nshow\nclick Canvas/Popups/Reward/OK\nwait 3\nshow", dir);
+        string output = Harness.Play(Start + Passes(15, 0.6) + "wait 0.9\ntap\nwait 6\nshow\nclick Canvas/Popups/Reward/OK\nwait 3\nshow", dir);
         Assert.Contains("Canvas/Popups/Reward/Message: \"You got 200 coins!\"", output);
         Assert.Contains("Canvas/MainMenu/Cup: \"#2\"", output);
         Assert.Contains("Canvas/MainMenu/HighScore: \"30\"", output);
