@@ -58,7 +58,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void TheCheatToolsListOneFlagPerKitAndExportTheTracker()
+    public void TheCheatToolsListOneFlagPerKitExportTheTrackerAndResetTheTutorial()
     {
         string dir = Harness.NewDataDir();
         string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\nshow\nclick Canvas/Cheat/DebugPanel/Opponent/Flag(Clone)\n"
@@ -68,6 +68,13 @@ public class MetaTests
         Assert.Contains("/Share/Report.json | text/*", output);
         Assert.Contains("/Share/Report.csv | text/*", output);
         Assert.True(File.Exists(Path.Combine(dir, "Share", "Report.csv")));
+
+        // the tutorial reset clears the hints done: the next game shows the pass hint again, and a game over saves it
+        dir = RoundTests.Saved("Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]}");
+        output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\nclick Canvas/Cheat/DebugPanel/Tutorial/Reset\nclick Canvas/Cheat/Open\n"
+            + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 3\ntap\nwait 90", dir);
+        Assert.Contains("\"type\":51833", output);
+        Assert.Contains("Tutorial={\"tutorialStepList\":[0]}", File.ReadAllText(Path.Combine(dir, "badass.sav")));
     }
 
     [Fact]
