@@ -47,10 +47,18 @@ public class MetaTests
     public void TheRatePopupYesOpensTheReviewOnceAndNoAsksLater()
     {
         string reward = Skip + Reenter + "click Canvas/Popups/Reward/OK\nshow\n";
-        string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\n" + reward + "click Canvas/Popups/RateGame/Yes\n" + Cooldown + reward);
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\n" + reward + "click Canvas/Popups/RateGame/Yes\n" + Cooldown + reward, dir);
         Assert.Single(Regex.Matches(output, "Canvas/Popups/RateGame/Yes \\[button\\]"));
         Assert.Contains("[Atlas] ShowGameReview 1", output);
         Assert.Contains("\"rate_options\":117640", output);
+
+        // rated under an earlier version of the game: a new version asks again
+        string prefs = Path.Combine(dir, "playerprefs.json");
+        var store = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(prefs));
+        store["strings"]["RATEGAME_version"] = "0.9";
+        File.WriteAllText(prefs, store.ToJsonString());
+        Assert.Contains("Canvas/Popups/RateGame/Yes [button]", Harness.Play("wait 2\nclick Canvas/Cheat/Open\n" + Cooldown + reward, dir));
 
         output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\n" + reward + "click Canvas/Popups/RateGame/No\n" + Cooldown + reward);
         Assert.Equal(2, Regex.Matches(output, "Canvas/Popups/RateGame/Yes \\[button\\]").Count);
