@@ -33,7 +33,6 @@ public static partial class Scene
         Add<GameSetting>(m);
         Add<DataManager>(m);
         Add<InventoryManager>(m);
-        Add<StageManager>(m);
         Add<ProgressionManager>(m);
         Add<TrackingManager>(m);
         Add<AchievementUnlockedTracking>(m);

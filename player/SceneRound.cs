@@ -11,12 +11,13 @@ public static partial class Scene
 {
     static void Round()
     {
-        Set(Go("Managers").GetComponent<StageManager>(), "loops", new[] { ScriptableObject.CreateInstance<LoopData>() });
         Set(Add<RectTransform>(Canvas), "sizeDelta", new Vector2(1080, 1920));
         Add<GameCamera>(Go("Main Camera").At(0, 12, -18), "switchToShootDuration", 5f, "shootPhaseFOV", 60f);
         Pitch();
         BallAndGoal();
         Squads();
+        // woken after the ball and the players' manager: a new game takes the player's kit and skill before the stage's settings
+        Add<StageManager>(Go("Managers/Stage"), "loops", new[] { ScriptableObject.CreateInstance<LoopData>() });
         Hud();
         Screens();
         TutorialSteps();

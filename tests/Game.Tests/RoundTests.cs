@@ -64,6 +64,11 @@ public class RoundTests
         Assert.Contains("\"soft_currency1_earned\":1", output);
         Assert.DoesNotContain("Canvas/ResultMenu/Share", output);
         Assert.Contains("\"tutorialStepList\":[0]", SaveOf(dir));
+        // the game's 7 rivals: none in the colour of the player's kit_00 (kit_05 shares it)
+        string[] rivals = System.Text.RegularExpressions.Regex.Match(SaveOf(dir), "\"enemyCountries\":\\[([^\\]]*)\\]").Groups[1].Value.Split(',');
+        Assert.Equal(7, rivals.Distinct().Count());
+        Assert.DoesNotContain("\"kit_00\"", rivals);
+        Assert.DoesNotContain("\"kit_05\"", rivals);
     }
 
     [Fact]
