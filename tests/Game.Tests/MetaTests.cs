@@ -36,8 +36,7 @@ public class MetaTests
         string dir = Harness.NewDataDir();
         Harness.Play(ShopTests.EarnBySkippingMissions(8) + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/Kits\nclick Canvas/ShopMenu/KitShop/Gacha\n"
             + "click Canvas/ShopMenu/KitShop/Buy\nclick Canvas/ShopMenu/KitShop/Next\nclick Canvas/ShopMenu/KitShop/Next", dir);
-        string save = File.ReadAllText(Path.Combine(dir, "badass.sav"));
-        string[] rows = Regex.Match(save, "Achievement=([^;]*)").Groups[1].Value.Split(',');
+        string[] rows = RoundTests.AchievementRows(dir);
         Assert.Equal(60, rows.Length);
         Assert.Equal("1", rows[2 * 15]);          // FOOTCUP_UNLOCKKIT_1, target 1
         Assert.Equal("False", rows[2 * 15 + 1]);
@@ -82,7 +81,7 @@ public class MetaTests
         output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\nclick Canvas/Cheat/DebugPanel/Tutorial/Reset\nclick Canvas/Cheat/Open\n"
             + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 3\ntap\nwait 90", dir);
         Assert.Contains("\"type\":51833", output);
-        Assert.Contains("Tutorial={\"tutorialStepList\":[0]}", File.ReadAllText(Path.Combine(dir, "badass.sav")));
+        Assert.Contains("Tutorial={\"tutorialStepList\":[0]}", RoundTests.SaveOf(dir));
     }
 
     [Fact]

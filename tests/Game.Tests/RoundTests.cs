@@ -37,9 +37,15 @@ public class RoundTests
         return ";Stage={\"currentStageId\":" + stage + ",\"currentLoopID\":0,\"isTrophyPostedToLb\":false}";
     }
 
-    static string SaveOf(string dir)
+    internal static string SaveOf(string dir)
     {
         return File.ReadAllText(Path.Combine(dir, "badass.sav"));
+    }
+
+    // The saved achievement rows: record and synced flag of each, in the DB's order.
+    internal static string[] AchievementRows(string dir)
+    {
+        return System.Text.RegularExpressions.Regex.Match(SaveOf(dir), "Achievement=([^;]*)").Groups[1].Value.Split(',');
     }
 
     [Fact]
@@ -118,8 +124,7 @@ public class RoundTests
         string dir = Saved(AllHints + Stage(3));
         string output = Harness.Play(Start + PassesWithGaps(1.5, 1, 2.5, 2.5, 1.5, 1, 2.5, 2, 2, 1.5, 1) + "tap\nwait 7", dir);
         Assert.Contains("\"super_collectibles\":4", output);
-        string[] rows = System.Text.RegularExpressions.Regex.Match(SaveOf(dir), "Achievement=([^;]*)").Groups[1].Value.Split(',');
-        Assert.Equal("1", rows[2 * 12]);          // FOOTCUP_FULFILLSUPER_1: super mode started once
+        Assert.Equal("1", AchievementRows(dir)[2 * 12]);          // FOOTCUP_FULFILLSUPER_1: super mode started once
     }
 
     [Fact]
