@@ -102,6 +102,7 @@ public static partial class Scene
         GameObject jump = Go("GKJumpDetector").At(0, 0, 43);
         Add<BoxCollider>(jump, "isTrigger", true, "center", new Vector3(0, 10, 0), "size", new Vector3(200, 40, 4), "enabled", false);
         Add<GKJumpDetector>(jump);
+        Add<ShotTimeline>(Go("ShotTimeline"));
     }
 
     static void Squads()
@@ -110,7 +111,12 @@ public static partial class Scene
         player.tag = "Player";
         Add<Rigidbody>(player, "isKinematic", true, "useGravity", false);
         Add<CapsuleCollider>(player, "isTrigger", true, "radius", 0.5f, "height", 4f, "center", new Vector3(0, 2, 0));
-        Add<PlayerController>(player, "animator", Add<Animator>(Go(player, "Model")), "ballPointLeft", Go(player, "BallPointLeft").At(-1.5f, 0.5f, 0.5f).transform,
+        // the celebrations (the cup's and each CelebData's) call the screenshot a second in, through the model's AnimEventTrigger
+        GameObject model = Go(player, "Model");
+        Add<AnimEventTrigger>(model);
+        var celebrations = new RuntimeAnimatorController { animationClips = Resources.LoadAll<CelebData>("Data/Celeb Data").Select(c => c.animName).Append("Celebrate_Cup")
+            .Select(n => new AnimationClip { name = n, events = new[] { new AnimationEvent { time = 1f, functionName = "TriggerScreenShotWhenCelebratation" } } }).ToArray() };
+        Add<PlayerController>(player, "animator", Add<Animator>(model, "runtimeAnimatorController", celebrations), "ballPointLeft", Go(player, "BallPointLeft").At(-1.5f, 0.5f, 0.5f).transform,
             "ballPointRight", Go(player, "BallPointRight").At(1.5f, 0.5f, 0.5f).transform, "markingPointLeft", Go(player, "MarkingPointLeft").At(-2, 0, 1.5f).transform,
             "markingPointRight", Go(player, "MarkingPointRight").At(2, 0, 1.5f).transform, "CupAttached", Go(player, "Cup", false),
             "playerInOutSpeed", 15f, "playerRunSpeedInShootPhase", 5f);

@@ -118,6 +118,27 @@ public class RoundTests
     }
 
     [Fact]
+    public void AShotOffThePostFailsTheRoundOnceTheShotsTimelineEnds()
+    {
+        string dir = Saved(AllHints);
+        string output = Harness.Play(Start + Passes(9) + "wait 0.6\ntap\nwait 2\nshow\nwait 4\nshow", dir);
+        string[] shows = output.Split("waited");
+        Assert.DoesNotContain("Canvas/ResultMenu", shows[shows.Length - 2]);
+        Assert.Contains("Canvas/ResultMenu/HighScore: \"9\"", shows[shows.Length - 1]);
+        Assert.Contains("Stage={\"currentStageId\":0", SaveOf(dir));
+    }
+
+    [Fact]
+    public void AGoalsCelebrationTakesTheScreenshotThatTheResultScreenShares()
+    {
+        string dir = Saved(AllHints);
+        string output = Harness.Play(Start + Passes(9) + "tap\nwait 7\nwait 90\nshow\nclick Canvas/ResultMenu/Share", dir);
+        Assert.Contains("Canvas/ResultMenu/Share [button]", output);
+        Assert.Contains("[Atlas] NativeShare  |  |  | " + Path.Combine(dir, "Share", "lastResult.jpg") + " | image/jpeg", output);
+        Assert.True(File.Exists(Path.Combine(dir, "Share", "lastResult.jpg")));
+    }
+
+    [Fact]
     public void FourBottlesInAPassPhaseStartSuperMode()
     {
         // from the fourth stage bottles come down the pitch; these passes meet four of them
