@@ -67,9 +67,10 @@ public static partial class Scene
         RCollider<BoxCollider>(Go("Goal/OutsideGoal", tag: "OutsideGoal").At(0, 20, 68), "isTrigger", true, "size", new Vector3(200, 40, 4));
         RCollider<BoxCollider>(Go("PenaltyArea", tag: "PenaltyArea").At(0, 5, 50), "isTrigger", true, "size", new Vector3(60, 20, 20));
 
-        // the reticle runs from the top right corner out wide: an early tap scores, a late one goes wide
+        // the reticle runs from the top right corner out wide, then back across the goal to the keeper: an early tap
+        // scores, a later one hits the post or goes wide, a late one scores low or is caught
         GameObject reticle = Go("Reticle", tag: "Reticle").At(13, 9, 60);
-        Vector3[] way = { new Vector3(13, 9, 60), new Vector3(25, 9, 60), new Vector3(25, 3, 60) };
+        Vector3[] way = { new Vector3(13, 9, 60), new Vector3(25, 9, 60), new Vector3(25, 5, 60), new Vector3(0, 5, 60) };
         ReticleWayPoint[] wps = way.Select((p, i) => Add<ReticleWayPoint>(Go(reticle, "WP" + i).At(p.x, p.y, p.z), "point", p)).ToArray();
         Add<Reticle>(reticle, "wayPoints", wps, "TopCorner", wps[2].gameObject, "RecticleCenter", new Vector3(0, 5, 0), "ReticleMoveArea", new Vector2(10, 5),
             "reticleSpeedInWaypoint", new MinMaxFloat { minValue = 10, maxValue = 20 }, "reticleAccelerateInWaypoint", 5f, "myRenderer", Part(reticle, typeof(SpriteRenderer)));

@@ -117,11 +117,13 @@ public class RoundTests
         Assert.Contains("Stage={\"currentStageId\":0", SaveOf(missDir));
     }
 
-    [Fact]
-    public void AShotOffThePostFailsTheRoundOnceTheShotsTimelineEnds()
+    [Theory]
+    [InlineData(0.6)]   // the reticle on the right post
+    [InlineData(5)]     // the reticle back in front of the keeper, who catches the ball
+    public void AShotOffThePostOrCaughtFailsTheRoundOnceTheShotsTimelineEnds(double wait)
     {
         string dir = Saved(AllHints);
-        string output = Harness.Play(Start + Passes(9) + "wait 0.6\ntap\nwait 2\nshow\nwait 4\nshow", dir);
+        string output = Harness.Play(Start + Passes(9) + "wait " + wait.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\ntap\nwait 2\nshow\nwait 4\nshow", dir);
         string[] shows = output.Split("waited");
         Assert.DoesNotContain("Canvas/ResultMenu", shows[shows.Length - 2]);
         Assert.Contains("Canvas/ResultMenu/HighScore: \"9\"", shows[shows.Length - 1]);
