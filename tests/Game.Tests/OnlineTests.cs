@@ -133,6 +133,34 @@ public class NativeOnlineTests
         Assert.Equal(adAvailable, pending != null && pending.amount == 1);
     }
 
+    // With an ad to be had, a tackle offers the revive screen. Its ad revives the pass phase (after the ad, the pause
+    // menu), and the next tackle ends the game: one revive a game. In the next game, No thanks ends it. The whole start
+    // runs in this process (the library boots again), so the next test boots its own.
+    [Fact]
+    public void WithARewardedAdATackleOffersTheReviveOnceAGameAndNoThanksEndsIt()
+    {
+        string dir = RoundTests.Saved("Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1");
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
+        ATLAS_Test_SetRewardedAdAvailable(1);
+        var output = new System.IO.StringWriter();
+        var session = new Session(output);
+        session.Start();
+        const string Tackled = "tap\nwait 1.5\nwait 90\nshow\n";
+        foreach (string c in ("click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n" + Tackled + "click Canvas/ReviveMenu/Revive\nwait 1\n"
+            + "click Canvas/PauseMenu/Resume\nwait 1\nshow\n" + Tackled + "click Canvas/ResultMenu/Replay\nwait 2.5\n" + Tackled
+            + "click Canvas/ReviveMenu/NoThanks\nwait 2\nshow").Split('\n'))
+            session.Exec(c);
+        lw = null;
+        string[] shows = output.ToString().Split("waited 90 s");
+        Assert.Contains("Canvas/ReviveMenu/Revive [button]", shows[1]);
+        Assert.Contains("Canvas/ActionMenu/HUD/Pause [button]", shows[1].Substring(shows[1].IndexOf("clicked Canvas/PauseMenu/Resume")));
+        Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[2]);
+        Assert.DoesNotContain("Canvas/ReviveMenu", shows[2]);
+        Assert.Contains("Canvas/ReviveMenu/NoThanks [button]", shows[3]);
+        Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[3].Substring(shows[3].IndexOf("clicked Canvas/ReviveMenu/NoThanks")));
+        Assert.Equal("1", RoundTests.AchievementRows(dir)[2 * 22]);     // FOOTCUP_REVIVAL_1: one revive
+    }
+
     // A ticket reward the library leaves pending is paid by AdsRewardManager into the coin bag (saved), with its popup.
     [Fact]
     public void APendingTicketRewardPaysIntoTheCoinBag()
