@@ -98,7 +98,9 @@ public static partial class Scene
         Add<WonCupText>(Text("Canvas/MainMenu/Cup").gameObject);
         MainMenu main = Add<MainMenu>(MenuMain, "enterSectionTrigger", Trigger(MenuMain, AdsLocation.ENTER_SECTION_MAIN_MENU_BANNER));
         Button("Canvas/MainMenu/Play", () => { MenuMain.SetActive(false); MenuShop.SetActive(true); });
-        Button("Canvas/MainMenu/LuckyDraw", IV("Canvas/MainMenu/GachaIV", AdsLocation.ENTER_SECTION_MAIN_MENU_GACHA, main.GoToGacha).ShowIV);
+        Button luckyDraw = null;
+        luckyDraw = Button("Canvas/MainMenu/LuckyDraw", IV("Canvas/MainMenu/GachaIV", AdsLocation.ENTER_SECTION_MAIN_MENU_GACHA, main.GoToGacha,
+            () => luckyDraw.interactable = true, () => luckyDraw.interactable = false).ShowIV);
         Button("Canvas/MainMenu/Online", main.CheckOnlineStatus);
 
         // pause: music and sound toggles (on = muted), resume, home

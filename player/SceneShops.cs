@@ -60,6 +60,16 @@ public static partial class Scene
         return Add<EnterSectionIV>(Go(path), "adsLocation", location, "rewardEvent", Event(reward), "isTriggerOnEnabled", triggerOnEnable);
     }
 
+    // One that asks for its ad when shown and after each ad; its enable and disable events tell the button.
+    static EnterSectionIV IV(string path, AdsLocation location, UnityAction reward, UnityAction enabled, UnityAction disabled)
+    {
+        EnterSectionIV iv = IV(path, location, reward, true);
+        Set(iv, "isTriggerAfterFinished", true);
+        Set(iv, "enableEvent", Event(enabled));
+        Set(iv, "disableEvent", Event(disabled));
+        return iv;
+    }
+
     static void Label(string path)
     {
         Add<LocalizationText>(Text(path).gameObject);
@@ -80,11 +90,11 @@ public static partial class Scene
         Button(s + "Back", () => { MenuShop.SetActive(false); MenuMain.SetActive(true); });
 
         CharacterShop c = Add<CharacterShop>(chars);
-        ItemShop(c, s + "CharacterShop", "charTitle", "skillIcon", c.OnNextCharacter, c.OnPrevCharacter, c.OnBtnBuyClicked, c.OnAdsReward);
+        ItemShop(c, s + "CharacterShop", "charTitle", "skillIcon", c.OnNextCharacter, c.OnPrevCharacter, c.OnBtnBuyClicked, c.OnAdsReward, c.UpdateWatchAdsButton);
         BallShop b = Add<BallShop>(balls);
-        ItemShop(b, s + "BallShop", "charTitle", "skillIcon", b.OnNextBall, b.OnPrevBall, b.OnBtnBuyClicked, b.OnAdsReward);
+        ItemShop(b, s + "BallShop", "charTitle", "skillIcon", b.OnNextBall, b.OnPrevBall, b.OnBtnBuyClicked, b.OnAdsReward, b.UpdateWatchAdsButton);
         CelebrationShop e = Add<CelebrationShop>(celebs, "vfxRevealCeleb", Prefab("VfxRevealCeleb"));
-        ItemShop(e, s + "CelebrationShop", "txtTitle", "celeIcon", e.OnNextCeleb, e.OnPrevCeleb, e.OnBtnBuyClicked, e.OnAdsReward);
+        ItemShop(e, s + "CelebrationShop", "txtTitle", "celeIcon", e.OnNextCeleb, e.OnPrevCeleb, e.OnBtnBuyClicked, e.OnAdsReward, e.UpdateWatchAdsButton);
 
         KitShop k = Add<KitShop>(kits, "GachaIcon", Asset<Sprite>(), "GachaTitle", "Lucky Kit", "GachaDescription", "Win a random kit",
             "txtRoll", Text(s + "KitShop/Buy/Roll", "ROLL"), "kitIcon", Add<Image>(Go(s + "KitShop/Icon")));
@@ -107,11 +117,12 @@ public static partial class Scene
     }
 
     // A shop of items bought with coins, watched ads or the daily reward.
-    static void ItemShop(Component shop, string path, string title, string icon, UnityAction next, UnityAction prev, UnityAction buy, UnityAction adsReward)
+    static void ItemShop(Component shop, string path, string title, string icon, UnityAction next, UnityAction prev, UnityAction buy, UnityAction adsReward,
+        UnityAction adsUpdate)
     {
         BuyButton(shop, path, title, next, prev, buy);
         Set(shop, icon, Add<Image>(Go(path + "/Icon")));
-        EnterSectionIV iv = IV(path + "/ShopIV", AdsLocation.ENTER_SECTION_UNLOCK_SHOP_ITEM, adsReward);
+        EnterSectionIV iv = IV(path + "/ShopIV", AdsLocation.ENTER_SECTION_UNLOCK_SHOP_ITEM, adsReward, adsUpdate, adsUpdate);
         Set(shop, "enterSectionIvShop", iv);
         Set(shop, "btnWatchAds", Button(path + "/WatchAds", iv.ShowIV));
         Set(shop, "txtProgress", Text(path + "/WatchAds/Progress"));

@@ -42,6 +42,19 @@ public class MetaTests
         Assert.Equal("False", rows[2 * 15 + 1]);
     }
 
+    // The counts of a game over and of bought characters come after the game's own saves: the app saves them when it quits.
+    [Fact]
+    public void AGameOverAndTwoBoughtCharactersAreCountedInTheSaveWhenTheAppQuits()
+    {
+        string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 5000));
+        Harness.Play("click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\ntap\nwait 90\nclick Canvas/ResultMenu/Home\nwait 1\n"
+            + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Next\nclick Canvas/ShopMenu/CharacterShop/Buy\n"
+            + "click Canvas/ShopMenu/CharacterShop/Next\nclick Canvas/ShopMenu/CharacterShop/Buy", dir);
+        string[] rows = RoundTests.AchievementRows(dir);
+        Assert.Equal("1", rows[0]);            // FOOTCUP_GAMES_1
+        Assert.Equal("2", rows[2 * 18]);       // FOOTCUP_UNLOCKCHAR_1
+    }
+
     [Fact]
     public void TheRatePopupYesOpensTheReviewOnceAndNoAsksLater()
     {

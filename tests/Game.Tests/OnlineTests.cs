@@ -136,22 +136,28 @@ public class NativeOnlineTests
     // With an ad to be had, a tackle offers the revive screen. Its ad revives the pass phase (after the ad, the pause
     // menu), and the next tackle ends the game: one revive a game. In the next game, No thanks ends it. The whole start
     // runs in this process (the library boots again), so the next test boots its own.
-    [Fact]
-    public void WithARewardedAdATackleOffersTheReviveOnceAGameAndNoThanksEndsIt()
+    // The whole start in this process with the stand-in's rewarded ad; the library boots again, so the next test boots its own.
+    static string StartWithAnAd(string dir, string commands)
     {
-        string dir = RoundTests.Saved("Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1");
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
         ATLAS_Test_SetRewardedAdAvailable(1);
         var output = new System.IO.StringWriter();
         var session = new Session(output);
         session.Start();
-        const string Tackled = "tap\nwait 1.5\nwait 90\nshow\n";
-        foreach (string c in ("click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n" + Tackled + "click Canvas/ReviveMenu/Revive\nwait 1\n"
-            + "click Canvas/PauseMenu/Resume\nwait 1\nshow\n" + Tackled + "click Canvas/ResultMenu/Replay\nwait 2.5\n" + Tackled
-            + "click Canvas/ReviveMenu/NoThanks\nwait 2\nshow").Split('\n'))
+        foreach (string c in commands.Split('\n'))
             session.Exec(c);
         lw = null;
-        string[] shows = output.ToString().Split("waited 90 s");
+        return output.ToString();
+    }
+
+    [Fact]
+    public void WithARewardedAdATackleOffersTheReviveOnceAGameAndNoThanksEndsIt()
+    {
+        string dir = RoundTests.Saved("Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1");
+        const string Tackled = "tap\nwait 1.5\nwait 90\nshow\n";
+        string[] shows = StartWithAnAd(dir, "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n" + Tackled + "click Canvas/ReviveMenu/Revive\nwait 1\n"
+            + "click Canvas/PauseMenu/Resume\nwait 1\nshow\n" + Tackled + "click Canvas/ResultMenu/Replay\nwait 2.5\n" + Tackled
+            + "click Canvas/ReviveMenu/NoThanks\nwait 2\nshow").Split("waited 90 s");
         Assert.Contains("Canvas/ReviveMenu/Revive [button]", shows[1]);
         Assert.Contains("Canvas/ActionMenu/HUD/Pause [button]", shows[1].Substring(shows[1].IndexOf("clicked Canvas/PauseMenu/Resume")));
         Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[2]);
@@ -159,6 +165,33 @@ public class NativeOnlineTests
         Assert.Contains("Canvas/ReviveMenu/NoThanks [button]", shows[3]);
         Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[3].Substring(shows[3].IndexOf("clicked Canvas/ReviveMenu/NoThanks")));
         Assert.Equal("1", RoundTests.AchievementRows(dir)[2 * 22]);     // FOOTCUP_REVIVAL_1: one revive
+    }
+
+    // The character shop asks for its ad when shown and after each ad: three ads unlock "Collector" and select it, for no coins.
+    [Fact]
+    public void ThreeWatchedAdsUnlockAShopItemAndSelectIt()
+    {
+        string dir = Harness.NewDataDir();
+        string output = StartWithAnAd(dir, "wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Prev\nclick Canvas/ShopMenu/CharacterShop/Prev\nwait 1\nshow\n"
+            + string.Concat(Enumerable.Repeat("click Canvas/ShopMenu/CharacterShop/WatchAds\nwait 1\n", 3)) + "show");
+        Assert.Contains("Canvas/ShopMenu/CharacterShop/WatchAds [button]", output);
+        Assert.Equal(3, output.Split("clicked Canvas/ShopMenu/CharacterShop/WatchAds").Length - 1);
+        Assert.Contains("Canvas/ShopMenu/CharacterShop/Buy/Play/UI_PLAY: \"Play\"", output.Substring(output.LastIndexOf("waited")));
+        Assert.Contains("{\"Selection\":{\"Character\":\"char_03\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"},\"HighScore\":0,\"TotalCoin\":0",
+            RoundTests.SaveOf(dir));
+    }
+
+    // The main menu's lucky draw, paid by an ad: the cutscene runs, pays what it drew and the main menu comes back.
+    [Fact]
+    public void TheMainMenusLuckyDrawRunsAfterItsAd()
+    {
+        string dir = Harness.NewDataDir();
+        string output = StartWithAnAd(dir, "wait 2\nclick Canvas/MainMenu/LuckyDraw\nwait 5\nclick Canvas/Popups/Reward/OK\nwait 3\nshow");
+        Assert.Contains("clicked Canvas/MainMenu/LuckyDraw", output);
+        Assert.Contains("Canvas/MainMenu/Play [button]", output.Substring(output.LastIndexOf("waited")));
+        string save = RoundTests.SaveOf(dir);
+        Assert.Contains("\"RewardCoinBag\":0", save);                              // drawn gold reached the total with its popup's OK
+        Assert.Matches("\"TotalCoin\":[1-9]|\"unlocked\\w+\":\\[[^\\]]*,", save);     // coins, or a second item of a kind
     }
 
     // A ticket reward the library leaves pending is paid by AdsRewardManager into the coin bag (saved), with its popup.

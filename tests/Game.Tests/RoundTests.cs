@@ -6,7 +6,7 @@ using Xunit;
 public class RoundTests
 {
     const string Start = "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n";
-    const string AllHints = "Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1";
+    internal const string AllHints = "Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1";
 
     static string Passes(int n, double gap = 1.5)
     {
@@ -26,7 +26,7 @@ public class RoundTests
         return dir;
     }
 
-    static string Inventory(int highScore, int coins)
+    internal static string Inventory(int highScore, int coins)
     {
         return ";Inventory={\"Selection\":{\"Character\":\"char_00\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"},\"HighScore\":" + highScore
             + ",\"TotalCoin\":" + coins + ",\"unlockedChars\":[\"char_00\"],\"unlockedKits\":[\"kit_00\"],\"unlockedBalls\":[\"ball_00\"],\"unlockedCelebs\":[\"celeb_00\"]}";

@@ -78,8 +78,7 @@ public class ShopTests
     [Fact]
     public void TheLuckyDrawRunsFromTheHourlyRewardAndWaitsForAnAdOnTheMainMenu()
     {
-        string menu = Harness.Play("wait 2\nclick Canvas/MainMenu/LuckyDraw\nwait 1\nshow");
-        Assert.Contains("Canvas/MainMenu/Play [button]", menu.Substring(menu.IndexOf("waited 1 s")));   // no ad: no draw
+        Assert.Contains("Canvas/MainMenu/LuckyDraw is not interactable", Harness.Play("wait 2\nclick Canvas/MainMenu/LuckyDraw"));   // no ad: no draw
         string output = Harness.Play("wait 60\nclick Canvas/MainMenu/HourlyClaim\nwait 1\nshow\nwait 4\nclick Canvas/Popups/Reward/OK\nwait 3\nshow", online: true);
         int drawn = output.IndexOf("clicked Canvas/MainMenu/HourlyClaim");
         Assert.DoesNotContain("Canvas/MainMenu/Play [button]", output.Substring(drawn, output.IndexOf("waited 4 s") - drawn));

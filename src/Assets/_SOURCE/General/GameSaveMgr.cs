@@ -4,8 +4,9 @@ using GartaNix;
 /// <summary>
 /// Central save of the game: gathers each manager's save string and keeps them in SaveMgr's file
 /// (LoopWrapper.Save/Load). Managers read their part in Awake, so the file is also loaded on first use.
+/// The game is also saved when the app goes to the background or quits.
 /// </summary>
-public class GameSaveMgr : Singleton<GameSaveMgr>
+public class GameSaveMgr : MonoSingleton<GameSaveMgr>
 {
     const string KEY_INVENTORY = "Inventory";
     const string KEY_STAGE = "Stage";
@@ -57,24 +58,24 @@ public class GameSaveMgr : Singleton<GameSaveMgr>
 
         string value = getSaveString();
         if (value != null)
-            SaveMgr.Instance.SaveString(key, Escape(value));
+            SaveMgr.Instance.SaveString(key, value);
     }
 
     string Get(string key)
     {
         LoadSave();
-        return Unescape(SaveMgr.Instance.GetString(key));
+        return SaveMgr.Instance.GetString(key);
     }
 
-    // SaveMgr's file separates entries with ';' and key from value with '='
-    static string Escape(string value)
+    void OnApplicationPause(bool paused)
     {
-        return value.Replace("%", "%25").Replace(";", "%3B").Replace("=", "%3D");
+        if (paused)
+            Save();
     }
 
-    static string Unescape(string value)
+    void OnApplicationQuit()
     {
-        return value.Replace("%3D", "=").Replace("%3B", ";").Replace("%25", "%");
+        Save();
     }
 
     public string GetInventorySave() { return Get(KEY_INVENTORY); }
@@ -88,7 +89,7 @@ public class GameSaveMgr : Singleton<GameSaveMgr>
     public string TutorialSaveString
     {
         get { return Get(KEY_TUTORIAL); }
-        set { LoadSave(); SaveMgr.Instance.SaveString(KEY_TUTORIAL, Escape(value ?? string.Empty)); }
+        set { LoadSave(); SaveMgr.Instance.SaveString(KEY_TUTORIAL, value ?? string.Empty); }
     }
 
     public int welcomeGift

@@ -16,7 +16,7 @@ public class CinematicGachaController : MonoBehaviour
     [SerializeField] float revealInterval = 0.5f;
     [SerializeField] float outroTime = 1.5f;
 
-    public bool IsPlaying { get; private set; }
+    bool isPlaying;
 
     void Awake()
     {
@@ -25,7 +25,7 @@ public class CinematicGachaController : MonoBehaviour
 
     public void PlayGachaCutscene(bool isIV)
     {
-        if (IsPlaying)
+        if (isPlaying)
             return;
 
         StartCoroutine(Coroutine_PlayGacha(isIV));
@@ -33,7 +33,9 @@ public class CinematicGachaController : MonoBehaviour
 
     IEnumerator Coroutine_PlayGacha(bool isIV)
     {
-        IsPlaying = true;
+        isPlaying = true;
+        if (isIV)
+            GameManager.Instance.Resume();   // the ad paused the game; the draw runs as the hourly one does
         GameEvent.LUCKY_DRAW.Raise(isIV);
 
         RewardItem[] items = GachaMgr.Instance.GetGachaItem(Mathf.Max(1, gachaBalls.Length));
@@ -57,20 +59,19 @@ public class CinematicGachaController : MonoBehaviour
 
         SetCutsceneActive(false);
         GrantRewards(items, isIV);
-        IsPlaying = false;
+        isPlaying = false;
     }
 
     void SetCutsceneActive(bool active)
     {
-        if (cutsceneRoot != null)
-            cutsceneRoot.SetActive(active);
+        cutsceneRoot.SetActive(active);
         for (int i = 0; i < hideDuringCutscene.Length; i++)
             hideDuringCutscene[i].SetActive(!active);
     }
 
     void GrantRewards(RewardItem[] items, bool isIV)
     {
-        string from = isIV ? "ad_gacha_reward" : "hourly_reward";
+        string from = isIV ? "ad_reward" : "hourly_reward";
         int gold = 0;
 
         foreach (RewardItem item in items)
@@ -91,22 +92,7 @@ public class CinematicGachaController : MonoBehaviour
             else if (type == CustomType.CELEB) GameEvent.UNLOCK_CELEB.Raise();
         }
 
-        if (gold <= 0)
-            return;
-
-        if (!isIV)
-        {
+        if (gold > 0)
             InventoryManager.Instance.RewardHourly(gold);
-            return;
-        }
-
-        InventoryManager.Instance.EarnRewardCoins(gold);
-        TrackingGameEvent.TRACKING_CURRENCY_EARNED.Raise(gold, from, string.Empty);
-        GameManager.Instance.Pause();
-        UIEvent.UI_SHOW_REWARD_POPUP.Raise(gold, () =>
-        {
-            GameManager.Instance.Resume();
-            UIEvent.UI_FLYING_COINS.Raise();
-        });
     }
 }
