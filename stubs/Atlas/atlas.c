@@ -92,7 +92,6 @@ int ATLAS_InitializeBridge(void *fp)
         return BRIDGE_NOT_CREATED;
     s_status = STATUS_INITIALIZED;
     post(EV_BRIDGE_INIT, fp, 0, 0, 0, 0, "Bridge initialized", NULL);
-    post(EV_VOID, s_configRefreshedCb, 0, 0, 0, 0, NULL, NULL);
     return SUCCESS;
 }
 

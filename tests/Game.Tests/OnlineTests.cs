@@ -21,9 +21,10 @@ public class OnlineTests
     [Fact]
     public void BootOnlineReachesLaunchStartAndTracksTheFederationConnection()
     {
-        string output = Harness.Play("wait 3", online: true);
-        Assert.Contains("[Atlas] CrmTriggerPointcut launch_start", output);
-        Assert.Contains("[Atlas] AddTrackingEvent {\"type\":106282,\"data\":{\"interaction_result\":121025}}", output);
+        // The CRM is ready on the answer to RefreshConfig, asked 6 s of library time (8 s of game time) after bridge init.
+        string output = Harness.Play("wait 10", online: true);
+        string bridge = "[Atlas] AddTrackingEvent {\"type\":106282,\"data\":{\"interaction_result\":121025}}";
+        Assert.Contains("[Atlas] CrmTriggerPointcut launch_start", Between(output, bridge, "waited 10 s"));
     }
 
     [Fact]
