@@ -4,8 +4,8 @@
  * Browser, review, share, notification, permission and tracking calls are accepted and printed as one
  * line each on stdout ("[Atlas] name args"). Save/load of game files really write and read files under
  * the folder given by ATLAS_SetApplicationDataPath. Callbacks registered by function pointer are called
- * from ATLAS_Update, on the caller's thread; those whose managed delegate marshals an int as LPStr
- * (Gaia authorize/asset/leaderboard/server time, gender, privacy policy) are never called.
+ * from ATLAS_Update, on the caller's thread. Gaia asset URL, leaderboard and server time, gender and
+ * privacy policy answer a request timeout; Gaia authorize fails at once (its wrapper keeps no delegate).
  * Only the ATLAS_Test_* setters, which nothing in the game calls, make an ad or a purchase succeed. */
 #include <stdarg.h>
 #include <stdio.h>
@@ -16,6 +16,7 @@ typedef void (*cb_void)(void);
 typedef void (*cb_str)(const char *);
 typedef void (*cb_int)(int);
 typedef void (*cb_int_str)(int, const char *);
+typedef void (*cb_int_int)(int, int);
 typedef void (*cb_int_str_str)(int, const char *, const char *);
 typedef int (*cb_pointcut)(int, int, const char *);
 typedef void (*cb_ads)(int, int, const char *);
@@ -27,6 +28,7 @@ enum { SUCCESS = 0, BRIDGE_NOT_CREATED = 1, BRIDGE_ALREADY_CREATED = 2 };
 enum { STATUS_INITIALIZED = 0, STATUS_CREATED = 16382, STATUS_INITIAL = 16383 };
 enum { AD_INCENTIVISED = 3, PROVIDER_GLADS = 2, AVAILABLE = 2, AD_IS_NOT_READY = 10 };
 enum { CRM_ACTION_GLADS_INCENTIVIZED_VIDEO = 22 };
+enum { GAIA_REQUEST_TIMEOUT = 408 };
 
 #define S(x) ((x) ? (x) : "")
 
@@ -56,7 +58,7 @@ static char s_iapItems[8192] = "{\"items\":[]}";
 static const char *s_emptyStore = "{\"items\":[]}";
 
 /* ---- callbacks waiting for ATLAS_Update ---- */
-enum { EV_BRIDGE_INIT, EV_VOID, EV_POINTCUT, EV_INT, EV_INT_STR, EV_INT_STR_STR, EV_STR, EV_ADS, EV_ADS_REWARD, EV_IAP };
+enum { EV_BRIDGE_INIT, EV_VOID, EV_POINTCUT, EV_INT, EV_INT_INT, EV_INT_STR, EV_INT_STR_STR, EV_STR, EV_ADS, EV_ADS_REWARD, EV_IAP };
 typedef struct { int kind; void *fp; int a, b, c, d; char s1[512], s2[256]; } event_t;
 #define MAX_EVENTS 64
 static event_t s_events[MAX_EVENTS];
@@ -109,6 +111,7 @@ void ATLAS_Update(unsigned int dtMs)
         case EV_VOID: ((cb_void)e->fp)(); break;
         case EV_POINTCUT: ((cb_pointcut)e->fp)(e->a, e->b, e->s1); break;
         case EV_INT: ((cb_int)e->fp)(e->a); break;
+        case EV_INT_INT: ((cb_int_int)e->fp)(e->a, e->b); break;
         case EV_INT_STR: ((cb_int_str)e->fp)(e->a, e->s1); break;
         case EV_INT_STR_STR: ((cb_int_str_str)e->fp)(e->a, e->s1, e->s2); break;
         case EV_STR: ((cb_str)e->fp)(e->s1); break;
@@ -183,14 +186,15 @@ int ATLAS_GetCrmConfig(const char *selector, void *cb)
     post(EV_INT_STR, cb, 1, 0, 0, 0, "{}", NULL);
     return SUCCESS;
 }
-int ATLAS_GetServerTimestamp(void *cb) { (void)cb; return 1; }
+static int timed_out(void *cb) { post(EV_INT_STR, cb, GAIA_REQUEST_TIMEOUT, 0, 0, 0, "", NULL); return SUCCESS; }
+int ATLAS_GetServerTimestamp(void *cb) { post(EV_INT_INT, cb, GAIA_REQUEST_TIMEOUT, 0, 0, 0, NULL, NULL); return SUCCESS; }
 int ATLAS_GetLeaderboard(int type, const char *name, int sort, int offset, int limit, int aroundMe, int distance,
                          int isAsync, void *cb)
 {
-    (void)type; (void)name; (void)sort; (void)offset; (void)limit; (void)aroundMe; (void)distance; (void)isAsync; (void)cb;
-    return 1;
+    (void)type; (void)name; (void)sort; (void)offset; (void)limit; (void)aroundMe; (void)distance; (void)isAsync;
+    return timed_out(cb);
 }
-int ATLAS_GetAssetURL(const char *assetId, void *cb) { (void)assetId; (void)cb; return 1; }
+int ATLAS_GetAssetURL(const char *assetId, void *cb) { (void)assetId; return timed_out(cb); }
 int ATLAS_GetServiceURLBufferSize(const char *service) { (void)service; return 0; }
 int ATLAS_GetServiceURL(const char *service, char *url, int size) { (void)service; if (url && size > 0) url[0] = 0; return 1; }
 int ATLAS_OsirisImportFriends(const char *secret) { (void)secret; return 1; }
@@ -201,8 +205,13 @@ int ATLAS_SetDataCenter(const char *dc) { say("SetDataCenter %s", S(dc)); return
 int ATLAS_ResetDataCenter(void) { say("ResetDataCenter"); return SUCCESS; }
 
 /* ---- user profile / device ---- */
-int ATLAS_SetUserGender(unsigned int gender, int isAsync, void *cb) { (void)gender; (void)isAsync; (void)cb; return SUCCESS; }
-int ATLAS_GetPrivacyPolicy(const char *country, int age, void *cb) { (void)country; (void)age; (void)cb; return SUCCESS; }
+int ATLAS_SetUserGender(unsigned int gender, int isAsync, void *cb) { (void)gender; (void)isAsync; post(EV_INT, cb, GAIA_REQUEST_TIMEOUT, 0, 0, 0, NULL, NULL); return SUCCESS; }
+int ATLAS_GetPrivacyPolicy(const char *country, int age, void *cb) /* an empty answer: the game reads its fields */
+{
+    (void)country; (void)age;
+    post(EV_INT_STR, cb, GAIA_REQUEST_TIMEOUT, 0, 0, 0, "{}", NULL);
+    return SUCCESS;
+}
 static void locale_part(char *out, int country)
 {
     const char *lang = getenv("LANG");

@@ -243,28 +243,30 @@ public class NativeOnlineTests
         Assert.Equal(flow == "BLOCKED" || flow == "SHOW_AGEGATE", lw.ShouldShowAgeGate());
     }
 
-    // Public calls nothing in the game makes: each reaches the stand-in and gets its (empty) answer.
+    // Public calls nothing in the game makes: each reaches the stand-in and gets its (empty or failed) answer.
     [Fact]
     public void CallsWithNoGameCallerGetTheStandInsAnswer()
     {
         bool? fbConnected = null, serverTimeOk = null;
         var shares = new System.Collections.Generic.List<LoopWrapper.SocialResultCode>();
+        var boards = new System.Collections.Generic.List<LoopWrapper.LBResultCode>();
         lw.LogInFacebook((code, ok, message) => fbConnected = ok);
         lw.FacebookShare("I scored!", "Football", "", "Game", shares.Add);           // no picture: refused at once
+        Assert.Equal(new[] { LoopWrapper.SocialResultCode.FAILED }, shares);
         lw.ShowPrivacyPolicy(); lw.ShowEULA(); lw.ShowTermsOfUse(); lw.ShowCustomerCare();
         lw.ShowCustomURL("http://game.example/help", true);
         lw.ShowGameReview(true); lw.ShowGameUpdateVersion(false); lw.ShowFacebookPage(true);
         lw.ShowIGP();
         lw.NativeShare("body", "subject", "http://game.example", "", "text/plain", true, "Share");
         lw.GetServerTime((ok, time) => serverTimeOk = ok);
-        lw.RegisterGetLeaderboardCallback((response, data) => { });
+        lw.RegisterGetLeaderboardCallback((result, data) => boards.Add(result));
         lw.GetTopLeaderboard(); lw.GetAroundMeLeaderboard(); lw.PostScoreToLeaderboard(10);
         Pump(() => false, 30);
 
         Assert.False(fbConnected);
         Assert.False(lw.IsFacebookLoggedIn());
-        Assert.Equal(new[] { LoopWrapper.SocialResultCode.FAILED }, shares);
-        Assert.NotEqual(true, serverTimeOk);
+        Assert.False(serverTimeOk);
+        Assert.Equal(new[] { LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR, LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR }, boards);
         Assert.Equal("", lw.GetDataCenter());
     }
 }

@@ -6,15 +6,15 @@ namespace atlas
 {
 	public class Gaia
 	{
-		public delegate void CallbackDelegate_GetAssetURL([MarshalAs(UnmanagedType.LPStr)] int gaiaResponse, string response);
-		public delegate void CallbackDelegate_GetLeaderboard([MarshalAs(UnmanagedType.LPStr)] int gaiaResponse, string response);
-		public delegate void CallbackDelegate_PostLeaderboardEntry([MarshalAs(UnmanagedType.LPStr)] int gaiaResponse, string response);
-		public delegate void CallbackDelegate_GetServerTimestamp([MarshalAs(UnmanagedType.LPStr)] int gaiaResponse, int response);
+		public delegate void CallbackDelegate_GetAssetURL(int gaiaResponse, string response);
+		public delegate void CallbackDelegate_GetLeaderboard(int gaiaResponse, string response);
+		public delegate void CallbackDelegate_PostLeaderboardEntry(int gaiaResponse, string response);
+		public delegate void CallbackDelegate_GetServerTimestamp(int gaiaResponse, int response);
 
 		public delegate void CallbackDelegate_ImportFriends(bool success);
 
 		public delegate void CallbackDelegate_Authorize(
-			[MarshalAs(UnmanagedType.LPStr)] int gaiaResponse,
+			int gaiaResponse,
 			string response
 		);
 

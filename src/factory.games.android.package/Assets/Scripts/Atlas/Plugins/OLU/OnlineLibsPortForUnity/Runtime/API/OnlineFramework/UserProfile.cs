@@ -25,20 +25,20 @@ namespace atlas.OnlineFramework
         private static CallbackDelegate_GetPrivacyPolicy_Internal s_delegate_GetPrivacyPolicy_Internal = GetPrivacyPolicyInternalCallback;
 
         public delegate void CallbackDelegate_SetAge(
-            [MarshalAs(UnmanagedType.LPStr)] int gaiaResponse);
+            int gaiaResponse);
 
         public delegate void CallbackDelegate_SetGender(
-            [MarshalAs(UnmanagedType.LPStr)] int gaiaResponse);
+            int gaiaResponse);
 
         public delegate void CallbackDelegate_SetSeshatField(
-            [MarshalAs(UnmanagedType.LPStr)] int gaiaResponse);
+            int gaiaResponse);
 
         public delegate void CallbackDelegate_GetPrivacyPolicy(
-            [MarshalAs(UnmanagedType.LPStr)] int responseCode,
+            int responseCode,
             PrivacyPolicyData responseData);
 
         private delegate void CallbackDelegate_GetPrivacyPolicy_Internal(
-            [MarshalAs(UnmanagedType.LPStr)] int responseCode,
+            int responseCode,
             string responseData);
 
         [DllImport("Atlas", CallingConvention = CallingConvention.Cdecl, EntryPoint = "ATLAS_SetUserGender")]
