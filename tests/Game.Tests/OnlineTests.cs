@@ -248,11 +248,13 @@ public class NativeOnlineTests
     public void CallsWithNoGameCallerGetTheStandInsAnswer()
     {
         bool? fbConnected = null, serverTimeOk = null;
+        LoopWrapper.SocialResultCode? pictureShare = null;
         var shares = new System.Collections.Generic.List<LoopWrapper.SocialResultCode>();
         var boards = new System.Collections.Generic.List<LoopWrapper.LBResultCode>();
         lw.LogInFacebook((code, ok, message) => fbConnected = ok);
         lw.FacebookShare("I scored!", "Football", "", "Game", shares.Add);           // no picture: refused at once
         Assert.Equal(new[] { LoopWrapper.SocialResultCode.FAILED }, shares);
+        lw.FacebookShare("I scored!", "Football", "goal.png", "Game", c => pictureShare = c);   // the picture's URL, then the post
         lw.ShowPrivacyPolicy(); lw.ShowEULA(); lw.ShowTermsOfUse(); lw.ShowCustomerCare();
         lw.ShowCustomURL("http://game.example/help", true);
         lw.ShowGameReview(true); lw.ShowGameUpdateVersion(false); lw.ShowFacebookPage(true);
@@ -261,10 +263,11 @@ public class NativeOnlineTests
         lw.GetServerTime((ok, time) => serverTimeOk = ok);
         lw.RegisterGetLeaderboardCallback((result, data) => boards.Add(result));
         lw.GetTopLeaderboard(); lw.GetAroundMeLeaderboard(); lw.PostScoreToLeaderboard(10);
-        Pump(() => false, 30);
+        Pump(() => pictureShare != null);
 
         Assert.False(fbConnected);
         Assert.False(lw.IsFacebookLoggedIn());
+        Assert.Equal(LoopWrapper.SocialResultCode.FAILED, pictureShare);
         Assert.False(serverTimeOk);
         Assert.Equal(new[] { LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR, LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR }, boards);
         Assert.Equal("", lw.GetDataCenter());

@@ -114,7 +114,7 @@ namespace GartaNix
 				
 				if( this.facebookPostToWallResultHandler != null)
 				{
-					this.facebookPostToWallResultHandler( LoopWrapper.SocialResultCode.SUCCESSFUL);
+					this.facebookPostToWallResultHandler( success ? LoopWrapper.SocialResultCode.SUCCESSFUL : LoopWrapper.SocialResultCode.FAILED);
 				}
 				break;
 			}
