@@ -27,6 +27,17 @@ public class OnlineTests
         Assert.Contains("[Atlas] CrmTriggerPointcut launch_start", Between(output, bridge, "waited 10 s"));
     }
 
+    // Online push registers once the bridge is up, on the first start only (the game keeps that in its PlayerPrefs).
+    [Fact]
+    public void OnlinePushRegistersOnTheFirstStartOnly()
+    {
+        string dir = Harness.NewDataDir();
+        Assert.Single(Harness.Play("wait 3", dir, online: true).Split('\n'), l => l == "[Atlas] RegisterForPushNotifications");
+        string next = Harness.Play("wait 3", dir, online: true);
+        Assert.Contains("\"type\":106282", next);
+        Assert.DoesNotContain("RegisterForPushNotifications", next);
+    }
+
     [Fact]
     public void BootOfflineNeverReachesLaunchStartAndThrowsNothing()
     {
