@@ -21,9 +21,21 @@ public class OnlineTests
     [Fact]
     public void BootOnlineReachesLaunchStartAndTracksTheFederationConnection()
     {
-        string output = Harness.Play("wait 3", online: true);
-        Assert.Contains("[Atlas] CrmTriggerPointcut launch_start", output);
-        Assert.Contains("[Atlas] AddTrackingEvent {\"type\":106282,\"data\":{\"interaction_result\":121025}}", output);
+        // The CRM is ready on the answer to RefreshConfig, asked 6 s of library time (8 s of game time) after bridge init.
+        string output = Harness.Play("wait 10", online: true);
+        string bridge = "[Atlas] AddTrackingEvent {\"type\":106282,\"data\":{\"interaction_result\":121025}}";
+        Assert.Contains("[Atlas] CrmTriggerPointcut launch_start", Between(output, bridge, "waited 10 s"));
+    }
+
+    // Online push registers once the bridge is up, on the first start only (the game keeps that in its PlayerPrefs).
+    [Fact]
+    public void OnlinePushRegistersOnTheFirstStartOnly()
+    {
+        string dir = Harness.NewDataDir();
+        Assert.Single(Harness.Play("wait 3", dir, online: true).Split('\n'), l => l == "[Atlas] RegisterForPushNotifications");
+        string next = Harness.Play("wait 3", dir, online: true);
+        Assert.Contains("\"type\":106282", next);
+        Assert.DoesNotContain("RegisterForPushNotifications", next);
     }
 
     [Fact]
@@ -275,28 +287,33 @@ public class NativeOnlineTests
         Assert.Equal(flow == "BLOCKED" || flow == "SHOW_AGEGATE", lw.ShouldShowAgeGate());
     }
 
-    // Public calls nothing in the game makes: each reaches the stand-in and gets its (empty) answer.
+    // Public calls nothing in the game makes: each reaches the stand-in and gets its (empty or failed) answer.
     [Fact]
     public void CallsWithNoGameCallerGetTheStandInsAnswer()
     {
         bool? fbConnected = null, serverTimeOk = null;
+        LoopWrapper.SocialResultCode? pictureShare = null;
         var shares = new System.Collections.Generic.List<LoopWrapper.SocialResultCode>();
+        var boards = new System.Collections.Generic.List<LoopWrapper.LBResultCode>();
         lw.LogInFacebook((code, ok, message) => fbConnected = ok);
         lw.FacebookShare("I scored!", "Football", "", "Game", shares.Add);           // no picture: refused at once
+        Assert.Equal(new[] { LoopWrapper.SocialResultCode.FAILED }, shares);
+        lw.FacebookShare("I scored!", "Football", "goal.png", "Game", c => pictureShare = c);   // the picture's URL, then the post
         lw.ShowPrivacyPolicy(); lw.ShowEULA(); lw.ShowTermsOfUse(); lw.ShowCustomerCare();
         lw.ShowCustomURL("http://game.example/help", true);
         lw.ShowGameReview(true); lw.ShowGameUpdateVersion(false); lw.ShowFacebookPage(true);
         lw.ShowIGP();
         lw.NativeShare("body", "subject", "http://game.example", "", "text/plain", true, "Share");
         lw.GetServerTime((ok, time) => serverTimeOk = ok);
-        lw.RegisterGetLeaderboardCallback((response, data) => { });
+        lw.RegisterGetLeaderboardCallback((result, data) => boards.Add(result));
         lw.GetTopLeaderboard(); lw.GetAroundMeLeaderboard(); lw.PostScoreToLeaderboard(10);
-        Pump(() => false, 30);
+        Pump(() => pictureShare != null);
 
         Assert.False(fbConnected);
         Assert.False(lw.IsFacebookLoggedIn());
-        Assert.Equal(new[] { LoopWrapper.SocialResultCode.FAILED }, shares);
-        Assert.NotEqual(true, serverTimeOk);
+        Assert.Equal(LoopWrapper.SocialResultCode.FAILED, pictureShare);
+        Assert.False(serverTimeOk);
+        Assert.Equal(new[] { LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR, LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR }, boards);
         Assert.Equal("", lw.GetDataCenter());
     }
 }
