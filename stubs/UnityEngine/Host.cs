@@ -41,6 +41,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // the last run's scene goes as at the app's end (OnDisable, OnDestroy), so its handlers leave the game's static events
+            foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             foreach (GameObject g in objects.Concat(prefabs).ToList()) Kill(g);
             objects.Clear(); prefabs.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             building = false;

@@ -48,7 +48,7 @@ public class MetaTests
     {
         string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 5000));
         Harness.Play("click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\ntap\nwait 90\nclick Canvas/ResultMenu/Home\nwait 1\n"
-            + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Next\nclick Canvas/ShopMenu/CharacterShop/Buy\n"
+            + "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Next\nclick Canvas/ShopMenu/CharacterShop/Next\nclick Canvas/ShopMenu/CharacterShop/Buy\n"
             + "click Canvas/ShopMenu/CharacterShop/Next\nclick Canvas/ShopMenu/CharacterShop/Buy", dir);
         string[] rows = RoundTests.AchievementRows(dir);
         Assert.Equal("1", rows[0]);            // FOOTCUP_GAMES_1

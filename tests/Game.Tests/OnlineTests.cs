@@ -165,7 +165,7 @@ public class NativeOnlineTests
     [Fact]
     public void WithARewardedAdATackleOffersTheReviveOnceAGameAndNoThanksEndsIt()
     {
-        string dir = RoundTests.Saved("Tutorial={\"tutorialStepList\":[0,1,2,3,4,5,6,7,8]};WelcomeGift=1");
+        string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 0));
         const string Tackled = "tap\nwait 1.5\nwait 90\nshow\n";
         string[] shows = StartWithAnAd(dir, "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\n" + Tackled + "click Canvas/ReviveMenu/Revive\nwait 1\n"
             + "click Canvas/PauseMenu/Resume\nwait 1\nshow\n" + Tackled + "click Canvas/ResultMenu/Replay\nwait 2.5\n" + Tackled
@@ -183,7 +183,7 @@ public class NativeOnlineTests
     [Fact]
     public void ThreeWatchedAdsUnlockAShopItemAndSelectIt()
     {
-        string dir = Harness.NewDataDir();
+        string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 0));
         string output = StartWithAnAd(dir, "wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Prev\nclick Canvas/ShopMenu/CharacterShop/Prev\nwait 1\nshow\n"
             + string.Concat(Enumerable.Repeat("click Canvas/ShopMenu/CharacterShop/WatchAds\nwait 1\n", 3)) + "show");
         Assert.Contains("Canvas/ShopMenu/CharacterShop/WatchAds [button]", output);
@@ -197,7 +197,7 @@ public class NativeOnlineTests
     [Fact]
     public void TheMainMenusLuckyDrawRunsAfterItsAd()
     {
-        string dir = Harness.NewDataDir();
+        string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 0));
         string output = StartWithAnAd(dir, "wait 2\nclick Canvas/MainMenu/LuckyDraw\nwait 5\nclick Canvas/Popups/Reward/OK\nwait 3\nshow");
         Assert.Contains("clicked Canvas/MainMenu/LuckyDraw", output);
         Assert.Contains("Canvas/MainMenu/Play [button]", output.Substring(output.LastIndexOf("waited")));
