@@ -16,8 +16,6 @@ namespace GartaNix
 
         public static void AddJobs(Action job, float delaySeconds)
         {
-            if (job == null)
-                return;
             s_jobs.Add(new Job { action = job, remaining = delaySeconds });
         }
 
@@ -39,16 +37,7 @@ namespace GartaNix
             if (due == null)
                 return;
             foreach (Job job in due)
-            {
-                try
-                {
-                    job.action();
-                }
-                catch (Exception e)
-                {
-                    Utility.LogError("[GartaNix.JobScheduler] job failed: " + e);
-                }
-            }
+                job.action();
         }
     }
 }

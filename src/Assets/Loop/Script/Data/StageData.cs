@@ -5,29 +5,29 @@ using UnityEngine;
 public class StageData : ScriptableObject
 {
 	[Header("Pass phase")]
-	public int PassesLimit = 10;
-	public float PlayerInOutSpeed = 10f;
+	public int PassesLimit;
+	public float PlayerInOutSpeed;
 
 	[Header("Enemies (percent of spawns, sum 100)")]
-	public float DefaultEnemyPercent = 100f;
+	public float DefaultEnemyPercent;
 	public float SprinterEnemyPercent;
 	public float MagnetEnemyPercent;
 	public float HeavyEnemyPercent;
-	public MinMaxFloat EnemySpawnInterval = new MinMaxFloat();
-	public MinMaxFloat DefaultEnemySpeed = new MinMaxFloat();
+	public MinMaxFloat EnemySpawnInterval;
+	public MinMaxFloat DefaultEnemySpeed;
 	public float SprinterEnemyNormalSpeed;
 	public float SprinterEnemySprintSpeed;
 	public float SprinterEnemyBeforeSprintDelay;
-	public MinMaxFloat MagnetEnemySpeed = new MinMaxFloat();
-	public MinMaxFloat HeavyEnemySpeed = new MinMaxFloat();
+	public MinMaxFloat MagnetEnemySpeed;
+	public MinMaxFloat HeavyEnemySpeed;
 	public float HeavyEnemyDelayForAlly;
 
 	[Header("Super mode")]
-	public MinMaxFloat ItemSpawnInterval = new MinMaxFloat();
+	public MinMaxFloat ItemSpawnInterval;
 	public float ItemSpeed;
-	public int ItemSuperPoint = 1;
-	public int SuperPointThreshold = 4;
-	public float SuperModeDuration = 5f;
+	public int ItemSuperPoint;
+	public int SuperPointThreshold;
+	public float SuperModeDuration;
 
 	[Header("Shoot phase")]
 	public int NumOfDefender;
@@ -35,13 +35,13 @@ public class StageData : ScriptableObject
 	public float PlayerRunSpeedInShootPhase;
 	public float DistanceForGoalieToReact;
 	public float GKChargeSpeed;
-	public float GKJumpRadius = 10f;
+	public float GKJumpRadius;
 	public AnimationCurve ScoreChanceAgainstGk;
 
 	[Header("Reticle")]
 	public Vector2 ReticleMoveArea;
 	public Vector3 ReticleCenter;
-	public MinMaxFloat ReticleSpeed = new MinMaxFloat();
+	public MinMaxFloat ReticleSpeed;
 	public float ReticleAccelerate;
 	public float ReticleSpeedWhenRandom;
 	public float ReticleSpeedWhenToTopCorner;
@@ -49,7 +49,7 @@ public class StageData : ScriptableObject
 	public float MaxTimeBeforeTopCorner;
 	public float MinTimeOnTopCorner;
 	public float MaxTimeOnTopCorner;
-	public float UnSafeRectWidth = 8f;
-	public float UnSafeRectHeight = 5f;
-	public float WaypointsScale = 1f;
+	public float UnSafeRectWidth;
+	public float UnSafeRectHeight;
+	public float WaypointsScale;
 }

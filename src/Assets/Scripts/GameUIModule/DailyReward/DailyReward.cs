@@ -36,13 +36,10 @@ public class DailyReward {
     }
 
     List<DailyItem> AllItems {
-        get { return GameSetting.Instance != null ? GameSetting.Instance.DailyItemList : new List<DailyItem>(); }
+        get { return GameSetting.Instance.DailyItemList; }
     }
 
     public bool IsDailyRewardReady() {
-        if (AllItems.Count < DailyRewardManager.TotalDailyRewardInWeek) {
-            return false;
-        }
         return GartaNix.LoopWrapper.Instance.GetDateTimeNowSync() >= GetTimeToNextReward();
     }
 
@@ -54,9 +51,6 @@ public class DailyReward {
         List<DailyItem> all = AllItems;
         int days = DailyRewardManager.TotalDailyRewardInWeek;
         int weeks = all.Count / days;
-        if (weeks == 0) {
-            return all;
-        }
         return all.GetRange((m_data.Week % weeks) * days, days);
     }
 

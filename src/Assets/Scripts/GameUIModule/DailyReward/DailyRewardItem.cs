@@ -16,9 +16,7 @@ public class DailyRewardItem : MonoBehaviour {
 	[SerializeField] Sprite iconCeleb;
 
 	public void SetData(int dayIndex, string type, string id, string amount) {
-		if (txtDay != null) {
-			txtDay.text = "DAY " + (dayIndex + 1);
-		}
+		txtDay.text = "DAY " + (dayIndex + 1);
 
 		string reward;
 		Sprite icon;
@@ -31,11 +29,7 @@ public class DailyRewardItem : MonoBehaviour {
 			default: reward = id; icon = null; break;
 		}
 
-		if (txtReward != null) {
-			txtReward.text = reward;
-		}
-		if (imgIcon != null && icon != null) {
-			imgIcon.sprite = icon;
-		}
+		txtReward.text = reward;
+		imgIcon.sprite = icon;
 	}
 }

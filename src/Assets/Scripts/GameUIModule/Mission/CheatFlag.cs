@@ -14,17 +14,12 @@ public class CheatFlag : MonoBehaviour
     public void UpdateInfo(KitData kit)
     {
         this.kit = kit;
-        if (flag != null)
-            flag.sprite = kit.kitIcon;
-        if (txtName != null)
-            txtName.text = kit.Name;
+        flag.sprite = kit.kitIcon;
+        txtName.text = kit.Name;
     }
 
     public void OnFlagClicked()
     {
-        if (kit == null)
-            return;
-
         InventoryManager.Instance.GetEnemyCountries()[StageManager.Instance.CurrentStageID] = kit.name;
         Debug.Log("Cheat opponent: " + kit.name);
     }
