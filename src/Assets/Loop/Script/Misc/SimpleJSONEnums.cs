@@ -1,4 +1,3 @@
-#if false // copy of Assets/_Plugins/SimpleJSON/SimpleJSONEnums.cs: the enums live once, in namespace SimpleJSON
 namespace GartaNix.SimpleJSON
 {
 	public enum JSONNodeType
@@ -18,4 +17,3 @@ namespace GartaNix.SimpleJSON
 		Indent = 1
 	}
 }
-#endif
