@@ -5,9 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
-// Tests may read what the engine holds but the game never asks for (Animator parameters and state, etc.).
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
-
 namespace UnityEngine
 {
     public static class Host
@@ -252,9 +249,8 @@ namespace UnityEngine
         public static void Tap(float x, float y)
         {
             Input.mousePosition = new Vector3(x, y, 0);
-            Input.down[0] = Input.held[0] = true;
+            Input.down[0] = true;
             Frame();
-            Input.held[0] = false;
             Input.up[0] = true;
             Frame();
         }
@@ -262,21 +258,19 @@ namespace UnityEngine
         public static void Drag(float x1, float y1, float x2, float y2)
         {
             Input.mousePosition = new Vector3(x1, y1, 0);
-            Input.down[0] = Input.held[0] = true;
+            Input.down[0] = true;
             Frame();
             for (int i = 1; i <= 8; i++)
             {
                 Input.mousePosition = new Vector3(x1 + (x2 - x1) * i / 8f, y1 + (y2 - y1) * i / 8f, 0);
                 Frame();
             }
-            Input.held[0] = false;
             Input.up[0] = true;
             Frame();
         }
 
         public static void Key(KeyCode k)
         {
-            Input.keysDown.Add(k);
             Input.keysHeld.Add(k);
             Frame();
             Input.keysHeld.Remove(k);

@@ -49,25 +49,21 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly bool[] down = new bool[3], up = new bool[3], held = new bool[3];
-        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
+        internal static readonly bool[] down = new bool[3], up = new bool[3];
+        internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && down[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && up[button];
-        public static bool GetMouseButton(int button) => button >= 0 && button < 3 && held[button];
         public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
         internal static void EndFrame()
         {
             Array.Clear(down); Array.Clear(up);
-            keysDown.Clear();
         }
 
         internal static void Reset()
         {
             EndFrame();
-            Array.Clear(held);
             keysHeld.Clear();
             mousePosition = Vector3.zero;
         }
@@ -106,7 +102,6 @@ namespace UnityEngine
         public static void Log(object message) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 

@@ -10,19 +10,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     [Serializable]
-    public abstract class UnityEventBase
-    {
-        public void RemoveAllListeners() { Clear(); }
-        internal abstract void Clear();
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        internal override void Clear() { calls.Clear(); }
         public void Invoke()
         {
             foreach (UnityAction a in calls.ToArray())
@@ -33,11 +24,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        internal override void Clear() { calls.Clear(); }
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> a in calls.ToArray())
