@@ -24,13 +24,6 @@ public class MetaTests
     }
 
     [Fact]
-    public void PlayingAGameAdvancesThePlayMission()
-    {
-        string output = Harness.Play("wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 1\nshow");
-        Assert.Contains("Canvas/ActionMenu/HUD/MissionBanner/Progress: \"1/3\"", output);
-    }
-
-    [Fact]
     public void AnUnlockedKitAdvancesTheAchievementWhichStaysUnsyncedWhenNotLoggedIn()
     {
         string dir = Harness.NewDataDir();
@@ -85,11 +78,14 @@ public class MetaTests
     }
 
     [Fact]
-    public void EscapeAsksToQuitAndOfflineTheOnlineButtonOffersTheNetworkSettings()
+    public void EscapeAsksToQuitNoClosesItAndOfflineTheOnlineButtonOffersTheNetworkSettings()
     {
-        string output = Harness.Play("wait 2\nkey escape\nshow\nclick Canvas/Popups/Question/No\nclick Canvas/MainMenu/Online\nshow\nclick Canvas/Popups/Question/Yes\n"
+        string output = Harness.Play("wait 2\nkey escape\nshow\nclick Canvas/Popups/Question/No\nshow\nclick Canvas/MainMenu/Online\nshow\nclick Canvas/Popups/Question/Yes\n"
             + "key escape\nclick Canvas/Popups/Question/Yes\nshow");
         Assert.Contains("Canvas/Popups/Question/Description: \"Do you really want to quit the game?\"", output);
+        int no = output.IndexOf("clicked Canvas/Popups/Question/No");
+        Assert.DoesNotContain("Question/No [button]", output.Substring(no, output.IndexOf("clicked Canvas/MainMenu/Online") - no));
+        Assert.DoesNotMatch(": \"[A-Z0-9]+(_[A-Z0-9]+)+\"", output);   // no key shown untranslated
         Assert.Contains("Canvas/Popups/Question/Description: \"No internet connection. Open the network settings?\"", output);
         Assert.Contains("[Device] open Wi-Fi settings", output);
         Assert.Contains("the game quit", output);

@@ -49,9 +49,10 @@ public class RoundTests
     }
 
     [Fact]
-    public void PlayShowsTheStageThenThePassPhase()
+    public void PlayShowsTheStageThenThePassPhaseAndAdvancesThePlayMission()
     {
         string output = Harness.Play("click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 0.5\nshow\nwait 2\nshow");
+        Assert.Contains("Canvas/ActionMenu/HUD/MissionBanner/Progress: \"1/3\"", output);
         Assert.Contains("Canvas/Transition/Container/Cup: \"Cup #1\"", output);
         Assert.Contains("Canvas/Transition/Container/Level: \"Group stage - Match 1\"", output);
         Assert.Contains("Canvas/ActionMenu/HUD/Pause [button]", output);

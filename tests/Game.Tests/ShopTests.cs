@@ -76,25 +76,18 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheLuckyDrawRunsFromTheHourlyRewardAndWaitsForAnAdOnTheMainMenu()
+    public void TheHourlyRewardWhenDueRunsTheLuckyDrawAndTheNextOneIsScheduledTheMenusDrawWaitsForAnAd()
     {
         string menu = Harness.Play("wait 2\nclick Canvas/MainMenu/LuckyDraw\nwait 1\nshow");
         Assert.Contains("Canvas/MainMenu/Play [button]", menu.Substring(menu.IndexOf("waited 1 s")));   // no ad: no draw
-        string output = Harness.Play("wait 60\nclick Canvas/MainMenu/HourlyClaim\nwait 1\nshow\nwait 4\nclick Canvas/Popups/Reward/OK\nwait 3\nshow", online: true);
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play("wait 60\nshow\nclick Canvas/MainMenu/HourlyClaim\nwait 1\nshow\nwait 4\nclick Canvas/Popups/Reward/OK\nwait 3\nshow", dir, online: true);
+        Assert.Contains("Canvas/MainMenu/HourlyMiniPopup/Text: \"Claim!\"", output);
         int drawn = output.IndexOf("clicked Canvas/MainMenu/HourlyClaim");
         Assert.DoesNotContain("Canvas/MainMenu/Play [button]", output.Substring(drawn, output.IndexOf("waited 4 s") - drawn));
         Assert.Contains("\"type\":205672", output.Substring(drawn));   // gold (summed) or items earned
         Assert.Contains("Canvas/MainMenu/Play [button]", output.Substring(output.LastIndexOf("waited 3 s")));
-    }
-
-    [Fact]
-    public void TheHourlyRewardIsClaimedWhenDueAndTheNextOneIsScheduled()
-    {
-        string dir = Harness.NewDataDir();
-        string output = Harness.Play("wait 60\nshow\nclick Canvas/MainMenu/HourlyClaim\nwait 6\nshow", dir, online: true);
-        Assert.Contains("Canvas/MainMenu/HourlyMiniPopup/Text: \"Claim!\"", output);
-        Assert.Contains("clicked Canvas/MainMenu/HourlyClaim", output);
-        Assert.DoesNotContain("HourlyClaim [button]", output.Substring(output.IndexOf("clicked Canvas/MainMenu/HourlyClaim")));
+        Assert.DoesNotContain("HourlyClaim [button]", output.Substring(drawn));
         Assert.DoesNotContain("HourlyClaim [button]", Harness.Play("wait 60\nshow", dir, online: true));
         Assert.DoesNotContain("HourlyClaim [button]", Harness.Play("wait 30\nshow"));
     }

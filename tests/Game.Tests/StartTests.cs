@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests
@@ -12,16 +11,6 @@ public class StartTests
         Assert.Contains("Canvas/MainMenu/Cup: \"#1\"", output);
         Assert.Contains("Canvas/MainMenu/Play [button]", output);
         Assert.DoesNotContain("Exception", output);
-    }
-
-    [Fact]
-    public void EscapeAsksToQuitInEnglishAndNoClosesTheQuestion()
-    {
-        string output = Harness.Play("wait 2\nkey escape\nshow\nclick Canvas/Popups/Question/No\nshow");
-        string asked = output.Substring(output.IndexOf("key escape"));
-        Assert.Matches("Canvas/Popups/Question/Description: \"[^\"]*[a-z][^\"]*\"", asked);
-        Assert.DoesNotContain("Question/No [button]", asked.Substring(asked.IndexOf("clicked Canvas/Popups/Question/No")));
-        Assert.Empty(Regex.Matches(output, ": \"[A-Z0-9]+(_[A-Z0-9]+)+\"").Select(m => m.Value));   // no key shown untranslated
     }
 
     [Fact]
