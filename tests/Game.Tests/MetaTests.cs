@@ -61,10 +61,10 @@ public class MetaTests
     public void TheCheatToolsListOneFlagPerKitExportTheTrackerAndResetTheTutorial()
     {
         string dir = Harness.NewDataDir();
-        string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\nshow\nclick Canvas/Cheat/DebugPanel/Opponent/Flag(Clone)\n"
+        string output = Harness.Play("wait 2\nclick Canvas/Cheat/Open\nshow\nclick Canvas/Cheat/DebugPanel/Opponent/Flag(Clone)\n" + Skip
             + "click Canvas/Cheat/DebugPanel/Tracker/ExportJson\nclick Canvas/Cheat/DebugPanel/Tracker/ExportCsv\nclick Canvas/Cheat/DebugPanel/Tracker/Clear", dir);
         Assert.Equal(12, Regex.Matches(output, "Canvas/Cheat/DebugPanel/Opponent/Flag\\(Clone\\) \\[button\\]").Count);
-        Assert.Contains("clicked Canvas/Cheat/DebugPanel/Opponent/Flag(Clone)", output);
+        Assert.Contains("\"enemyCountries\":[\"kit_00\",", RoundTests.SaveOf(dir));   // the first flag's kit meets the player at stage 1 (saved by the skip)
         Assert.Contains("/Share/Report.json | text/*", output);
         Assert.Contains("/Share/Report.csv | text/*", output);
         Assert.True(File.Exists(Path.Combine(dir, "Share", "Report.csv")));
