@@ -255,6 +255,8 @@ public static partial class Scene
         Button(d + "Tutorial/Cheat", () => Tutorial()?.TriggerCheatTuto());
         Button(d + "Tutorial/Reset", () => Tutorial()?.ResetTuto());
         SimpleTracker tracker = Go("Managers/Tracker").GetComponent<SimpleTracker>();
+        GameEvent.NEW_GAME_BEGIN += tracker.StartTrack;     // each game's start and end
+        GameEvent.GAME_OVER += tracker.EndTrack;
         Button(d + "Tracker/ExportJson", tracker.ExportToTextFile);
         Button(d + "Tracker/ExportCsv", tracker.ExportToCSVFile);
         Button(d + "Tracker/Clear", tracker.ClearTrackerReport);

@@ -120,10 +120,12 @@ public class MetaTests
 public class RateAfterGameOversTests
 {
     [Fact]
-    public void TheThirdGameOverAsksToRateTheGame()
+    public void TheThirdGameOverAsksToRateTheGameAndTheTrackerExportHasEachGamesRow()
     {
         string game = "click Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Buy\nwait 2.5\ntap\nwait 90\nshow\nclick Canvas/ResultMenu/Home\nwait 1\n";
-        string output = Harness.Play(game + game + game + "show");
+        string dir = Harness.NewDataDir();
+        string output = Harness.Play(game + game + game + "show\nclick Canvas/Cheat/Open\nclick Canvas/Cheat/DebugPanel/Tracker/ExportJson", dir);
+        Assert.Equal(3, Regex.Matches(File.ReadAllText(Path.Combine(dir, "Share", "Report.json")), "\"score\":\\d").Count);   // a row with its score for each game
         Assert.Equal(3, output.Split("clicked Canvas/ShopMenu/CharacterShop/Buy").Length - 1);
         string[] results = output.Split("clicked Canvas/ResultMenu/Home");
         Assert.DoesNotContain("Canvas/Popups/RateGame/Yes [button]", results[1]);
