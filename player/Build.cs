@@ -8,10 +8,11 @@ using UnityEngine.UI;
 
 // What a scene file does: creates objects by path, adds components and sets their serialized fields by name,
 // and gives every serialized field it does not name the value Unity's serializer would (empty lists, arrays,
-// strings and [Serializable] classes; a child object for a reference to a plain engine part).
+// strings and [Serializable] classes; a child object for a reference to a plain engine part), unless it names it as empty.
 public static partial class Scene
 {
     static readonly List<Component> built = new List<Component>();
+    static readonly HashSet<(object, string)> leftEmpty = new HashSet<(object, string)>();   // set to null by the scene
     const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     static GameObject Root(string name, bool prefab)
@@ -72,6 +73,7 @@ public static partial class Scene
             FieldInfo f = t.GetField(name, Inst | BindingFlags.DeclaredOnly);
             if (f == null) continue;
             f.SetValue(target, Convert(value, f.FieldType));
+            if (value == null) leftEmpty.Add((target, name));
             return;
         }
         throw new MissingFieldException(target.GetType().Name, name);
@@ -121,7 +123,7 @@ public static partial class Scene
             Component c = built[i];
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Inst | BindingFlags.DeclaredOnly))
-                    if (Serialized(f)) f.SetValue(c, Default(c.gameObject, f.Name, f.FieldType, f.GetValue(c)));
+                    if (Serialized(f) && !leftEmpty.Contains((c, f.Name))) f.SetValue(c, Default(c.gameObject, f.Name, f.FieldType, f.GetValue(c)));
         }
     }
 

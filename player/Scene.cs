@@ -8,6 +8,7 @@ using GartaNix;
 public static partial class Scene
 {
     public static GameObject Canvas, MenuMain, MenuAction, MenuShop, MenuPause, MenuResult, MenuRevive;
+    public static readonly System.Collections.Generic.List<Button> FullScreen = new System.Collections.Generic.List<Button>();
 
     public static void Launcher()
     {
@@ -18,6 +19,8 @@ public static partial class Scene
     public static void Build()
     {
         built.Clear();
+        leftEmpty.Clear();
+        FullScreen.Clear();
         Managers();
         Cameras();
         Menus();

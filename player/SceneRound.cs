@@ -31,13 +31,6 @@ public static partial class Scene
         return go;
     }
 
-    static UnityEvent RCalls(params UnityAction[] calls)
-    {
-        UnityEvent e = new UnityEvent();
-        foreach (UnityAction c in calls) e.AddListener(c);
-        return e;
-    }
-
     static Transform[] RPoints(string root, params Vector3[] at)
     {
         return at.Select((p, i) => Go(root + "/P" + i).At(p.x, p.y, p.z).transform).ToArray();
@@ -177,7 +170,7 @@ public static partial class Scene
         Add<GoalTextVFX>(Go(h + "GoalText"));
         Add<TotalCoinText>(Text(h + "Coins").gameObject);
         Add<Animator>(Go(h + "Coins/Anim"));
-        Button pause = Button(h + "Pause", () => { MenuPause.SetActive(true); GameManager.Instance.Pause(); });
+        Button pause = Button(h + "Pause", () => GameEvent.GAME_PAUSE.Raise(true));
         Add<ActionPhaseUIController>(MenuAction, "SuperProgressBar", super, "SuperModeScreen", screen, "enemyFlag", Add<Image>(Go(h + "EnemyFlag")),
             "PauseButton", pause.gameObject, "missionBanner", Go(h + "MissionBanner", false), "completeBanner", Go(h + "CompleteBanner", false));
     }
@@ -187,13 +180,13 @@ public static partial class Scene
     {
         UIManager ui = Canvas.GetComponent<UIManager>();
         EnterSectionIV revive = Add<EnterSectionIV>(MenuRevive, "adsLocation", AdsLocation.ENTER_SECTION_REVIVE_DOUBLE_ONCE,
-            "rewardEvent", RCalls(() => GameManager.Instance.OnRevive(), () => MenuRevive.SetActive(false), () => MenuAction.SetActive(true)));
+            "rewardEvent", Event(() => GameManager.Instance.OnRevive(), () => MenuRevive.SetActive(false), () => MenuAction.SetActive(true)));
         Button("Canvas/ReviveMenu/Revive", revive.ShowIV);
         Button("Canvas/ReviveMenu/NoThanks", () => GameManager.Instance.OnSkipRevive());
         EnterSectionIV endStage = Add<EnterSectionIV>(Go("Canvas/EndStageIV"), "adsLocation", AdsLocation.ENTER_SECTION_REVIVE_DOUBLE_ONCE,
-            "rewardEvent", RCalls(() => InventoryManager.Instance.RewardIVRevive()), "finishedEvent", RCalls(ui.OnFinishedShowIV), "errorEvent", RCalls(ui.OnErrorShowIV));
+            "rewardEvent", Event(() => InventoryManager.Instance.RewardIVRevive()), "finishedEvent", Event(ui.OnFinishedShowIV), "errorEvent", Event(ui.OnErrorShowIV));
         Set(ui, "enterSectionIV", endStage);
-        Set(ui, "showIvEvent", RCalls(endStage.ShowIV));
+        Set(ui, "showIvEvent", Event(endStage.ShowIV));
 
         string r = "Canvas/ResultMenu/";
         Add<HighScoreText>(Text(r + "HighScore").gameObject);
@@ -217,6 +210,8 @@ public static partial class Scene
             .Select(n => { GameObject s = Go(t, n, false); Add<Animator>(s); return s; }).ToArray();
         Button("Canvas/Tutorial/NEW_SHOOTING_PART2", tm.OnTouchToScreen, false);
         Set(tm, "TutorialStep", steps);
-        Set(tm, "TouchPanel", Button("Canvas/Tutorial/TouchPanel", tm.OnTouchToScreen, false).gameObject);
+        Button touch = Button("Canvas/Tutorial/TouchPanel", tm.OnTouchToScreen, false);
+        FullScreen.Add(touch);
+        Set(tm, "TouchPanel", touch.gameObject);
     }
 }

@@ -167,7 +167,10 @@ public static partial class Scene
         Text(mm + "HourlyClaim/Text", "FREE");
         HourlyRewardManager hourly = Add<HourlyRewardManager>(Go(m, "HourlyReward"), "ActiveContainer", claim);
         Button(mm + "HourlyClaim", hourly.OnClaimPressed);
-        Add<HourlyRewardMiniPopup>(Go(mm + "HourlyMiniPopup"), "popupImage", Add<Image>(Go(mm + "HourlyMiniPopup")), "popupText", Text(mm + "HourlyMiniPopup/Text"));
+        Image bubble = Add<Image>(Go(mm + "HourlyMiniPopup"));
+        Text bubbleText = Text(mm + "HourlyMiniPopup/Text");
+        bubble.enabled = bubbleText.enabled = false;          // shown by the first reward info
+        Add<HourlyRewardMiniPopup>(Go(mm + "HourlyMiniPopup"), "popupImage", bubble, "popupText", bubbleText);
 
         // coins for a rewarded ad, on the main menu and the result screen
         CoinsOffer(mm + "CoinsAd", AdsLocation.ENTER_SECTION_MAIN_MENU_CURRENCY, "UI_WATCH_ADS_MM", "IV_Reward_SC_MM", "4", () => InventoryManager.Instance.RewardIVMM());
@@ -177,7 +180,7 @@ public static partial class Scene
         // reward coins fly to the coin counter of the main menu
         Go(mm + "Coins/TotalCoinIcon");
         GameObject coin = Prefab("FlyingCoin");
-        Add<FlyingUIElement>(coin, "EndTranformName", "TotalCoinIcon", "isCurve", true, "time", 1f,
+        Add<FlyingUIElement>(coin, "EndTranformName", "TotalCoinIcon", "startTransform", null, "endTransform", null, "isCurve", true, "time", 1f,
             "randomRangeValueX", new MinMaxFloat { minValue = -2, maxValue = 2 }, "randomRangeValueY", new MinMaxFloat { minValue = -2, maxValue = 2 });
         GameObject flying = Go("Canvas/FlyingCoins");
         Add<FlyingCoinController>(flying, "TotalCoins", 10, "FlyingCoinPrefab", coin,
@@ -221,19 +224,23 @@ public static partial class Scene
     static void Missions()
     {
         MissionPanel("Canvas/MainMenu/MissionPanel", "Canvas/MainMenu/MissionPanel/TimeOut", "Canvas/MainMenu/MissionPanel/Mission");
-        MissionPanel("Canvas/ActionMenu/HUD/MissionBanner", "Canvas/ActionMenu/HUD/MissionBanner/TimeOut", "Canvas/ActionMenu/HUD/MissionBanner");
+        MissionPanel("Canvas/ActionMenu/HUD/MissionBanner", null, "Canvas/ActionMenu/HUD/MissionBanner");
         MissionPanel("Canvas/ResultMenu/MissionPanel", "Canvas/ResultMenu/TimeOutBanner", "Canvas/ResultMenu/MissionBanner");
     }
 
-    // The current mission with its progress, or the time left before the next one (an ad skips the wait).
+    // The current mission with its progress, or the time left before the next one (an ad skips the wait); without a
+    // time-out banner (the HUD's), only the mission.
     static void MissionPanel(string path, string timeOutPath, string missionPath)
     {
-        GameObject timeOut = Go(timeOutPath, false), banner = Go(missionPath, false);
-        Add<MissionLoader>(Go(path), "description", Text(missionPath + "/Description"), "progress", Text(missionPath + "/Progress"),
-            "bar", Add<Image>(Go(missionPath + "/Bar")), "timeRemain", Text(timeOutPath + "/Time"), "timeOutBanner", timeOut, "missionBanner", banner);
+        GameObject banner = Go(missionPath, false);
+        MissionLoader loader = Add<MissionLoader>(Go(path), "description", Text(missionPath + "/Description"), "progress", Text(missionPath + "/Progress"),
+            "bar", Add<Image>(Go(missionPath + "/Bar")), "timeOutBanner", null, "missionBanner", banner);
+        Label(missionPath + "/UI_MISSION");
+        if (timeOutPath == null) return;
+        Set(loader, "timeOutBanner", Go(timeOutPath, false));
+        Set(loader, "timeRemain", Text(timeOutPath + "/Time"));
         EnterSectionIV iv = IV(timeOutPath + "/ReplaceIV", AdsLocation.ENTER_SECTION_MISSION_REPLACE, () => MissionMgr.Instance.SkipCooldown());
         Button(timeOutPath + "/Replace", iv.ShowIV);
-        Label(missionPath + "/UI_MISSION");
         Label(timeOutPath + "/UI_NEXT_MISSION");
     }
 

@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The start's command loop: builds the first scene, runs frames, reads the typed commands of DESIGN.md.
+// The start's command loop: builds the first scene, runs frames, reads the typed commands of README.md.
 public class Session
 {
     readonly TextWriter output;
@@ -24,7 +24,9 @@ public class Session
         Host.BeginScene();
         Scene.Build();
         Host.EndScene();
-        Host.Frame();
+        // the main menu shows once the game has read its DB: GameDB's first GAME_SETTING_UPDATE is a job of the online
+        // library, which runs its jobs every 0.05 s (LoopAppUnity.Boot)
+        Host.Run(0.05f);
         Scene.MenuMain.SetActive(true);
         Host.Frame();
     }
@@ -40,7 +42,10 @@ public class Session
         {
             case "tap":
                 float x = a.Length > 2 ? F(a[1]) : Screen.width / 2f, y = a.Length > 2 ? F(a[2]) : Screen.height / 2f;
+                // a full-screen button takes the touch too, as the event system would
+                Button under = Scene.FullScreen.FirstOrDefault(b => b.gameObject.activeInHierarchy && b.interactable);
                 Host.Tap(x, y);
+                if (under != null) under.onClick.Invoke();
                 output.WriteLine("tapped " + x + " " + y);
                 break;
             case "drag":
@@ -118,7 +123,7 @@ public class Session
         return "clicked " + path;
     }
 
-    // Each active UI object with its Text, and whether its Button is interactable.
+    // Each active UI object with its Text or Slider value, and whether its Button is interactable.
     void Show()
     {
         foreach (GameObject go in Host.SceneObjects.ToList())
@@ -128,9 +133,11 @@ public class Session
             if (t != null && !t.enabled) t = null;
             Button b = go.GetComponent<Button>();
             Toggle toggle = go.GetComponent<Toggle>();
-            if (t == null && b == null && toggle == null) continue;
+            Slider slider = go.GetComponent<Slider>();
+            if (t == null && b == null && toggle == null && slider == null) continue;
             string s = PathOf(go);
             if (t != null) s += ": \"" + t.text + "\"";
+            if (slider != null) s += ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
             if (toggle != null) s += toggle.isOn ? " [on]" : " [off]";
             if (b != null) s += b.interactable ? " [button]" : " [button, not interactable]";
             output.WriteLine(s);

@@ -35,11 +35,8 @@ public class GameDB
 	private void Init()
 	{
 		JSONNode db = Load(DB_PATH);
-		if (db != null)
-		{
-			CRM_HEAD = db["CRM_HEAD"].AsObject ?? CRM_HEAD;
-			OFFLINE_HEAD = db["OFFLINE_HEAD"].AsObject ?? OFFLINE_HEAD;
-		}
+		CRM_HEAD = db["CRM_HEAD"].AsObject ?? CRM_HEAD;
+		OFFLINE_HEAD = db["OFFLINE_HEAD"].AsObject ?? OFFLINE_HEAD;
 		Merge(CRM_HEAD, Load(LEVEL_DATA_PATH));
 
 		// the readers subscribe in Awake/Start: let them read the shipped DB once the frame loop runs
@@ -50,13 +47,7 @@ public class GameDB
 
 	private static JSONNode Load(string path)
 	{
-		TextAsset asset = Resources.Load<TextAsset>(path);
-		if (asset == null)
-		{
-			Debug.LogWarning("[GameDB] missing Resources/" + path);
-			return null;
-		}
-		return JSON.Parse(asset.text);
+		return JSON.Parse(Resources.Load<TextAsset>(path).text);
 	}
 
 	// top-level keys of src replace those of dst
@@ -69,27 +60,10 @@ public class GameDB
 		return true;
 	}
 
+	// the config holds the CRM_HEAD keys it changes
 	private void OnGameConfig(string config)
 	{
-		if (string.IsNullOrEmpty(config))
-			return;
-		JSONNode node;
-		try
-		{
-			node = JSON.Parse(config);
-		}
-		catch (FormatException e)
-		{
-			Debug.LogWarning("[GameDB] CRM game config is not JSON: " + e.Message);
-			return;
-		}
-		// the config is the CRM_HEAD content itself, or the whole DB ({"CRM_HEAD":{..},"OFFLINE_HEAD":{..}})
-		bool changed;
-		if (node["CRM_HEAD"] != null || node["OFFLINE_HEAD"] != null)
-			changed = Merge(CRM_HEAD, node["CRM_HEAD"]) | Merge(OFFLINE_HEAD, node["OFFLINE_HEAD"]);
-		else
-			changed = Merge(CRM_HEAD, node);
-		if (changed)
+		if (Merge(CRM_HEAD, JSON.Parse(config)))
 			RaiseUpdate();
 	}
 
