@@ -82,18 +82,8 @@ namespace SimpleJSON
 			sb.Append('"');
 		}
 
-		public static JSONNode Parse(string json) { return JSON.Parse(json); }
-
 		public static implicit operator string(JSONNode d) { return ReferenceEquals(d, null) ? null : d.Value; }
 		public static implicit operator int(JSONNode d) { return d == null ? 0 : d.AsInt; }
-		public static implicit operator float(JSONNode d) { return d == null ? 0f : d.AsFloat; }
-		public static implicit operator double(JSONNode d) { return d == null ? 0.0 : d.AsDouble; }
-		public static implicit operator bool(JSONNode d) { return d != null && d.AsBool; }
-		public static implicit operator JSONNode(string s) { return s == null ? (JSONNode)new JSONNull() : new JSONString(s); }
-		public static implicit operator JSONNode(int n) { return new JSONNumber(n); }
-		public static implicit operator JSONNode(float n) { return new JSONNumber(n); }
-		public static implicit operator JSONNode(double n) { return new JSONNumber(n); }
-		public static implicit operator JSONNode(bool b) { return new JSONBool(b); }
 
 		static bool IsNullLike(object o)
 		{

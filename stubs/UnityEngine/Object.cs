@@ -31,7 +31,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) { }
         public static void Destroy(Object obj) { if ((object)obj != null) Host.destroyQueue.Add(obj); }
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
             Clone(original, parent, worldPositionStays, null);
@@ -151,7 +150,6 @@ namespace UnityEngine
         [NonSerialized] internal bool active = true, isAsset;
         [NonSerialized] string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -160,7 +158,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public string tag { get => _tag; set => _tag = value; }
         public bool CompareTag(string t) => _tag == t;
         public bool activeSelf => active;
@@ -325,10 +322,8 @@ namespace UnityEngine
             get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
             set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles { set => rotation = Quaternion.Euler(value); }
         internal Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
 
         internal Vector3 TransformPoint(Vector3 p)
         {
@@ -355,7 +350,6 @@ namespace UnityEngine
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == this || p == _parent) return;

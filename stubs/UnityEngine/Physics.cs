@@ -10,8 +10,7 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126,
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeAll = 126,
     }
 
     public class Rigidbody : Component
@@ -34,8 +33,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        internal Vector3 point;
-        internal float distance;
     }
 
     public abstract class Collider : Component
@@ -252,7 +249,7 @@ namespace UnityEngine
                     dist = Math.Max(0, along - MathF.Sqrt(Math.Max(0, r * r - off * off)));
                     if (dist > maxDistance) continue;
                 }
-                hits.Add(new RaycastHit { collider = c, distance = dist, point = origin + dir * dist });
+                hits.Add(new RaycastHit { collider = c });
             }
             return hits.ToArray();
         }

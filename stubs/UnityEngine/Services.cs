@@ -112,7 +112,7 @@ namespace UnityEngine
         public static void Quit() { Host.QuitRequested = true; }
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, AutoRotation = 5 }
 
     public static class Screen
     {
@@ -259,7 +259,6 @@ namespace UnityEngine
         readonly Dictionary<string, string> fields = new Dictionary<string, string>();
         public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public void AddField(string fieldName, string value) { fields[fieldName] = value ?? ""; }
-        public void AddField(string fieldName, int i) { fields[fieldName] = i.ToString(); }
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
 
