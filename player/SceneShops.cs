@@ -232,12 +232,11 @@ public static partial class Scene
     // time-out banner (the HUD's), only the mission.
     static void MissionPanel(string path, string timeOutPath, string missionPath)
     {
-        GameObject banner = Go(missionPath, false);
+        GameObject banner = Go(missionPath, false), timeOut = timeOutPath == null ? null : Go(timeOutPath, false);
         MissionLoader loader = Add<MissionLoader>(Go(path), "description", Text(missionPath + "/Description"), "progress", Text(missionPath + "/Progress"),
-            "bar", Add<Image>(Go(missionPath + "/Bar")), "timeOutBanner", null, "missionBanner", banner);
+            "bar", Add<Image>(Go(missionPath + "/Bar")), "timeOutBanner", timeOut, "missionBanner", banner);
         Label(missionPath + "/UI_MISSION");
-        if (timeOutPath == null) return;
-        Set(loader, "timeOutBanner", Go(timeOutPath, false));
+        if (timeOut == null) return;
         Set(loader, "timeRemain", Text(timeOutPath + "/Time"));
         EnterSectionIV iv = IV(timeOutPath + "/ReplaceIV", AdsLocation.ENTER_SECTION_MISSION_REPLACE, () => MissionMgr.Instance.SkipCooldown());
         Button(timeOutPath + "/Replace", iv.ShowIV);

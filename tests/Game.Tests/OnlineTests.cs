@@ -145,9 +145,6 @@ public class NativeOnlineTests
         Assert.Equal(adAvailable, pending != null && pending.amount == 1);
     }
 
-    // With an ad to be had, a tackle offers the revive screen. Its ad revives the pass phase (after the ad, the pause
-    // menu), and the next tackle ends the game: one revive a game. In the next game, No thanks ends it. The whole start
-    // runs in this process (the library boots again), so the next test boots its own.
     // The whole start in this process with the stand-in's rewarded ad; the library boots again, so the next test boots its own.
     static string StartWithAnAd(string dir, string commands)
     {
@@ -162,6 +159,8 @@ public class NativeOnlineTests
         return output.ToString();
     }
 
+    // With an ad to be had, a tackle offers the revive screen. Its ad revives the pass phase (after the ad, the pause
+    // menu), and the next tackle ends the game: one revive a game. In the next game, No thanks ends it.
     [Fact]
     public void WithARewardedAdATackleOffersTheReviveOnceAGameAndNoThanksEndsIt()
     {
