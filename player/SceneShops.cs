@@ -261,8 +261,7 @@ public static partial class Scene
         Button(d + "Tutorial/Cheat", () => Tutorial()?.TriggerCheatTuto());
         Button(d + "Tutorial/Reset", () => Tutorial()?.ResetTuto());
         SimpleTracker tracker = Go("Managers/Tracker").GetComponent<SimpleTracker>();
-        GameEvent.NEW_GAME_BEGIN += tracker.StartTrack;     // each game's start and end
-        GameEvent.GAME_OVER += tracker.EndTrack;
+        Set(MenuResult.GetComponent<ResultMenu>(), "onEnableEvent", Event(tracker.EndTrack));    // each game's row, after the game's own tracking
         Button(d + "Tracker/ExportJson", tracker.ExportToTextFile);
         Button(d + "Tracker/ExportCsv", tracker.ExportToCSVFile);
         Button(d + "Tracker/Clear", tracker.ClearTrackerReport);

@@ -85,6 +85,10 @@ public class RoundTests
         string output = Harness.Play(Start + "wait 16\n" + PassesWithGaps(1.5, 2, 1.5, 0.5, 1.5, 1, 1.5, 1.5) + "tap\nwait 7\nshow", Saved(AllHints));
         Assert.Contains("\"combo_count1\":2", output);
         Assert.Contains("Canvas/ResultMenu/HighScore: \"10\"", output);
+
+        // a game that ends on a tackle with a combo running counts that combo once in its end event
+        string running = Harness.Play(Start + "wait 10\n" + PassesWithGaps(0.1, 0.633, 0.1, 0.633, 1.5, 1.5, 1.5, 1.5, 1.5) + "wait 45", Saved(AllHints));
+        Assert.Contains("\"combo_count2\":1", running);
     }
 
     [Fact]
