@@ -773,7 +773,6 @@ namespace GartaNix
             EnableOnlinePushNotification = GetLoopConfig().enableOnlinePN;
 
             Update(0f);
-            s_bridgeInitialized = true;
         }
 
         public void OnApplicationQuit()

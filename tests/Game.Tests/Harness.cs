@@ -11,7 +11,7 @@ public static class Harness
     static HttpListener server;
     static readonly object gate = new object();
 
-    // A local stand-in for the federation check: answers every GET on 127.0.0.1.
+    // A local stand-in for the federation check: answers every GET on 127.0.0.1 (a path in failing: 503, that many times).
     public static string FederationUrl()
     {
         lock (gate)
@@ -34,7 +34,10 @@ public static class Harness
                 while (true)
                 {
                     HttpListenerContext c = server.GetContext();
-                    c.Response.StatusCode = 200;
+                    string path = c.Request.Url.AbsolutePath;
+                    bool fail = failing.TryGetValue(path, out int left) && left > 0;
+                    if (fail) failing[path] = left - 1;
+                    c.Response.StatusCode = fail ? 503 : 200;
                     c.Response.Close(new byte[] { (byte)'O', (byte)'K' }, false);
                     answered[c.Request.Url.AbsolutePath] = true;
                 }
@@ -45,6 +48,7 @@ public static class Harness
 
     static string Prefix;
     static readonly ConcurrentDictionary<string, bool> answered = new ConcurrentDictionary<string, bool>();
+    static readonly ConcurrentDictionary<string, int> failing = new ConcurrentDictionary<string, int>();
 
     public static string NewDataDir()
     {
@@ -53,8 +57,9 @@ public static class Harness
         return dir;
     }
 
-    // Plays the commands (one per line) from a fresh start; online points the federation check at the local server.
-    public static string Play(string commands, string dataDir = null, bool online = false)
+    // Plays the commands (one per line) from a fresh start; online points the federation check at the local server,
+    // which fails the start's two checks (bridge and connectivity) when startChecksFail.
+    public static string Play(string commands, string dataDir = null, bool online = false, bool startChecksFail = false)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
         {
@@ -64,6 +69,7 @@ public static class Harness
         info.Environment["GAME_DATA_PATH"] = dataDir ?? NewDataDir();
         info.Environment["GAME_RANDOM_SEED"] = "7";
         string id = Guid.NewGuid().ToString("N");
+        if (startChecksFail) failing["/" + id + "/"] = 2;
         info.Environment["FEDERATION_CHECK_URL"] = online ? FederationUrl() + id + "/" : "http://127.0.0.1:9/";
         using (Process p = Process.Start(info))
         {

@@ -28,12 +28,13 @@ public class OnlineTests
     }
 
     // Online push registers once the bridge is up, on the first start only (the game keeps that in its PlayerPrefs).
+    // The next start's first federation checks fail: the bridge comes up on the retry, 5 s of library time later.
     [Fact]
     public void OnlinePushRegistersOnTheFirstStartOnly()
     {
         string dir = Harness.NewDataDir();
         Assert.Single(Harness.Play("wait 3", dir, online: true).Split('\n'), l => l == "[Atlas] RegisterForPushNotifications");
-        string next = Harness.Play("wait 3", dir, online: true);
+        string next = Harness.Play("wait 10", dir, online: true, startChecksFail: true);
         Assert.Contains("\"type\":106282", next);
         Assert.DoesNotContain("RegisterForPushNotifications", next);
     }
