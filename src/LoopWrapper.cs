@@ -107,6 +107,7 @@ namespace GartaNix {
 				case DE:
 					return LanguageCode.German;
 				case ES:
+				case SP:
 					return LanguageCode.Spanish;
 				case RU:
 					return LanguageCode.Russian;
@@ -119,8 +120,11 @@ namespace GartaNix {
 				case TH:
 					return LanguageCode.Thai;
 				case KO:
+				case KR:
 					return LanguageCode.Korean;
+				case CN:
                 case ZH:
+				case ZT:
 					return LanguageCode.Chinese;
                 case MS:
                     return LanguageCode.Malaysia;

@@ -317,9 +317,9 @@ int ATLAS_ComputeAndGetIAPDataSize(void) { return (int)strlen(s_iapItems) + 1; }
 int ATLAS_GetIAPData(char *buf, int size)
 {
     if (!buf || size < (int)strlen(s_iapItems) + 1)
-        return 1;
+        return 0;
     strcpy(buf, s_iapItems);
-    return 0;
+    return (int)strlen(s_iapItems) + 1;
 }
 int ATLAS_IAPBuy(const char *id)
 {
@@ -337,9 +337,9 @@ int ATLAS_ComputeAndGetOfflineStoreDataSize(void) { return (int)strlen(s_emptySt
 int ATLAS_GetOfflineStoreData(char *buf, int size)
 {
     if (!buf || size < (int)strlen(s_emptyStore) + 1)
-        return 1;
+        return 0;
     strcpy(buf, s_emptyStore);
-    return 0;
+    return (int)strlen(s_emptyStore) + 1;
 }
 
 /* ---- IGP / in-game browser ---- */

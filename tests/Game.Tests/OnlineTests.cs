@@ -92,6 +92,12 @@ public class NativeOnlineTests
             object boot = typeof(MonoSingleton<>).MakeGenericType(app).GetProperty("Instance").GetValue(null);
             app.GetMethod("Boot").Invoke(boot, new object[] { 0.05f });
             lw = LoopWrapper.Instance;
+            if (!lw.IsGaiaInit())   // the process's first boot: the server time, asked before Gaia is up, answers at once
+            {
+                bool? serverTimeOk = null;
+                lw.GetServerTime((ok, time) => serverTimeOk = ok);
+                Assert.False(serverTimeOk);
+            }
             Pump(() => lw.IsCRMInitialized, 15000, 5);
             Assert.True(lw.IsCRMInitialized);
         }
@@ -232,6 +238,7 @@ public class NativeOnlineTests
     {
         string item = null; int result = -1;
         lw.RegisterIAPTransactionCompletedCallback((id, r, message) => { item = id; result = r; });
+        Assert.False(lw.BuyItem("coins_pack"));   // before the items are loaded
         Assert.Contains(lw.GetItems(), i => i.entry_id == "coins_pack");
         Assert.False(lw.BuyItem("no_such_item"));
 
@@ -303,6 +310,7 @@ public class NativeOnlineTests
         lw.ShowCustomURL("http://game.example/help", true);
         lw.ShowGameReview(true); lw.ShowGameUpdateVersion(false); lw.ShowFacebookPage(true);
         lw.ShowIGP();
+        lw.RequestStoragePermission(); lw.RequestMicrophonePermission();
         lw.NativeShare("body", "subject", "http://game.example", "", "text/plain", true, "Share");
         lw.GetServerTime((ok, time) => serverTimeOk = ok);
         lw.RegisterGetLeaderboardCallback((result, data) => boards.Add(result));
@@ -315,5 +323,9 @@ public class NativeOnlineTests
         Assert.False(serverTimeOk);
         Assert.Equal(new[] { LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR, LoopWrapper.LBResultCode.FAIL_INTERNAL_ERROR }, boards);
         Assert.Equal("", lw.GetDataCenter());
+        Assert.True(lw.IsMicrophonePermissionEnabled());
+        Assert.Empty(lw.OfflineItems);                                                  // the stand-in's empty store
+        Assert.Equal(LoopWrapper.Language.LanguageCode.Korean, LoopWrapper.Language.GetLanguageCode("kr"));
+        Assert.Equal(LoopWrapper.Language.LanguageCode.Chinese, LoopWrapper.Language.GetLanguageCode("cn"));
     }
 }

@@ -281,7 +281,7 @@ namespace GartaNix
 			}
 			buffer.Capacity = size;
 			size = atlas.offlineitems.OfflineStore.GetOfflineStoreData(buffer, buffer.Capacity);
-			if(size!=0)
+			if(size==0)
 			{
 				Utility.LogError("[GartaNix.OfflineItems] Load failed: ATLAS_GetOfflineStoreData return 0");
 				return;

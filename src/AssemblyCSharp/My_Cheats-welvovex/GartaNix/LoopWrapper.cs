@@ -351,7 +351,7 @@ namespace GartaNix
             }
             localizations.Capacity = bytesToRead;
             bytesToRead = atlas.IAP.IAPManager.GetIAPData(localizations, localizations.Capacity);
-            if (bytesToRead != 0)
+            if (bytesToRead == 0)
             {
                 Utility.LogError("[GartaNix.IAPHelper] Load failed: ATLAS_GetIAPData return 0");
                 return null;
@@ -379,7 +379,7 @@ namespace GartaNix
         [LoopDummyMethodInfo(IsHidden = true)]
         public bool BuyItem(string entryId) {
             bool existEntryId = false;
-            foreach (var item in m_items)
+            foreach (var item in m_items ?? new atlas.IAP.Item[0])
             {
                 if (entryId == item.entry_id)
                 {

@@ -291,8 +291,8 @@ namespace GartaNix
 
         public void RequestMicrophonePermission()
         {
-            if (m_isRequestStoragePermission == false)
-                m_isRequestStoragePermission = Bridge.ATLAS_RequestMicrophonePermission();
+            if (m_isRequestMicrophonePermission == false)
+                m_isRequestMicrophonePermission = Bridge.ATLAS_RequestMicrophonePermission();
         }
 
         /*==================================================================

@@ -520,6 +520,8 @@ namespace GartaNix
 			else	
 			{
 				Utility.LogError("[GartaNix.Gaia] GetServerTime() Gaia is not initialized yet!");
+				if( callback != null)
+					callback( false, new System.DateTime( 1970, 1, 1, 0, 0, 0, 0, DateTimeKind.Utc));
 			}
 		}
 		

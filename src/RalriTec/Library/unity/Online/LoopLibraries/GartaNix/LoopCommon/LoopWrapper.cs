@@ -68,6 +68,7 @@ namespace GartaNix
         private InitLibsStatusCallback initLibsStatusHandler;
         private Action<int> m_connectToFedHandler;
         private bool m_isRequestStoragePermission;
+        private bool m_isRequestMicrophonePermission;
         private Action<bool> m_userMusicStatusHandler;
         private FacebookUserInfo _facebookUserInfo;
         private bool isFacebookLoggedIn;
