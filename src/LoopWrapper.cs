@@ -791,6 +791,7 @@ namespace GartaNix {
 			Utility.Log("[GartaNix.UserProfile] GetPrivacyPolicyCallback isBeforeGDPRUser = " + responseData.isBeforeGDPRUser);
 			Utility.Log("[GartaNix.UserProfile] GetPrivacyPolicyCallback privacyPolicyRawAnswer = " + responseData.privacyPolicyRawAnswer);
 			Utility.Log("[GartaNix.UserProfile] GetPrivacyPolicyCallback age = " + responseData.age);
+			SetAgeCallback(errorCode);
 		}
 
 		[LoopDummyMethodInfo(DummyBody = "return ACTION_RESULT.SUCCESSFUL;")]
@@ -819,6 +820,7 @@ namespace GartaNix {
 			else
 			{
 				Utility.LogError("[GartaNix.UserProfile] Invalid age number. It must be between 1-99.");
+				return ACTION_RESULT.UNKNOWN_ERROR;
 			}
 
 			if (Instance.IsGaiaInit())
@@ -926,6 +928,7 @@ namespace GartaNix {
 		public void ResetBestScore()
 		{
 			profile.bestScore = 0f;
+			WriteFile();
 		}
 
 		private void WriteFile()
@@ -1043,6 +1046,9 @@ namespace GartaNix {
 				{
 					Utility.Log("[GartaNix.UserProfile] ATLAS_SetUserAge: " + profile.age);
 					Utility.Log("[GartaNix.UserProfile] ATLAS_SetUserGender: " + profile.gender);
+
+					atlas.OnlineFramework.UserProfile.CallbackDelegate_GetPrivacyPolicy privacyPolicyDelegate = new atlas.OnlineFramework.UserProfile.CallbackDelegate_GetPrivacyPolicy(GetPrivacyPolicyCallback);
+					atlas.OnlineFramework.UserProfile.GetPrivacyPolicy(profile.country, (int)profile.age, privacyPolicyDelegate);
 
 					if(profile.gender != Gender.UNSPECIFIED)
 					{

@@ -135,7 +135,7 @@ namespace GartaNix
                 Utility.Log("[GartaNix.SocialHelper] ProcessSocialServiceEvent() GET_USER_ID_RESULT success:" + success + " userId:" + userId + " errorMsg:" + errorMsg);
                 if (gameServiceGetUserIdResultHandler != null)
                 {
-                    gameServiceGetUserIdResultHandler(SocialResultCode.SUCCESSFUL, userId, errorMsg);
+                    gameServiceGetUserIdResultHandler(success ? SocialResultCode.SUCCESSFUL : SocialResultCode.FAILED, userId, errorMsg);
                 }
             }
                 break;
