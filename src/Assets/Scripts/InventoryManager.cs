@@ -658,7 +658,7 @@ public class InventoryManager : MonoBehaviour
 
         if (LoopWrapper.Instance.IsGameServiceLoggedIn())
         {
-            LoopWrapper.Instance.PostGameServiceLeaderboardScore(LoopWrapper.LeaderboardID, (int)ProgressionManager.Instance.CurrentScore, null);
+            LoopWrapper.Instance.PostGameServiceLeaderboardScore(LoopWrapper.LeaderboardID, HighScore, null);
             m_data.isHSPostedToLb = true;
         }
 

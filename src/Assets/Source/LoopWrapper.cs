@@ -86,7 +86,7 @@ namespace GartaNix
 			form.AddField("name", mLeaderboardName);
 			form.AddField("sort", mIsAscendent ? "asc" : "desc");
 			form.AddField("display_name", DisplayName);
-			form.AddField("score", score.ToString() );
+			form.AddField("score", score.ToString(System.Globalization.CultureInfo.InvariantCulture) );
 			form.AddField("replace_score_if", mReplaceScoreIf);
 			form.AddField("access_token", net_access_token);
 

@@ -4,6 +4,7 @@ using GartaNix;
 public class LaunchResumeManager : MonoBehaviour
 {
     private bool isTriggerLaunch;
+    private bool isPaused;
 
     public void TriggerLaunchStart()
     {
@@ -27,10 +28,11 @@ public class LaunchResumeManager : MonoBehaviour
 
     void OnApplicationPause(bool pauseStatus)
     {
-        if (!pauseStatus)
+        if (!pauseStatus && isPaused)
         {
             TriggerLaunchResume();
         }
+        isPaused = pauseStatus;
     }
 
     void Update()

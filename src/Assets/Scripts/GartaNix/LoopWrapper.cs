@@ -677,7 +677,7 @@ namespace GartaNix
             SocialEvent ev = new SocialEvent();
             ev.SNSType = SNS.Facebook;
             ev.ResultType = SocialResultType.GET_FACEBOOK_SHARE_PICTURE_RESULT;
-            ev.AddBoolData("isShare", true);
+            ev.AddBoolData("isShare", gaiaResponse == 0);
             Singleton<LoopWrapper>.Instance._queuedSocialEvents.Enqueue(ev);
         }
 

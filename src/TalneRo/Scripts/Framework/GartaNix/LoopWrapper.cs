@@ -103,6 +103,10 @@ namespace GartaNix
 					atlas.SocialLib.GLSocialManager.GLSocialFbPostToWall( m_postContent.Message, link, m_postContent.Title, m_postContent.assetURL, 
 														m_postContent.Message, m_postContent.Description, m_postContent.GameName, callbackFbPostToWallResult);
 				}
+				else if( this.facebookPostToWallResultHandler != null)
+				{
+					this.facebookPostToWallResultHandler( LoopWrapper.SocialResultCode.FAILED);
+				}
 				break;
 			}
 			case LoopWrapper.SocialResultType.SHARE_FACEBOOK_RESULT:
