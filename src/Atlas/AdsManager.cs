@@ -320,7 +320,8 @@ namespace atlas
         {
             lock(s_lock)
             {
-                s_listeners.Add(listener);
+                // a new set, so that a listener may (un)register from inside a callback while the old set is enumerated
+                s_listeners = new HashSet<IAdsListener>(s_listeners) { listener };
             }    
         }
         
@@ -328,7 +329,9 @@ namespace atlas
         {
             lock(s_lock)
             {
-                s_listeners.Remove(listener);
+                HashSet<IAdsListener> listeners = new HashSet<IAdsListener>(s_listeners);
+                listeners.Remove(listener);
+                s_listeners = listeners;
             }
         }
 

@@ -205,12 +205,28 @@ public class NativeOnlineTests
         Assert.Matches("\"TotalCoin\":[1-9]|\"unlocked\\w+\":\\[[^\\]]*,", save);     // coins, or a second item of a kind
     }
 
-    // A ticket reward the library leaves pending is paid by AdsRewardManager into the coin bag (saved), with its popup.
+    // An ads listener that registers the next one from inside its first ad callback.
+    public class ChainListener : System.Reflection.DispatchProxy
+    {
+        public static atlas.AdsManager.IAdsListener next;
+        protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+        {
+            if (next != null) atlas.AdsManager.RegisterAdListener(next);
+            next = null;
+            return null;
+        }
+    }
+
+    // A ticket reward the library leaves pending is paid by AdsRewardManager into the coin bag (saved), with its popup,
+    // while another ads listener registers one more from inside its callback.
     [Fact]
     public void APendingTicketRewardPaysIntoTheCoinBag()
     {
         ATLAS_Test_SetRewardedAdAvailable(1);
         ATLAS_Test_SetRewardName("mainmenu_ticket");
+        var chain = new[] { ChainListener.Create<atlas.AdsManager.IAdsListener, ChainListener>(), ChainListener.Create<atlas.AdsManager.IAdsListener, ChainListener>() };
+        ChainListener.next = chain[1];
+        atlas.AdsManager.RegisterAdListener(chain[0]);
         int shown = 0;
         Action<int, Action> popup = (amount, ok) => shown = amount;
         UIEvent.UI_SHOW_REWARD_POPUP += popup;
@@ -220,6 +236,7 @@ public class NativeOnlineTests
         Scene.Add<AdsRewardManager>(go);
         lw.TriggerIVPointcut(new LoopWrapper.AdsIvPointcutRequest(Revive, false));
         Pump(() => shown > 0, 60);
+        foreach (var listener in chain) atlas.AdsManager.UnregisterAdListener(listener);
         UIEvent.UI_SHOW_REWARD_POPUP -= popup;
         UnityEngine.Object.Destroy(go);
         Assert.Equal(4, shown);
