@@ -534,22 +534,38 @@ namespace atlas
             }
         }
 
+        // the delegates the native library calls back, kept referenced so that a garbage collection does not free them
+        private static CB_AdsManager_int_int_string s_onAdLoaded = OnAdLoaded;
+        private static CB_AdsManager_int_int_string s_onAdView = OnAdView;
+        private static CB_AdsManager_int_int_int_string s_onAdError = OnAdError;
+        private static CB_AdsManager_int_int_string s_onAdClicked = OnAdClicked;
+        private static CB_AdsManager_int_int_string s_onAdFinished = OnAdFinished;
+        private static CB_AdsManager_int_int_string s_onAdRequest = OnAdRequest;
+        private static CB_AdsManager_int_int_string s_onAdChangeProvider = OnAdChangeProvider;
+        private static CB_AdsManager_int_int_string s_onAdCheckAdAvailable = OnAdCheckAdAvailable;
+        private static CB_AdsManager_int_int_int_int_string_string s_onIncentivizedAdReward = OnIncentivizedAdReward;
+        private static CB_AdsManager_int_string s_onAdInGameRedirectTo = OnAdInGameRedirectTo;
+        private static CB_AdsManager_void s_onAdHasResumedUserMusic = OnAdHasResumedUserMusic;
+        private static CB_AdsManager_string s_onMRAIDBannerWillExpand = OnMRAIDBannerWillExpand;
+        private static CB_AdsManager_void s_onAdWillPauseUserMusic = OnAdWillPauseUserMusic;
+        private static CB_AdsManager_string s_onMRAIDBannerWasClosed = OnMRAIDBannerWasClosed;
+
         internal static void RegisterCallbacks()
         {
-            ATLAS_AdsManager_Register_OnAdLoaded(OnAdLoaded);
-            ATLAS_AdsManager_Register_OnAdView(OnAdView);
-            ATLAS_AdsManager_Register_OnAdError(OnAdError);
-            ATLAS_AdsManager_Register_OnAdClicked(OnAdClicked);
-            ATLAS_AdsManager_Register_OnAdFinished(OnAdFinished);
-            ATLAS_AdsManager_Register_OnAdRequest(OnAdRequest);
-            ATLAS_AdsManager_Register_OnAdChangeProvider(OnAdChangeProvider);
-            ATLAS_AdsManager_Register_OnAdCheckAdAvailable(OnAdCheckAdAvailable);
-			ATLAS_AdsManager_Register_OnIncentivizedAdReward(OnIncentivizedAdReward);
-			ATLAS_AdsManager_Register_OnAdInGameRedirectTo(OnAdInGameRedirectTo);
-            ATLAS_AdsManager_Register_OnAdHasResumedUserMusic(OnAdHasResumedUserMusic);
-            ATLAS_AdsManager_Register_OnMRAIDBannerWillExpand(OnMRAIDBannerWillExpand);
-            ATLAS_AdsManager_Register_OnAdWillPauseUserMusic(OnAdWillPauseUserMusic);
-            ATLAS_AdsManager_Register_OnMRAIDBannerWasClosed(OnMRAIDBannerWasClosed);
+            ATLAS_AdsManager_Register_OnAdLoaded(s_onAdLoaded);
+            ATLAS_AdsManager_Register_OnAdView(s_onAdView);
+            ATLAS_AdsManager_Register_OnAdError(s_onAdError);
+            ATLAS_AdsManager_Register_OnAdClicked(s_onAdClicked);
+            ATLAS_AdsManager_Register_OnAdFinished(s_onAdFinished);
+            ATLAS_AdsManager_Register_OnAdRequest(s_onAdRequest);
+            ATLAS_AdsManager_Register_OnAdChangeProvider(s_onAdChangeProvider);
+            ATLAS_AdsManager_Register_OnAdCheckAdAvailable(s_onAdCheckAdAvailable);
+			ATLAS_AdsManager_Register_OnIncentivizedAdReward(s_onIncentivizedAdReward);
+			ATLAS_AdsManager_Register_OnAdInGameRedirectTo(s_onAdInGameRedirectTo);
+            ATLAS_AdsManager_Register_OnAdHasResumedUserMusic(s_onAdHasResumedUserMusic);
+            ATLAS_AdsManager_Register_OnMRAIDBannerWillExpand(s_onMRAIDBannerWillExpand);
+            ATLAS_AdsManager_Register_OnAdWillPauseUserMusic(s_onAdWillPauseUserMusic);
+            ATLAS_AdsManager_Register_OnMRAIDBannerWasClosed(s_onMRAIDBannerWasClosed);
         }
     }
 }
