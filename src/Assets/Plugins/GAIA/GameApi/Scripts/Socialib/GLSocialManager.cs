@@ -166,8 +166,10 @@ namespace atlas.SocialLib
 		// Facebook specific method
 		[DllImport( "Atlas", EntryPoint = "ATLAS_RegisterFbLoginGaiaResultCallback", CallingConvention = CallingConvention.Cdecl )]
 		public static extern void ATLAS_RegisterFbLoginGaiaResultCallback( IntPtr fp );
+		internal static CallbackDelegate_FacebookLogInGaiaResult s_fbLoginGaiaResultCallback = null;
 		public static void RegisterFbLoginGaiaResultCallback( CallbackDelegate_FacebookLogInGaiaResult deleg ) {
-			ATLAS_RegisterFbLoginGaiaResultCallback( Marshal.GetFunctionPointerForDelegate( deleg ) );
+			s_fbLoginGaiaResultCallback = deleg;
+			ATLAS_RegisterFbLoginGaiaResultCallback( Marshal.GetFunctionPointerForDelegate( s_fbLoginGaiaResultCallback ) );
 		}
 
 
