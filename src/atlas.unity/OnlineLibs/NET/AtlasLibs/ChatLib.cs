@@ -138,10 +138,12 @@ namespace atlas
 
         [DllImport("Atlas", EntryPoint = "ATLAS_RegisterChatRequestCallback", CallingConvention = CallingConvention.Cdecl)]
         internal static extern ResponseValue ATLAS_RegisterChatRequestCallback(IntPtr fp);
+        static CallbackDelegate_ChatRequest s_chatRequestCallback = null;
         
 		public static ResponseValue RegisterChatRequestCallback(CallbackDelegate_ChatRequest deleg)
         {
-            return ATLAS_RegisterChatRequestCallback(Marshal.GetFunctionPointerForDelegate(deleg));
+            s_chatRequestCallback = deleg;
+            return ATLAS_RegisterChatRequestCallback(Marshal.GetFunctionPointerForDelegate(s_chatRequestCallback));
         }
 	}
 }
