@@ -5,7 +5,7 @@
  * line each on stdout ("[Atlas] name args"). Save/load of game files really write and read files under
  * the folder given by ATLAS_SetApplicationDataPath. Callbacks registered by function pointer are called
  * from ATLAS_Update, on the caller's thread. Gaia asset URL, leaderboard and server time, gender and
- * privacy policy answer a request timeout; Gaia authorize fails at once (its wrapper keeps no delegate).
+ * privacy policy answer a request timeout; Gaia authorize fails at once.
  * Only the ATLAS_Test_* setters, which nothing in the game calls, make an ad or a purchase succeed. */
 #include <stdarg.h>
 #include <stdio.h>

@@ -66,6 +66,8 @@ namespace atlas
         internal static CallbackDelegate_PostLeaderboardEntry s_PostLeaderboardEntryCallback;
         internal static CallbackDelegate_GetServerTimestamp s_GetServerTimestampCallback;
         internal static CallbackDelegate_GetAssetURL s_GetAssetURLCallback;
+        internal static CallbackDelegate_ImportFriends s_ImportFriendsCallback;
+        internal static CallbackDelegate_Authorize s_AuthorizeCallback;
         internal static CallbackDelegate_GaiaInit s_gaiaInitCallback;
         internal static CallbackDelegate_ListDatacenters s_gaiaListDatacentersCallback;
 
@@ -241,7 +243,8 @@ namespace atlas
 
         public static ResponseValue RegisterOsirisImportFriendsResultCallback(CallbackDelegate_ImportFriends deleg)
         {
-            return ATLAS_RegisterOsirisImportFriendsResultCallback(Marshal.GetFunctionPointerForDelegate(deleg));
+            s_ImportFriendsCallback = deleg;
+            return ATLAS_RegisterOsirisImportFriendsResultCallback(Marshal.GetFunctionPointerForDelegate(s_ImportFriendsCallback));
         }
         #endregion import friends
 
@@ -252,8 +255,8 @@ namespace atlas
 		public static int GaiaAuthorize(string scope, bool isAsync, CallbackDelegate_Authorize cb)
 		{
 			// force typing to OK
-			CallbackDelegate_Authorize deleg = cb;
-			return ATLAS_GaiaAuthorize(scope, isAsync, Marshal.GetFunctionPointerForDelegate(deleg));
+			s_AuthorizeCallback = cb;
+			return ATLAS_GaiaAuthorize(scope, isAsync, Marshal.GetFunctionPointerForDelegate(s_AuthorizeCallback));
 		}
 		#endregion authorize
 
