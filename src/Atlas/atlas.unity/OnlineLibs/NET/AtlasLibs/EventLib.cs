@@ -61,10 +61,10 @@ namespace atlas.Glot
 
             foreach (KeyValuePair<string, EventValue> entry in this.eventParams)
             {
-                jsonedEvent = jsonedEvent + "\"" + entry.Key + "\":" ;
+                jsonedEvent = jsonedEvent + "\"" + Escape(entry.Key) + "\":" ;
                 if (entry.Value.GetValueType() == EventValue.ValueType.V_STR)
                 {
-                   jsonedEvent = jsonedEvent + "\"" + entry.Value.toString() + "\",";
+                   jsonedEvent = jsonedEvent + "\"" + Escape(entry.Value.toString()) + "\",";
                 }
                 else
                 {
@@ -75,6 +75,24 @@ namespace atlas.Glot
                jsonedEvent = jsonedEvent.Remove(jsonedEvent.Length - 1,1);
            jsonedEvent = jsonedEvent+ "}}";
            return (jsonedEvent) ;
+        }
+
+        /// <summary>
+        /// Escapes a text for a json string: quote, backslash and control characters
+        /// </summary>
+        static string Escape(string text)
+        {
+            System.Text.StringBuilder escaped = new System.Text.StringBuilder();
+            foreach (char c in text)
+            {
+                if (c == '"' || c == '\\')
+                    escaped.Append('\\').Append(c);
+                else if (c < ' ')
+                    escaped.Append("\\u").Append(((int)c).ToString("x4"));
+                else
+                    escaped.Append(c);
+            }
+            return escaped.ToString();
         }
         #endregion
     }
