@@ -111,7 +111,7 @@ public class EventValue  {
 		case ValueType.V_INT64:     return value.nnValue.ToString();
 		case ValueType.V_UINT64:    return value.unnValue.ToString();
 		case ValueType.V_BOOL:      return value.bValue.ToString();
-		case ValueType.V_STR:     return value.strValue.ToString();
+		case ValueType.V_STR:     return value.strValue ?? "";
 		default: return "0";
 		}
 	}
