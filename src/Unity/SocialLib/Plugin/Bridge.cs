@@ -114,7 +114,7 @@ namespace atlas
 				return new IntPtr(0);
 			}
 			byte[] file = loadDBWWW.bytes;
-			int size = Marshal.SizeOf(file[0]) * file.Length;
+			int size = Marshal.SizeOf(typeof(byte)) * file.Length;
 			IntPtr rawData = Marshal.AllocHGlobal(size);
 			Marshal.Copy(file, 0, rawData, file.Length);
 			data = file.Length;
