@@ -252,6 +252,7 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+        public void Dispose() { }
     }
 
     public class WWWForm

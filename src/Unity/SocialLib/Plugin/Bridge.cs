@@ -111,9 +111,11 @@ namespace atlas
 			if (!string.IsNullOrEmpty(loadDBWWW.error))
 			{
 				Debug.Log("---------------" + loadDBWWW.error);
+				loadDBWWW.Dispose();
 				return new IntPtr(0);
 			}
 			byte[] file = loadDBWWW.bytes;
+			loadDBWWW.Dispose();
 			int size = Marshal.SizeOf(typeof(byte)) * file.Length;
 			IntPtr rawData = Marshal.AllocHGlobal(size);
 			Marshal.Copy(file, 0, rawData, file.Length);
