@@ -51,6 +51,9 @@ public class RandomVariationMusicController : MonoBehaviour {
                 a.randomDuplicateAllow = randomDuplicateAllow;
             }
         }
+        if (gg.Count == 0) {
+            gg = randomList;
+        }
 
         int randomIndex = Random.Range(0, gg.Count);
         gg[randomIndex].randomDuplicateAllow--;
