@@ -43,6 +43,8 @@ public class SoundMgr : MonoBehaviour {
 
     private Dictionary<SoundDefine.ID, IEnumerator> aloneAudioSourceFadeCommand;
 
+    private HashSet<SoundDefine.ID> aloneAudioSourcePausing;
+
     private Dictionary<SoundDefine.ID, int> continuosTimeSampleDict;
 
     public float sfxVolume;
@@ -205,6 +207,7 @@ public class SoundMgr : MonoBehaviour {
         sfxAudioSrcChannel = new List<AudioSource>();
         aloneAudioSourceChannel = new Dictionary<ID, AudioSource>();
         aloneAudioSourceFadeCommand = new Dictionary<ID, IEnumerator>();
+        aloneAudioSourcePausing = new HashSet<ID>();
         continuosTimeSampleDict = new Dictionary<ID, int>();
 
         enabled = false;
@@ -213,15 +216,15 @@ public class SoundMgr : MonoBehaviour {
     }
 
     public IEnumerator Init() {
-        // load save data
-        LoadSave();
-
         for (int i = 0; i < numberOfDefaultSFX; i++) {
             AudioSource sfx = Instantiate(sfxPrefab, transform, false).GetComponent<AudioSource>();
             sfxAudioSrcChannel.Add(sfx);
         }
 
         yield return null;
+
+        // load save data (after Awake, when the mixer takes its values)
+        LoadSave();
 
         LoopWrapper.Instance.RegisterPauseUserMusicCallback(OnAdPauseUserMusic);
         LoopWrapper.Instance.RegisterResumeUserMusicCallback(OnAdResumeUserMusic);
@@ -380,7 +383,11 @@ public class SoundMgr : MonoBehaviour {
 
         if (sfxData.IsAlone || sfxData.IsContinues) {
             if (sfxData.FadeInTime > 0) {
-                StartCoroutine(Coroutine_FadeInSFX(source, sfxData.FadeInTime));
+                IEnumerator fadeCommand = Coroutine_FadeInSFX(source, sfxData.FadeInTime);
+                if (sfxData.IsAlone) {
+                    aloneAudioSourceFadeCommand[soundID] = fadeCommand;
+                }
+                StartCoroutine(fadeCommand);
             }
         }
 
@@ -398,8 +405,8 @@ public class SoundMgr : MonoBehaviour {
         if (sfxData.IsAlone) {
             AudioSource sfxAudioSrc;
             if (aloneAudioSourceChannel.TryGetValue(soundID, out sfxAudioSrc)) {
-                // Prevent duplicate unpause
-                if (sfxAudioSrc.isPlaying) {
+                // Prevent duplicate unpause (a pause still fading out is undone)
+                if (!aloneAudioSourcePausing.Remove(soundID) && sfxAudioSrc.isPlaying) {
                     return;
                 }
                 // if it have active fade out, stop first
@@ -489,6 +496,7 @@ public class SoundMgr : MonoBehaviour {
                 // execute fade out
                 fadeCommand = Coroutine_FadeOutSFX(sfxAudioSrc, sfxData.FadeOutTime, () => sfxAudioSrc.Pause());
                 aloneAudioSourceFadeCommand.Add(soundID, fadeCommand);
+                aloneAudioSourcePausing.Add(soundID);
                 StartCoroutine(fadeCommand);
             }
 
