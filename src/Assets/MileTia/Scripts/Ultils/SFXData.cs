@@ -49,10 +49,10 @@ public class SFXData : ScriptableObject {
 
     public float FadeOutTime { get { return fadeOutTime; } }
 
-    private int currentSequenceIndex;
+    private int currentSequenceIndex = -1;
 
     public AudioClip GetClip() {
-        if (IsSequence) {
+        if (IsSequence && clips.Count > 0) {
             currentSequenceIndex = (currentSequenceIndex + 1) % clips.Count;
             return clips[currentSequenceIndex];
         }
@@ -61,7 +61,7 @@ public class SFXData : ScriptableObject {
             return clips[randomIndex];
         }
 
-        return clips[0];
+        return null;
     }
 
     public void Play() {
