@@ -65,7 +65,7 @@ public static partial class Scene
         GameObject reticle = Go("Reticle", tag: "Reticle").At(13, 9, 60);
         Vector3[] way = { new Vector3(13, 9, 60), new Vector3(25, 9, 60), new Vector3(25, 5, 60), new Vector3(0, 5, 60) };
         ReticleWayPoint[] wps = way.Select((p, i) => Add<ReticleWayPoint>(Go(reticle, "WP" + i).At(p.x, p.y, p.z), "point", p)).ToArray();
-        Add<Reticle>(reticle, "wayPoints", wps, "TopCorner", wps[2].gameObject, "RecticleCenter", new Vector3(0, 5, 0), "ReticleMoveArea", new Vector2(10, 5),
+        Add<Reticle>(reticle, "wayPoints", wps, "TopCorner", wps[0].gameObject, "RecticleCenter", new Vector3(0, 5, 0), "ReticleMoveArea", new Vector2(10, 5),
             "reticleSpeedInWaypoint", new MinMaxFloat { minValue = 10, maxValue = 20 }, "reticleAccelerateInWaypoint", 5f, "myRenderer", Part(reticle, typeof(SpriteRenderer)));
 
         GameObject ball = Go("Ball", tag: "Ball").At(-6.5f, 0.5f, 0.5f);
