@@ -141,6 +141,7 @@ public static partial class Scene
                 for (int i = 0; i < list.Count; i++) list[i] = DefaultElement(owner, name, list[i]);
             else if (value is Array arr)
                 for (int i = 0; i < arr.Length; i++) arr.SetValue(DefaultElement(owner, name, arr.GetValue(i)), i);
+            else DefaultElement(owner, name, value);
             return value;
         }
         if (type == typeof(string)) return "";
@@ -154,8 +155,8 @@ public static partial class Scene
         if (type.IsClass && type.IsDefined(typeof(SerializableAttribute)) && type.GetConstructor(Type.EmptyTypes) != null)
         {
             object v = Activator.CreateInstance(type);
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (!f.IsNotSerialized && f.FieldType != type) f.SetValue(v, Default(owner, name + "." + f.Name, f.FieldType, f.GetValue(v)));
+            foreach (FieldInfo f in type.GetFields(Inst))
+                if (Serialized(f) && f.FieldType != type) f.SetValue(v, Default(owner, name + "." + f.Name, f.FieldType, f.GetValue(v)));
             return v;
         }
         return value;
@@ -184,8 +185,8 @@ public static partial class Scene
     {
         if (item == null || item is UnityEngine.Object || item is string || item.GetType().IsValueType) return item;
         if (item.GetType().IsDefined(typeof(SerializableAttribute)))
-            foreach (FieldInfo f in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-                if (!f.IsNotSerialized) f.SetValue(item, Default(owner, name + "." + f.Name, f.FieldType, f.GetValue(item)));
+            foreach (FieldInfo f in item.GetType().GetFields(Inst))
+                if (Serialized(f)) f.SetValue(item, Default(owner, name + "." + f.Name, f.FieldType, f.GetValue(item)));
         return item;
     }
 }
