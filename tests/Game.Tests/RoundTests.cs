@@ -82,9 +82,13 @@ public class RoundTests
     public void PassesThroughEnemyCirclesScoreCombos()
     {
         // enemies reach the players after the first wait; two passes cross an enemy's circle: 2 points each instead of 1
-        string output = Harness.Play(Start + "wait 16\n" + PassesWithGaps(1.5, 2, 1.5, 0.5, 1.5, 1, 1.5, 1.5) + "tap\nwait 7\nshow", Saved(AllHints));
+        // then a game with none: the tracker's export keeps the first game's combos in its row
+        string dir = Saved(AllHints);
+        string output = Harness.Play(Start + "wait 16\n" + PassesWithGaps(1.5, 2, 1.5, 0.5, 1.5, 1, 1.5, 1.5) + "tap\nwait 7\nshow\n"
+            + "click Canvas/ResultMenu/Replay\nwait 2.5\ntap\nwait 90\nclick Canvas/Cheat/Open\nclick Canvas/Cheat/DebugPanel/Tracker/ExportJson", dir);
         Assert.Contains("\"combo_count1\":2", output);
         Assert.Contains("Canvas/ResultMenu/HighScore: \"10\"", output);
+        Assert.Contains("\"comboCount\":[2,0,0,0,0]", File.ReadAllText(Path.Combine(dir, "Share", "Report.json")));
 
         // a game that ends on a tackle with a combo running counts that combo once in its end event
         string running = Harness.Play(Start + "wait 10\n" + PassesWithGaps(0.1, 0.633, 0.1, 0.633, 1.5, 1.5, 1.5, 1.5, 1.5) + "wait 45", Saved(AllHints));

@@ -54,7 +54,7 @@ public class SimpleTracker : MonoBehaviour
         row.timeInAP = Time.time - Singleton<TrackingData>.Instance.timeStartRun;
         row.stageReached = Singleton<TrackingData>.Instance.currentStageId;
         row.loopReached = Singleton<TrackingData>.Instance.currentLoopID;
-        row.comboCount = Singleton<TrackingData>.Instance.comboCount;
+        row.comboCount = (int[])Singleton<TrackingData>.Instance.comboCount.Clone();
         row.superCollectible = Singleton<TrackingData>.Instance.superCollectible;
         row.coin = Singleton<TrackingData>.Instance.coinEarned;
 
