@@ -207,5 +207,10 @@ public class RoundTests
         Assert.DoesNotContain("Canvas/PauseMenu/Resume [button]", parts[parts.Length - 3]);
         Assert.Contains("Canvas/MainMenu/Play [button]", parts[parts.Length - 1]);
         Assert.DoesNotContain("Canvas/ActionMenu", parts[parts.Length - 1]);
+
+        // home while the first pass's hint shows: the next game's first pass saves that hint alone
+        string dir = Harness.NewDataDir();
+        Harness.Play(Start + "click Canvas/ActionMenu/HUD/Pause\nclick Canvas/PauseMenu/Home\n" + Start + "tap\nwait 1.5", dir);
+        Assert.Contains("\"tutorialStepList\":[0]}", SaveOf(dir));
     }
 }

@@ -206,6 +206,8 @@ public class TutorialManager : MonoBehaviour
 		}
 
 		isShowed = false;
+		GameEvent.INPUT_SHOOT -= OnTouchToScreen;
+		GameEvent.PASS_FINISH -= OnTouchToScreen;
 		currentStep = TUTORIAL_STEPS.COUNT;
 	}
 
