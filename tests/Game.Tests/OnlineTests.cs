@@ -178,6 +178,24 @@ public class NativeOnlineTests
         Assert.Equal("1", RoundTests.AchievementRows(dir)[2 * 22]);     // FOOTCUP_REVIVAL_1: one revive
     }
 
+    // A keeper's dive at a shot below his height of 4 ends, and he lands 5 beyond the dive (Goalkeeper.Jumping).
+    [Fact]
+    public void AKeepersDiveAtALowShotEndsInItsLanding()
+    {
+        GameObject ball = new GameObject("Ball") { tag = "Ball" }, gk = new GameObject("Keeper"), reticle = new GameObject("Reticle") { tag = "Reticle" };
+        ball.transform.position = new Vector3(0, 1, 40);
+        Scene.Add<Rigidbody>(ball).velocity = new Vector3(0, 0, 30);
+        gk.transform.position = new Vector3(0, 4, 58);
+        gk.SetActive(false);
+        Scene.Add<GameSetting>(gk);
+        Scene.Add<Goalkeeper>(gk, "animator", Scene.Add<Animator>(new GameObject("Model")));
+        gk.SetActive(true);
+        GameEvent.GK_START_JUMP.Raise();
+        Pump(() => false, 30);
+        Assert.Equal(new Vector3(5, 4, 58), gk.transform.position);
+        foreach (GameObject g in new[] { ball, gk, reticle }) UnityEngine.Object.Destroy(g);
+    }
+
     // The character shop asks for its ad when shown and after each ad: three ads unlock "Collector" and select it, for no coins.
     [Fact]
     public void ThreeWatchedAdsUnlockAShopItemAndSelectIt()

@@ -153,7 +153,7 @@ public class Goalkeeper : MonoBehaviour
             }
             else
             {
-                target = new Vector3(-(transform.position.x + 5), transform.position.y, target.z);
+                target = new Vector3(transform.position.x - 5, transform.position.y, target.z);
             }
         }
         else
@@ -172,6 +172,8 @@ public class Goalkeeper : MonoBehaviour
         angle = Mathf.Clamp(angle, -90, 90);
         animator.SetFloat("AngleJump", angle);
         animator.SetTrigger("JumpToCatch");
+        target.y = Mathf.Max(4, target.y);
+        landingPosition.y = Mathf.Max(4, landingPosition.y);
         while (Vector3.Distance(transform.position, target) > 0.01f)
         {
             Vector3 newPos = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
