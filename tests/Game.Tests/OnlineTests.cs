@@ -176,6 +176,11 @@ public class NativeOnlineTests
         Assert.Contains("Canvas/ReviveMenu/NoThanks [button]", shows[3]);
         Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[3].Substring(shows[3].IndexOf("clicked Canvas/ReviveMenu/NoThanks")));
         Assert.Equal("1", RoundTests.AchievementRows(dir)[2 * 22]);     // FOOTCUP_REVIVAL_1: one revive
+
+        // the scene's end (as at the next start) takes the ball's and the keeper's handlers off the game's events
+        Host.Reset();
+        Assert.DoesNotContain(typeof(GameEvent).GetFields().Select(f => f.GetValue(null)).OfType<Delegate>().SelectMany(d => d.GetInvocationList()),
+            d => d.Target is Goalkeeper || d.Target is BallController || d.Target is BallAppearance || d.Target is BallComboDetector || d.Target is BallEnemyDetector);
     }
 
     // A keeper's dive at a shot below his height of 4 ends, and he lands 5 beyond the dive (Goalkeeper.Jumping).

@@ -49,6 +49,8 @@ public class BallAppearance : MonoBehaviour
 
 	private void OnDisable()
 	{
+		GameEvent.NEW_GAME_BEGIN -= UpdateBallSkin;
+
 		GameEvent.PASS_BEGIN -= Kick;
 
 		GameEvent.SUPER_MODE_ENABLED -= ActivateFire;
@@ -56,8 +58,13 @@ public class BallAppearance : MonoBehaviour
 
 		GameEvent.BEGIN_STAGE -= DeactivateFire;
 
+		GameEvent.PASS_PHASE_START -= ResetComboTrail;
+		GameEvent.GAME_REVIVE -= ResetComboTrail;
+
 		GameEvent.GAIN_COMBO -= ActiveComboTrail;
 		GameEvent.SHOOT_SUCCESS -= OnGoalHit;
+		GameEvent.SHOOT_BEGIN -= OnBeginShoot;
+		GameEvent.PASS_PHASE_FAILED -= OnPassFail;
 	}
 
 	private void ResetComboTrail()

@@ -27,20 +27,26 @@ public class BallComboDetector : MonoBehaviour
 
 		sphereCollider = GetComponent<SphereCollider>();
 
-		GameEvent.SHOOT_BEGIN += () =>
-		{
-			sphereCollider.enabled = false;
-		};
-		GameEvent.PASS_PHASE_START += () =>
-		{
-			sphereCollider.enabled = true;
-		};
+		GameEvent.SHOOT_BEGIN += DisableCollider;
+		GameEvent.PASS_PHASE_START += EnableCollider;
 	}
 
 	private void OnDisable()
 	{
-		GameEvent.NEW_GAME_BEGIN -= Reset;
+		GameEvent.PASS_PHASE_START -= Reset;
 		GameEvent.PASS_FINISH -= CheckCombo;
+		GameEvent.SHOOT_BEGIN -= DisableCollider;
+		GameEvent.PASS_PHASE_START -= EnableCollider;
+	}
+
+	private void DisableCollider()
+	{
+		sphereCollider.enabled = false;
+	}
+
+	private void EnableCollider()
+	{
+		sphereCollider.enabled = true;
 	}
 
 	private void CheckComboCollider()

@@ -28,8 +28,24 @@ public class BallController : MonoBehaviour
 		sphereCollider = GetComponent<SphereCollider>();
 		shotController = GetComponent<ShotController>();
 
-		GameEvent.SHOOTING_TUTORIAL += () => isAutoSnap = true;
-		GameEvent.BEGIN_STAGE += () => isAutoSnap = false;
+		GameEvent.SHOOTING_TUTORIAL += StartAutoSnap;
+		GameEvent.BEGIN_STAGE += StopAutoSnap;
+	}
+
+	private void OnDestroy()
+	{
+		GameEvent.SHOOTING_TUTORIAL -= StartAutoSnap;
+		GameEvent.BEGIN_STAGE -= StopAutoSnap;
+	}
+
+	private void StartAutoSnap()
+	{
+		isAutoSnap = true;
+	}
+
+	private void StopAutoSnap()
+	{
+		isAutoSnap = false;
 	}
 
 	private void Start()
@@ -50,15 +66,9 @@ public class BallController : MonoBehaviour
 		GameEvent.PASS_PHASE_FAILED += OnGameFailed;
 		GameEvent.SHOOT_PHASE_FAILED += OnGameFailed;
 
-		GameEvent.SHOOT_PHASE_START += () =>
-		{
-			shotController.enabled = true;
-		};
+		GameEvent.SHOOT_PHASE_START += EnableShot;
 
-		GameEvent.USE_SLOW_MOTION += () =>
-		{
-			shotController.enabled = false;
-		};
+		GameEvent.USE_SLOW_MOTION += DisableShot;
 
 		GameEvent.GAME_RESET += Reset;
 	}
@@ -67,6 +77,26 @@ public class BallController : MonoBehaviour
 	{
 		GameEvent.PASS_BEGIN -= MoveToNextPlayer;
 		GameEvent.SHOOT_BEGIN -= FlyToReticle;
+
+		GameEvent.PASS_PHASE_START -= ResetToPlayerFeet;
+		GameEvent.PASS_PHASE_FAILED -= OnGameFailed;
+		GameEvent.SHOOT_PHASE_FAILED -= OnGameFailed;
+
+		GameEvent.SHOOT_PHASE_START -= EnableShot;
+
+		GameEvent.USE_SLOW_MOTION -= DisableShot;
+
+		GameEvent.GAME_RESET -= Reset;
+	}
+
+	private void EnableShot()
+	{
+		shotController.enabled = true;
+	}
+
+	private void DisableShot()
+	{
+		shotController.enabled = false;
 	}
 
 	private void Reset()

@@ -8,14 +8,24 @@ public class BallEnemyDetector : MonoBehaviour
 	{
 		collider = GetComponent<Collider>();
 
-		GameEvent.SHOOT_BEGIN += () =>
-		{
-			collider.enabled = false;
-		};
-		GameEvent.PASS_PHASE_START += () =>
-		{
-			collider.enabled = true;
-		};
+		GameEvent.SHOOT_BEGIN += DisableCollider;
+		GameEvent.PASS_PHASE_START += EnableCollider;
+	}
+
+	private void OnDestroy()
+	{
+		GameEvent.SHOOT_BEGIN -= DisableCollider;
+		GameEvent.PASS_PHASE_START -= EnableCollider;
+	}
+
+	private void DisableCollider()
+	{
+		collider.enabled = false;
+	}
+
+	private void EnableCollider()
+	{
+		collider.enabled = true;
 	}
 
 	private void OnTriggerEnter(Collider other)

@@ -37,7 +37,18 @@ public class Goalkeeper : MonoBehaviour
         defaultRotation = animator.transform.rotation;
 
         GameEvent.STAGE_CHANGE += LoadSetting;
-        GameEvent.SHOOTING_TUTORIAL += () => isInShootingTutorial = true;
+        GameEvent.SHOOTING_TUTORIAL += OnShootingTutorial;
+    }
+
+    private void OnDestroy()
+    {
+        GameEvent.STAGE_CHANGE -= LoadSetting;
+        GameEvent.SHOOTING_TUTORIAL -= OnShootingTutorial;
+    }
+
+    private void OnShootingTutorial()
+    {
+        isInShootingTutorial = true;
     }
 
     private void LoadSetting(StageData stageData)
@@ -77,7 +88,11 @@ public class Goalkeeper : MonoBehaviour
     }
     private void OnDisable()
     {
-
+        GameEvent.GK_START_JUMP -= StartJump;
+        GameEvent.BEGIN_STAGE -= Reset;
+        GameEvent.GAME_REVIVE -= Reset;
+        GameEvent.SUPER_MODE_ENABLED -= OnSupermodeEnable;
+        GameEvent.SUPER_MODE_DISABLED -= OnSupermodeDisable;
     }
 
     void Update()
