@@ -8,7 +8,7 @@ public class GameManager : MonoBehaviour
     public static GameManager Instance;
 
     public GameState State;
-    // The phase the last failure happened in: a revive goes back to it (no enemies nor items if it was the shot).
+    // The phase the last failure happened in: a revive restarts the pass phase, with no enemies nor items if it was the shot.
     public GameState reviveState;
 
     public bool IsInSuperMode;
