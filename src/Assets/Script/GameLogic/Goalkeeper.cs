@@ -37,7 +37,18 @@ public class Goalkeeper : MonoBehaviour
         defaultRotation = animator.transform.rotation;
 
         GameEvent.STAGE_CHANGE += LoadSetting;
-        GameEvent.SHOOTING_TUTORIAL += () => isInShootingTutorial = true;
+        GameEvent.SHOOTING_TUTORIAL += OnShootingTutorial;
+    }
+
+    private void OnDestroy()
+    {
+        GameEvent.STAGE_CHANGE -= LoadSetting;
+        GameEvent.SHOOTING_TUTORIAL -= OnShootingTutorial;
+    }
+
+    private void OnShootingTutorial()
+    {
+        isInShootingTutorial = true;
     }
 
     private void LoadSetting(StageData stageData)
@@ -77,7 +88,11 @@ public class Goalkeeper : MonoBehaviour
     }
     private void OnDisable()
     {
-
+        GameEvent.GK_START_JUMP -= StartJump;
+        GameEvent.BEGIN_STAGE -= Reset;
+        GameEvent.GAME_REVIVE -= Reset;
+        GameEvent.SUPER_MODE_ENABLED -= OnSupermodeEnable;
+        GameEvent.SUPER_MODE_DISABLED -= OnSupermodeDisable;
     }
 
     void Update()
@@ -153,7 +168,7 @@ public class Goalkeeper : MonoBehaviour
             }
             else
             {
-                target = new Vector3(-(transform.position.x + 5), transform.position.y, target.z);
+                target = new Vector3(transform.position.x - 5, transform.position.y, target.z);
             }
         }
         else
@@ -172,6 +187,8 @@ public class Goalkeeper : MonoBehaviour
         angle = Mathf.Clamp(angle, -90, 90);
         animator.SetFloat("AngleJump", angle);
         animator.SetTrigger("JumpToCatch");
+        target.y = Mathf.Max(4, target.y);
+        landingPosition.y = Mathf.Max(4, landingPosition.y);
         while (Vector3.Distance(transform.position, target) > 0.01f)
         {
             Vector3 newPos = Vector3.MoveTowards(transform.position, target, speed * Time.deltaTime);
