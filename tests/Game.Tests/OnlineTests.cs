@@ -176,6 +176,11 @@ public class NativeOnlineTests
         Assert.Contains("Canvas/ReviveMenu/NoThanks [button]", shows[3]);
         Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[3].Substring(shows[3].IndexOf("clicked Canvas/ReviveMenu/NoThanks")));
         Assert.Equal("1", RoundTests.AchievementRows(dir)[2 * 22]);     // FOOTCUP_REVIVAL_1: one revive
+
+        // the scene's end leaves no handler of its camera or of its players (pooled ones too) on the game's events
+        Host.Reset();
+        Assert.DoesNotContain(typeof(GameEvent).GetFields().Concat(typeof(UIEvent).GetFields()).Select(f => f.GetValue(null)).OfType<Delegate>()
+            .SelectMany(d => d.GetInvocationList()), h => h.Target is GameCamera || h.Target is PlayerController);
     }
 
     // The character shop asks for its ad when shown and after each ad: three ads unlock "Collector" and select it, for no coins.

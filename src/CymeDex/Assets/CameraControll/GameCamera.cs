@@ -32,19 +32,32 @@ public class GameCamera : MonoBehaviour
 		GameEvent.PASS_PHASE_START += SwitchToPassingCamera;
 		GameEvent.END_STAGE += SwitchToPassingCamera;
 	}
+
+	private void OnDestroy ()
+	{
+		GameEvent.BEGIN_STAGE -= SwitchToPassingCamera;
+		GameEvent.PASS_PHASE_START -= SwitchToPassingCamera;
+		GameEvent.END_STAGE -= SwitchToPassingCamera;
+	}
 	
 	private void OnEnable ()
 	{
 		GameEvent.PASS_PHASE_COMPLETE += SwitchToShootingPhase;
 
-		GameEvent.NEW_GAME_BEGIN += ()=> mainCam.enabled = true;
-		UIEvent.UI_BACK_TO_HOME += ()=> mainCam.enabled = false;
+		GameEvent.NEW_GAME_BEGIN += EnableCamera;
+		UIEvent.UI_BACK_TO_HOME += DisableCamera;
 	}
 
 	private void OnDisable ()
 	{
 		GameEvent.PASS_PHASE_COMPLETE -= SwitchToShootingPhase;
+
+		GameEvent.NEW_GAME_BEGIN -= EnableCamera;
+		UIEvent.UI_BACK_TO_HOME -= DisableCamera;
 	}
+
+	private void EnableCamera () { mainCam.enabled = true; }
+	private void DisableCamera () { mainCam.enabled = false; }
 
 	private void Update ()
 	{

@@ -78,12 +78,7 @@ public class PlayerController : MonoBehaviour
 		GameEvent.END_STAGE += KillSelf;
 		GameEvent.GAME_RESET += KillSelf;
 		GameEvent.PASS_PHASE_FAILED += GetTackled;
-		GameEvent.SHOOT_PHASE_START += ()=> {
-			if (!IsMainPlayer)
-			{
-				KillSelf();
-			}
-		};
+		GameEvent.SHOOT_PHASE_START += KillSelfIfNotMain;
 
 		myPosShootingState = POST_SHOOTING_STATE.NONE;
 	}
@@ -91,6 +86,14 @@ public class PlayerController : MonoBehaviour
 	private void KillSelf()
 	{
 		gameObject.Kill();
+	}
+
+	private void KillSelfIfNotMain()
+	{
+		if (!IsMainPlayer)
+		{
+			KillSelf();
+		}
 	}
 
 	private void OnDisable ()
@@ -105,6 +108,12 @@ public class PlayerController : MonoBehaviour
 		GameEvent.END_STAGE -= KillSelf;
 		GameEvent.GAME_RESET -= KillSelf;
 		GameEvent.PASS_PHASE_FAILED -= GetTackled;
+		GameEvent.SHOOT_PHASE_START -= KillSelfIfNotMain;
+	}
+
+	private void OnDestroy ()
+	{
+		GameEvent.STAGE_CHANGE -= LoadSetting;
 	}
 
 	private void Update ()
