@@ -239,8 +239,8 @@ public class PlayerController : MonoBehaviour
 			return;
 
 		if (!HasTheBall) {
-			isDribbling = true;
 			if (heavy == null) {
+				isDribbling = true;
 				StartCoroutine (Dribbling ());
 			}
 		} else {
