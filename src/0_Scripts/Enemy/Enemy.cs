@@ -57,6 +57,11 @@ public class Enemy : MonoBehaviour
         GameEvent.SHOOT_BEGIN -= MoveOut;
     }
 
+    protected virtual void OnDestroy()
+    {
+        GameEvent.STAGE_CHANGE -= LoadSetting;
+    }
+
     protected virtual void Update()
     {
         UpdateDirection();

@@ -49,7 +49,7 @@ public class PlayerManager : MonoBehaviour
 
         GameEvent.BEGIN_STAGE += Spawn2Player;
 
-        GameEvent.SHOOT_PHASE_FAILED += () => reviveOnShootPhase = true;
+        GameEvent.SHOOT_PHASE_FAILED += OnShootPhaseFailed;
 
         GameEvent.GAME_REVIVE += Revive2Player;
     }
@@ -61,7 +61,14 @@ public class PlayerManager : MonoBehaviour
 
         GameEvent.BEGIN_STAGE -= Spawn2Player;
 
+        GameEvent.SHOOT_PHASE_FAILED -= OnShootPhaseFailed;
+
         GameEvent.GAME_REVIVE -= Revive2Player;
+    }
+
+    private void OnShootPhaseFailed()
+    {
+        reviveOnShootPhase = true;
     }
 
     private void AcquireSkill()

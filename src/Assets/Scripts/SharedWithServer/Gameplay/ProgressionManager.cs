@@ -69,19 +69,21 @@ public class ProgressionManager : MonoBehaviour
 
         GameEvent.SHOOT_PHASE_COMPLETE  += OnShootingphaseComplete;
 
-        GameEvent.PASS_PHASE_COMPLETE   += () => { this.superModeTime = 0; this.UpdateSuperModeTime(); };
+        GameEvent.PASS_PHASE_COMPLETE   += StopSuperModeTime;
 
         GameEvent.STAGE_CHANGE          += LoadSetting;
 
         // UI Event subscription
         UIEvent.UI_SHOW_REVIVE          += Refresh;
 
-        GameEvent.BEGIN_STAGE           += () => UIEvent.UI_SUPER_PROGRESS_CHANGE.Raise((float)this.CurrentSuperPoint / (float)this.superPointThreshold);
+        GameEvent.BEGIN_STAGE           += RaiseSuperProgress;
     }
 
     private void OnDisable()
     {
         // Event unsubscription
+        GameEvent.NEW_GAME_BEGIN        -= ResetCurrentScore;
+
         GameEvent.BEGIN_STAGE           -= ResetScoreOfCurrentStage;
 
         GameEvent.PASS_FINISH           -= CountUpPass;
@@ -90,6 +92,26 @@ public class ProgressionManager : MonoBehaviour
         GameEvent.SHOOT_SUCCESS         -= DoubleScoreOfCurrentStage;
 
         GameEvent.SHOOT_PHASE_COMPLETE  -= OnShootingphaseComplete;
+
+        GameEvent.PASS_PHASE_COMPLETE   -= StopSuperModeTime;
+
+        GameEvent.STAGE_CHANGE          -= LoadSetting;
+
+        // UI Event unsubscription
+        UIEvent.UI_SHOW_REVIVE          -= Refresh;
+
+        GameEvent.BEGIN_STAGE           -= RaiseSuperProgress;
+    }
+
+    private void StopSuperModeTime()
+    {
+        this.superModeTime = 0;
+        this.UpdateSuperModeTime();
+    }
+
+    private void RaiseSuperProgress()
+    {
+        UIEvent.UI_SUPER_PROGRESS_CHANGE.Raise((float)this.CurrentSuperPoint / (float)this.superPointThreshold);
     }
 
     private void Refresh()
