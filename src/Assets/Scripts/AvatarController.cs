@@ -99,13 +99,13 @@ public class AvatarController : MonoBehaviour
 	/// <param name="finalKitId">Final kit identifier.</param>
 	public void StopSwapping(string finalKitId, bool isReveal = false)
 	{
-		if (!animator)
+		if (!kitAnimator)
 			return;
 
 		kitAnimator.SetBool("Run", false);
 
 		var materials = kitRenderer.materials;
-		materials[0] = defaultKitMat;
+		materials[0] = new Material(defaultKitMat);
 		materials[0].mainTexture = DataManager.Instance.GetKitData(finalKitId).texture;
 		kitRenderer.materials = materials;
 

@@ -8,7 +8,7 @@ public class ReticleWayPoint : MonoBehaviour
     [ExecuteInEditMode]
     private void OnValidate()
     {
-        float z = transform.parent.position.z;
+        float z = transform.parent ? transform.parent.position.z : transform.position.z;
         Vector3 p = transform.position;
         p.z = z;
         p.y = Mathf.Max(0, p.y);

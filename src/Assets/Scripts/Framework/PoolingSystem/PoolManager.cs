@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The pool behind GameObjectExtensions: Kill deactivates an instance and keeps it for its prefab; Spawn reuses one
-// (placed, then activated, so OnEnable sees its new place) or instantiates the prefab.
+// or instantiates the prefab asleep; either is placed, then activated, so OnEnable sees its new place.
 public static class PoolManager
 {
     private static readonly Dictionary<GameObject, Stack<GameObject>> pools = new Dictionary<GameObject, Stack<GameObject>>();
@@ -33,9 +33,12 @@ public static class PoolManager
         }
         else
         {
+            bool prefabActive = prefab.activeSelf;
+            prefab.SetActive(false);    // the copy comes inactive
             obj = Object.Instantiate(prefab, position, rotation);
-            obj.SetActive(true);
+            prefab.SetActive(prefabActive);
             Place(obj.transform, position, rotation, scale, parent, useLocalPosition, useLocalRotation);
+            obj.SetActive(true);
             prefabOf[obj] = prefab;
         }
         return obj;
