@@ -85,6 +85,7 @@ public class FlyingUIElement : MonoBehaviour {
     }
 
     public void Fly (float delayTime, float flyingTime, System.Action callback = null) {
+        gameObject.SetActive (true);
         StartCoroutine (FlyDelay (delayTime, flyingTime, callback));
     }
 
@@ -115,6 +116,7 @@ public class FlyingUIElement : MonoBehaviour {
         if (!isSetPoints) {
             Debug.Log ("FlyingUIElement isn't set startPoint");
             startPoint = transform.position;
+            endPoint = endTransform.position;
 
             controlStartPoint = startPoint - (endPoint - startPoint) / 2f;
             controlStartPoint.x += UnityEngine.Random.Range (randomRangeValueX.minValue, randomRangeValueX.maxValue);
@@ -155,6 +157,7 @@ public class FlyingUIElement : MonoBehaviour {
 
             if (progress > 0.99f && m_callback != null) {
                 m_callback ();
+                m_callback = null;
             }
             if (currentTime == time) {
                 isFlying = false;
