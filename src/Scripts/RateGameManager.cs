@@ -43,8 +43,13 @@ public class RateGameManager : MonoBehaviour
             }
         }
 
-        if (rateStep == RateStep.INITIAL)
+        if (rateStep != RateStep.RATED)
             GameEvent.GAME_OVER += OnGameOver;
+    }
+
+    void OnDestroy()
+    {
+        GameEvent.GAME_OVER -= OnGameOver;
     }
 
     void ShowGameReview()
@@ -84,7 +89,7 @@ public class RateGameManager : MonoBehaviour
 
     void OnGameOver()
     {
-        if (++playTime == ((rateStep == RateStep.INITIAL) ? 3 : 10))
+        if (++playTime >= ((rateStep == RateStep.INITIAL) ? 3 : 10))
         {
             playTime = 0;
             ShowRatePopUp();

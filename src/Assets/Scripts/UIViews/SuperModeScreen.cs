@@ -15,6 +15,11 @@ public class SuperModeScreen : MonoBehaviour {
 		GameEvent.SUPER_MODE_DISABLED += DisableMe;
 	}
 
+	void OnDestroy () {
+		GameEvent.SUPER_MODE_ENABLED -= EnableMe;
+		GameEvent.SUPER_MODE_DISABLED -= DisableMe;
+	}
+
 	private void DisableMe()
 	{
 		StopAllParticle();
@@ -51,12 +56,12 @@ public class SuperModeScreen : MonoBehaviour {
 		if (isChecking == true) {
 			for (int i = 0; i < myParticles.Count; i++) {
 				if (myParticles[i].particleCount != 0) {
-					break;
+					return;
 				}
-
-				isChecking = false;
-				VFX_SuperModeScreen.SetActive(false);
 			}
+
+			isChecking = false;
+			VFX_SuperModeScreen.SetActive(false);
 		}
 	}
 }
