@@ -176,6 +176,13 @@ public class NativeOnlineTests
         Assert.Contains("Canvas/ReviveMenu/NoThanks [button]", shows[3]);
         Assert.Contains("Canvas/ResultMenu/Replay [button]", shows[3].Substring(shows[3].IndexOf("clicked Canvas/ReviveMenu/NoThanks")));
         Assert.Equal("1", RoundTests.AchievementRows(dir)[2 * 22]);     // FOOTCUP_REVIVAL_1: one revive
+
+        // the scene ends: its screens no longer listen to the game's static events
+        Host.Reset();
+        foreach (Delegate e in new Delegate[] { UIEvent.UI_SUPER_PROGRESS_CHANGE, GameEvent.SUPER_MODE_ENABLED, GameEvent.SUPER_MODE_DISABLED, GameEvent.SHOOT_PHASE_FAILED,
+            GameEvent.SHOW_REVIVE_ADS, GameEvent.SHOW_MM_BANNER, GameEvent.GAME_OVER, UIEvent.UI_FLYING_COINS, HourlyRewardManager.HOURLY_REWARD_INFO })
+            Assert.DoesNotContain(e?.GetInvocationList() ?? new Delegate[0], d => d.Target is UIManager or SuperProgressBar or SuperModeScreen or MainMenu
+                or RateGameManager or FlyingCoinController or HourlyRewardMiniPopup);
     }
 
     // The character shop asks for its ad when shown and after each ad: three ads unlock "Collector" and select it, for no coins.

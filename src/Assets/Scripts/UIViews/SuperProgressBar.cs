@@ -28,6 +28,7 @@ public class SuperProgressBar : MonoBehaviour {
     void Awake () {
         slider = GetComponent<Slider> ();
         animator.GetComponent<Animator>();
+        UIEvent.UI_SUPER_PROGRESS_CHANGE += UpdateBar;
     }
 
     void Start () {
@@ -35,8 +36,6 @@ public class SuperProgressBar : MonoBehaviour {
     }
 
 	void OnEnable () {
-		UIEvent.UI_SUPER_PROGRESS_CHANGE += UpdateBar;
-
         GameEvent.SUPER_MODE_ENABLED += OnSuperModeEnable;
         GameEvent.SUPER_MODE_DISABLED += OnSuperModeDisable;
 
@@ -44,6 +43,13 @@ public class SuperProgressBar : MonoBehaviour {
 	}
 
 	void OnDisable () {
+        GameEvent.SUPER_MODE_ENABLED -= OnSuperModeEnable;
+        GameEvent.SUPER_MODE_DISABLED -= OnSuperModeDisable;
+	}
+
+	// the bar hears its progress while hidden (the shoot phase, the next stage's start)
+	void OnDestroy () {
+		UIEvent.UI_SUPER_PROGRESS_CHANGE -= UpdateBar;
 	}
 
 	void UpdateBar (float percent) {      

@@ -60,6 +60,7 @@ public class UIManager : MonoBehaviour {
 	void OnDisable () {
 		GameEvent.NEW_GAME_BEGIN 		-= OnPassPhaseStart;
 		GameEvent.PASS_PHASE_FAILED 	-= OnGameFailed;
+		GameEvent.SHOOT_PHASE_FAILED 	-= OnGameFailed;
 		GameEvent.GAME_PAUSE 			-= OnGamePause;
 
 		UIEvent.UI_SHOW_QUESTION_POPUP 	-= popupQuestion.GetComponent<PopUpControl>().Setup;
@@ -72,6 +73,7 @@ public class UIManager : MonoBehaviour {
 		UIEvent.UI_SHOW_CUP_REWARD_POPUP		-= rewardPopup.GetComponent<RewardPopUp>().SetupCup;
 		UIEvent.UI_SHOW_WELCOME_POPUP		-= rewardPopup.GetComponent<RewardPopUp>().SetupWelcomeGift;
 		UIEvent.UI_SHOW_LOADING -= ShowLoading;
+        GameEvent.SHOW_REVIVE_ADS -= ShowEndStageReviveAds;
 	}
 
     void OnGamePause(bool isPause)

@@ -26,6 +26,11 @@ public class MainMenu : MonoBehaviour
         GameEvent.SHOW_MM_BANNER += ShowMmBanner;
     }
 
+    void OnDestroy()
+    {
+        GameEvent.SHOW_MM_BANNER -= ShowMmBanner;
+    }
+
     // Update is called once per frame
     void Update()
     {

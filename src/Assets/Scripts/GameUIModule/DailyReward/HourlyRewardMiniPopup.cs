@@ -11,6 +11,11 @@ public class HourlyRewardMiniPopup : MonoBehaviour {
         HourlyRewardManager.HOURLY_REWARD_INFO += UpdateText;
     }
 
+    void OnDestroy()
+    {
+        HourlyRewardManager.HOURLY_REWARD_INFO -= UpdateText;
+    }
+
     void UpdateText(string text)
     {
         if (string.IsNullOrEmpty(text))

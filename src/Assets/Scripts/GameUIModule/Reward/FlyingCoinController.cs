@@ -25,6 +25,10 @@ public class FlyingCoinController : MonoBehaviour {
         UIEvent.UI_FLYING_COINS += FlyAllCoins;
 	}
 
+	void OnDestroy() {
+		UIEvent.UI_FLYING_COINS -= FlyAllCoins;
+	}
+
 	void Update() {
 		if (needFly) {
 			needFly = false;
