@@ -66,6 +66,7 @@ public class ActionPhaseUIController : MonoBehaviour
     {
         completeBanner.SetActive(true);
         StopAllCoroutines();
+        StartCoroutine(HideMission(missionBanner));
         StartCoroutine(HideMission(completeBanner));
     }
 

@@ -192,7 +192,7 @@ public class CelebrationShop : MonoBehaviour
 		{
 			SoundMgr.Instance.PlaySFX(SoundDefine.ID.UI_CONFIRM);
 			btn.interactable = false;
-			canNavigate = true;
+			canNavigate = false;
 			Play();
 		}
 		else if (BtnState == BuyBtnState.PURCHASE)
