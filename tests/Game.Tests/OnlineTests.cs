@@ -186,9 +186,10 @@ public class NativeOnlineTests
 
         // the scene's end (as at the next start) takes its objects' handlers off the game's events (pooled players too)
         Host.Reset();
-        Assert.DoesNotContain(typeof(GameEvent).GetFields().Concat(typeof(UIEvent).GetFields()).Select(f => f.GetValue(null)).OfType<Delegate>()
-            .SelectMany(d => d.GetInvocationList()), d => d.Target is Goalkeeper || d.Target is BallController || d.Target is BallAppearance
-            || d.Target is BallComboDetector || d.Target is BallEnemyDetector || d.Target is GameCamera || d.Target is PlayerController);
+        Assert.DoesNotContain(typeof(GameEvent).GetFields().Concat(typeof(UIEvent).GetFields()).Select(f => f.GetValue(null))
+            .Append(HourlyRewardManager.HOURLY_REWARD_INFO).OfType<Delegate>().SelectMany(d => d.GetInvocationList()), d => d.Target is Goalkeeper
+            or BallController or BallAppearance or BallComboDetector or BallEnemyDetector or GameCamera or PlayerController or UIManager
+            or SuperProgressBar or SuperModeScreen or MainMenu or RateGameManager or FlyingCoinController or HourlyRewardMiniPopup);
     }
 
     // A keeper's dive at a shot below his height of 4 ends, and he lands 5 beyond the dive (Goalkeeper.Jumping).
