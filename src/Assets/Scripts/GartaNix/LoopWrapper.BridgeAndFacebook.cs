@@ -20,14 +20,14 @@ namespace GartaNix
 
             s_bridgeStatus = Bridge.GetStatus();
 
-            int gaiaStat = ((int)s_bridgeStatus & 2);
+            int gaiaStat = (int)(s_bridgeStatus & BridgeStatus.GAIA_NOT_INITIALIZED);
             if (gaiaStat == 0 && !s_isGaiaInit)
             {
                 s_isGaiaInit = true;
                 Utility.Log("[GartaNix.LoopWrapper] s_isGaiaInit = true");
             }
 
-            int iapStat = ((int)s_bridgeStatus & 4);
+            int iapStat = (int)(s_bridgeStatus & BridgeStatus.IAP_NOT_INITIALIZED);
             if (iapStat == 0)
             {
                 if (!s_isIapInit)
@@ -35,15 +35,15 @@ namespace GartaNix
                 s_isIapInit = true;
             }
 
-            int gssStat = ((int)s_bridgeStatus & 8);
-            if (gssStat == 0)
+            int socialStat = (int)(s_bridgeStatus & BridgeStatus.SOCIAL_NOT_INITIALIZED);
+            if (socialStat == 0)
             {
                 if (!s_isSocialInit)
                     Utility.Log("[GartaNix.LoopWrapper] s_isSocialInit = true");
                 s_isSocialInit = true;
             }
 
-            int hestiaStat = ((int)s_bridgeStatus & 16);
+            int hestiaStat = (int)(s_bridgeStatus & BridgeStatus.HESTIA_NOT_INITIALIZED);
             if (hestiaStat == 0)
             {
                 if (!s_isHestiaInit)
@@ -51,7 +51,7 @@ namespace GartaNix
                 s_isHestiaInit = true;
             }
 
-            int anubisStat = ((int)s_bridgeStatus & 32);
+            int anubisStat = (int)(s_bridgeStatus & BridgeStatus.ANUBIS_NOT_INITIALIZED);
             if (anubisStat == 0)
             {
                 if (!s_isAnubisInit)
@@ -59,15 +59,15 @@ namespace GartaNix
                 s_isAnubisInit = true;
             }
 
-            int sgcStat = ((int)s_bridgeStatus & 64);
-            if (sgcStat == 0)
+            int saveGameCloudStat = (int)(s_bridgeStatus & BridgeStatus.SAVEGAME_NOT_INITIALIZED);
+            if (saveGameCloudStat == 0)
             {
                 if (!s_isSaveGameCloudInit)
                     Utility.Log("[GartaNix.LoopWrapper] s_isSaveGameInit = true");
                 s_isSaveGameCloudInit = true;
             }
 
-            int onlineFrameworkStat = ((int)s_bridgeStatus & 128);
+            int onlineFrameworkStat = (int)(s_bridgeStatus & BridgeStatus.OF_NOT_INITIALIZED);
             if (onlineFrameworkStat == 0)
             {
                 if (!s_isOnlineFrameworkInit)
