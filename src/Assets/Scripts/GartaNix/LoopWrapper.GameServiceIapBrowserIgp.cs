@@ -114,7 +114,7 @@ namespace GartaNix
         private void ProcessGameServiceEvent(SocialEvent socialEvent)
         {
             Utility.Log("[GartaNix.SocialHelper] Process " + socialEvent.SNSType.ToString() + " event");
-            switch ((SocialResultType)socialEvent.ResultType)
+            switch (socialEvent.ResultType)
             {
             case SocialResultType.LOGIN_STATUS_CHANGED:
             {
@@ -258,7 +258,7 @@ namespace GartaNix
 
             _isRunningSocialRequest = true;
             Utility.Log("[GartaNix.SocialHelper] ProcessPendingRequest() socialEvent.RequestType:" + socialEvent.RequestType.ToString());
-            switch ((SocialRequestType)socialEvent.RequestType)
+            switch (socialEvent.RequestType)
             {
             case SocialRequestType.GET_USER_ID:
             {
