@@ -187,7 +187,7 @@ namespace GartaNix
 
             ivAdsLocationsAvailable = new Dictionary<String, IV_AD_LOCATION_STATUS>();
             nativeAdsSize = new NativeAdsSize();
-            nativeAdsSize.UpdateSize(0, 0, 50, 10, MAX_ENTRY_AMOUNT, MAX_ENTRY_AMOUNT);
+            nativeAdsSize.UpdateSize(0, 0, 50, 10, 100, 100);
             responseData = new Queue<BaseCallback>();
             mPendingRewardQueue = new Queue<RewardInfo>();
             adsFinishedCountdownTime = 0.0f;
@@ -201,7 +201,7 @@ namespace GartaNix
                 uint y1 = (uint)Mathf.CeilToInt(y / Screen.height * 100);
                 uint width1 = (uint)Mathf.CeilToInt(width / Screen.width * 100);
                 uint height1 = (uint)Mathf.CeilToInt(height / Screen.height * 100);
-                nativeAdsSize.UpdateSize(x1, y1, width1, height1, MAX_ENTRY_AMOUNT, MAX_ENTRY_AMOUNT);
+                nativeAdsSize.UpdateSize(x1, y1, width1, height1, 100, 100);
             }
         }
         #endregion
