@@ -306,9 +306,9 @@ namespace GartaNix
             if (bufferSize == 0)
                 return Language.LanguageCode.English;
 
-            StringBuilder msg = new StringBuilder(bufferSize);
-            DeviceInfo.ATLAS_GetDeviceLanguage(msg, msg.Capacity);
-            return Language.GetLanguageCode(msg.ToString());
+            StringBuilder languageCode = new StringBuilder(bufferSize);
+            DeviceInfo.ATLAS_GetDeviceLanguage(languageCode, languageCode.Capacity);
+            return Language.GetLanguageCode(languageCode.ToString());
         }
 
         /*==================================================================
@@ -341,9 +341,9 @@ namespace GartaNix
             if (bufferSize == 0)
                 return string.Empty;
 
-            StringBuilder msg = new StringBuilder(bufferSize);
-            Bridge.ATLAS_GetIxtarexShopDownloadLink(msg, bufferSize, isBeta);
-            return msg.ToString();
+            StringBuilder link = new StringBuilder(bufferSize);
+            Bridge.ATLAS_GetIxtarexShopDownloadLink(link, bufferSize, isBeta);
+            return link.ToString();
         }
 
         public void NativeShare(string body, string subject, string url, string filePath, string mimeType, bool chooser, string chooserText)
@@ -518,9 +518,9 @@ namespace GartaNix
             if (bufferSize == 0)
                 return String.Empty;
 
-            StringBuilder msg = new StringBuilder(bufferSize);
-            GLSocialManager.ATLAS_GetFacebookUserID(msg, bufferSize);
-            return msg.ToString();
+            StringBuilder userId = new StringBuilder(bufferSize);
+            GLSocialManager.ATLAS_GetFacebookUserID(userId, bufferSize);
+            return userId.ToString();
         }
 
         public void GetFacebookUserID(Action<SocialResultCode, string, string> callback)

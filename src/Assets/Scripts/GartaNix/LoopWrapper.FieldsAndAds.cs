@@ -41,7 +41,7 @@ namespace GartaNix
         private AYCE_Data ayceData;
         private bool isUseAYCE;
         private const float CHECK_INTERNET_INTERVAL_SEC = 30f;
-        private Timer s_brideCheckInternetStatusTimer;
+        private Timer s_checkInternetStatusTimer;
         private bool s_isNeedCallConnectToFedCallback;
         private int s_connectToFedStatus;
         private bool m_isCRMInitialized;
@@ -52,7 +52,7 @@ namespace GartaNix
         private Queue<CRMEvent> m_CRMEventQueue;
         private const String DC_CACHE_KEY = "Datacenter";
         private bool s_bridgeInitialized;
-        private Timer s_brideInitRetryTimer;
+        private Timer s_bridgeInitRetryTimer;
         private bool s_isGaiaInit;
         private bool s_isIapInit;
         private bool s_isSocialInit;

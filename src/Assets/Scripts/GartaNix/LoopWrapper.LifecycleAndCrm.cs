@@ -145,14 +145,14 @@ namespace GartaNix
                     break;
 
                 case EAdsEventType.IvRewardDeliveryCheck:
-                var ivRewardDeleiveryCheckData = eventData as AdsIvRewardEvent;
+                var ivRewardDeliveryCheckData = eventData as AdsIvRewardEvent;
                 if (mWaitingDeliveryCheck != null && mWaitingDeliveryCheck.onIncentivizedAdReward != null) {
-                        mWaitingDeliveryCheck.onIncentivizedAdReward (ivRewardDeleiveryCheckData.IsSuccess, 
-                                                                     ivRewardDeleiveryCheckData.RewardName, 
-                                                                     ivRewardDeleiveryCheckData.RewardAmount, 
+                        mWaitingDeliveryCheck.onIncentivizedAdReward (ivRewardDeliveryCheckData.IsSuccess, 
+                                                                     ivRewardDeliveryCheckData.RewardName, 
+                                                                     ivRewardDeliveryCheckData.RewardAmount, 
                                                                      mWaitingDeliveryCheck.pointcutName);
                     } else {
-                        mPendingRewardQueue.Enqueue (new RewardInfo (ivRewardDeleiveryCheckData.RewardName, ivRewardDeleiveryCheckData.RewardAmount));
+                        mPendingRewardQueue.Enqueue (new RewardInfo (ivRewardDeliveryCheckData.RewardName, ivRewardDeliveryCheckData.RewardAmount));
                     }
                     mWaitingDeliveryCheck = null;
                     break;
@@ -394,16 +394,16 @@ namespace GartaNix
         private void Start_Connectivity ()
         {
             IsOnline = false;
-            InternetStatusCallback hander = new InternetStatusCallback (InternetStatusCallbacker);
-            RegisterInternetStatusCallback (hander);
+            InternetStatusCallback internetHandler = new InternetStatusCallback (OnInternetStatusChanged);
+            RegisterInternetStatusCallback (internetHandler);
             
-            InitLibsStatusCallback hander_init_libs = new InitLibsStatusCallback (LibsStatusCallback);
-            RegisterInitLibsStatusCallback (hander_init_libs);
+            InitLibsStatusCallback initLibsHandler = new InitLibsStatusCallback (LibsStatusCallback);
+            RegisterInitLibsStatusCallback (initLibsHandler);
 
-            s_brideCheckInternetStatusTimer = new Timer (CHECK_INTERNET_INTERVAL_SEC, true);
+            s_checkInternetStatusTimer = new Timer (CHECK_INTERNET_INTERVAL_SEC, true);
         }
 
-        private void InternetStatusCallbacker (INTERNET_STATUS status)
+        private void OnInternetStatusChanged (INTERNET_STATUS status)
         {
             Utility.Log ("[GartaNix.ConnectivityHelper] " + (status == INTERNET_STATUS.CONNECTED ? "Internet Connected" : "Internet Disconnected"));
             IsOnline = (status == INTERNET_STATUS.CONNECTED);
@@ -434,7 +434,7 @@ namespace GartaNix
 
         private void OnApplicationPause_Connectivity (bool pauseStatus)
         {
-            if (s_brideCheckInternetStatusTimer == null)
+            if (s_checkInternetStatusTimer == null)
                 return;
             
             if (!pauseStatus) {
@@ -447,17 +447,17 @@ namespace GartaNix
             Utility.Log ("[LoopWrapper.Connectivity] ForceUpdateInternetStatus");
             IsOnline = false;
             internetStatus = INTERNET_STATUS.CONNECTING;
-            s_brideCheckInternetStatusTimer.ForceDone ();
+            s_checkInternetStatusTimer.ForceDone ();
         }
 
         private void UpdateCheckInternetStatus (float dtSec)
         {
-            if (s_brideCheckInternetStatusTimer == null)
+            if (s_checkInternetStatusTimer == null)
                 return;
             
-            s_brideCheckInternetStatusTimer.Update (dtSec);
-            if (s_brideCheckInternetStatusTimer.JustDone ()) {
-                s_brideCheckInternetStatusTimer.Reset ();
+            s_checkInternetStatusTimer.Update (dtSec);
+            if (s_checkInternetStatusTimer.JustDone ()) {
+                s_checkInternetStatusTimer.Reset ();
                 CheckForFederationResponse (delegate (bool isConnected, DateTime time) {
                     if (isConnected) {
                         //Just Set time offset at connected
@@ -752,7 +752,7 @@ namespace GartaNix
             UpdateAYCEDataToLoopSettings();
 
             s_bridgeInitialized = false;
-            s_brideInitRetryTimer = new Timer(5f, true);
+            s_bridgeInitRetryTimer = new Timer(5f, true);
             Bridge.Start();
 
             Start_LB();
@@ -824,13 +824,13 @@ namespace GartaNix
 
         private void UpdateInitializeBridge(float dt)
         {
-            if (s_brideInitRetryTimer == null)
+            if (s_bridgeInitRetryTimer == null)
                 return;
 
             if (!s_bridgeInitialized)
             {
-                s_brideInitRetryTimer.Update(dt);
-                if (s_brideInitRetryTimer.JustDone())
+                s_bridgeInitRetryTimer.Update(dt);
+                if (s_bridgeInitRetryTimer.JustDone())
                 {
                     CheckForFederationResponse(delegate (bool isConnected, DateTime time) {
                         if (isConnected)
@@ -845,7 +845,7 @@ namespace GartaNix
                             Utility.Log("[GartaNix.LoopWrapper] No intenet connection.");
                         }
                     }, 10);
-                    s_brideInitRetryTimer.Reset();
+                    s_bridgeInitRetryTimer.Reset();
                 }
             }
         }

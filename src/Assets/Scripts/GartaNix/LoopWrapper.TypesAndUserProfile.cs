@@ -409,10 +409,10 @@ namespace GartaNix {
 			}
 			else {
 				if (snsType == atlas.SNS.GameAPI) {
-					SocialEvent events = new SocialEvent();
-					events.SNSType = atlas.SNS.GameAPI;
-					events.RequestType = SocialRequestType.SHOW_ALL_ACHIEVEMENTS;			
-					_queuedSocialRequests.Enqueue(events);	
+					SocialEvent socialEvent = new SocialEvent();
+					socialEvent.SNSType = atlas.SNS.GameAPI;
+					socialEvent.RequestType = SocialRequestType.SHOW_ALL_ACHIEVEMENTS;			
+					_queuedSocialRequests.Enqueue(socialEvent);	
 					
 					atlas.SocialLib.GLSocialManager.CallbackDelegate_SNSLoginChanged callbackDelegate = new atlas.SocialLib.GLSocialManager.CallbackDelegate_SNSLoginChanged(OnGameSNSLoginChanged);
 					atlas.SocialLib.GLSocialManager.GLSocialLogin(snsType, callbackDelegate);
@@ -522,10 +522,10 @@ namespace GartaNix {
 			public int RewardAmount;
 			public bool IsSuccess;
 
-			public AdsIvRewardEvent(EAdsEventType type, bool res, string name = "", int amout = 0) : base(type, false, string.Empty)
+			public AdsIvRewardEvent(EAdsEventType type, bool res, string name = "", int amount = 0) : base(type, false, string.Empty)
 			{
 				RewardName = name;
-				RewardAmount = amout;
+				RewardAmount = amount;
 				IsSuccess = res;
 			}
 		}
@@ -736,10 +736,10 @@ namespace GartaNix {
 
             public static string GetString(E_Type type)
             {                
-                string retvraule = string.Empty;
-                if (D_Type.TryGetValue(type, out retvraule))
+                string typeString = string.Empty;
+                if (D_Type.TryGetValue(type, out typeString))
                 {
-                    return retvraule;
+                    return typeString;
                 }
                 return S_LAUNCH;
             }
