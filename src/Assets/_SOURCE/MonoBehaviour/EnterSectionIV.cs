@@ -160,7 +160,7 @@ public class EnterSectionIV : MonoBehaviour {
         GameManager.Instance.Pause();
         isRewarding = false;
         LoopWrapper.AdsIvPointcutRequest request = new LoopWrapper.AdsIvPointcutRequest(GetLocationString(adsLocation), false);
-        request.onIncentivizedAdReward = (bool success, string currency, int amount, string location) =>
+        request.onIncentivizedAdReward = (bool success, string rewardName, int amount, string location) =>
         {
             Debug.Log("onIncentivizedAdReward res = " + success);
             if (success)

@@ -9,10 +9,10 @@ public class ExitSectionTrigger : MonoBehaviour {
 
     void Start()
     {
-        var instance = Singleton<LoopWrapper>.Instance;
-        instance.RegisterShowAdInterstitialCallback(OnShowAdInterstitial);
-        instance.RegisterOnAdInterstitialErrorCallback(OnAdInterstitialError);
-        instance.RegisterOnAdInterstitialFinishedCallback(OnAdInterstitialFinished);
+        var loopWrapper = Singleton<LoopWrapper>.Instance;
+        loopWrapper.RegisterShowAdInterstitialCallback(OnShowAdInterstitial);
+        loopWrapper.RegisterOnAdInterstitialErrorCallback(OnAdInterstitialError);
+        loopWrapper.RegisterOnAdInterstitialFinishedCallback(OnAdInterstitialFinished);
     }
 
     string GetLocationString(AdsLocation location)
@@ -22,11 +22,11 @@ public class ExitSectionTrigger : MonoBehaviour {
 
     void TriggerPointcut()
     {
-        var instance = Singleton<LoopWrapper>.Instance;
-        if (instance.IsCRMInitialized)
+        var loopWrapper = Singleton<LoopWrapper>.Instance;
+        if (loopWrapper.IsCRMInitialized)
         {
             string location = GetLocationString(adsLocation);
-            instance.TriggerPointcut(location);
+            loopWrapper.TriggerPointcut(location);
         }
     }
 

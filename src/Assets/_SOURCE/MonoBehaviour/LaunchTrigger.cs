@@ -16,18 +16,18 @@ public class LaunchTrigger : MonoBehaviour {
 	void Start () {
         isTriggerLaunch = false;
 
-        var instance = Singleton<LoopWrapper>.Instance;
-        instance.RegisterShowAdInterstitialCallback(OnShowAdInterstitial);
-        instance.RegisterOnAdInterstitialErrorCallback(OnAdInterstitialError);
-        instance.RegisterOnAdInterstitialFinishedCallback(OnAdInterstitialFinished);
+        var loopWrapper = Singleton<LoopWrapper>.Instance;
+        loopWrapper.RegisterShowAdInterstitialCallback(OnShowAdInterstitial);
+        loopWrapper.RegisterOnAdInterstitialErrorCallback(OnAdInterstitialError);
+        loopWrapper.RegisterOnAdInterstitialFinishedCallback(OnAdInterstitialFinished);
     }
 	
 	// Update is called once per frame
 	void Update () {
         if (!isTriggerLaunch)
         {
-            var instance = Singleton<LoopWrapper>.Instance;
-            if (instance.IsCRMInitialized)
+            var loopWrapper = Singleton<LoopWrapper>.Instance;
+            if (loopWrapper.IsCRMInitialized)
             {
                 isTriggerLaunch = true;
                 Trigger();
@@ -43,8 +43,8 @@ public class LaunchTrigger : MonoBehaviour {
     public void Trigger()
     {
         string location = GetLocationString(AdsLocation.LAUNCH_START);
-        var instance = Singleton<LoopWrapper>.Instance;
-        instance.TriggerPointcut(location);
+        var loopWrapper = Singleton<LoopWrapper>.Instance;
+        loopWrapper.TriggerPointcut(location);
     }
 
     string GetLocationString(AdsLocation location)

@@ -10,9 +10,9 @@ public class ResumeTrigger : MonoBehaviour {
 
     public void Trigger()
     {
-        var instance = Singleton<LoopWrapper>.Instance;
+        var loopWrapper = Singleton<LoopWrapper>.Instance;
         string location = GetLocationString(AdsLocation.LAUNCH_RESUME);
-        instance.TriggerPointcut(location);
+        loopWrapper.TriggerPointcut(location);
     }
 
     void OnApplicationPause(bool pauseStatus)

@@ -14,8 +14,8 @@ public class LoopStartUp : MonoBehaviour
     {
         LoadingTimesTracking.StartTimer();
         // Init LoopAppUnity now
-        LoopAppUnity instance = MonoSingleton<LoopAppUnity>.Instance;
-        instance.Boot(0.05f);
+        LoopAppUnity loopApp = MonoSingleton<LoopAppUnity>.Instance;
+        loopApp.Boot(0.05f);
         GameSaveMgr.Instance.LoadSave();
     }
 
