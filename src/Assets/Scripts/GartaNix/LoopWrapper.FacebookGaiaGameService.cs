@@ -518,8 +518,8 @@ namespace GartaNix
 			{
 				Utility.Log("[GartaNix.Gaia] GetServerTime() Requesting...");
 				
-				atlas.Gaia.CallbackDelegate_GetServerTimestamp uiCallBack = new atlas.Gaia.CallbackDelegate_GetServerTimestamp(OnGetServerTimestampResult);
-				atlas.Gaia.GetServerTimestamp(uiCallBack);
+				atlas.Gaia.CallbackDelegate_GetServerTimestamp nativeCallback = new atlas.Gaia.CallbackDelegate_GetServerTimestamp(OnGetServerTimestampResult);
+				atlas.Gaia.GetServerTimestamp(nativeCallback);
 			}
 			else	
 			{

@@ -287,8 +287,8 @@ namespace GartaNix
 				return;
 			}
 
-			var ret = buffer.ToString();
-			var offlineItems = atlas.offlineitems.OfflineItemsData.CreateFromJSON(ret);
+			var json = buffer.ToString();
+			var offlineItems = atlas.offlineitems.OfflineItemsData.CreateFromJSON(json);
 			if(offlineItems == null)
 			{
 				Utility.Log("[GartaNix.OfflineItems] UpdateOfflineItems - No result");
