@@ -464,12 +464,12 @@ namespace atlas
         [AOT.MonoPInvokeCallback(typeof(CB_AdsManager_int_int_int_int_string_string))]
         private static void OnIncentivizedAdReward(int adType, int adProvider, int rewardDelivered, int rewardAmount, string rewardName, string location)
         {
-            bool tmp = (rewardDelivered != 0);
+            bool isRewardDelivered = (rewardDelivered != 0);
             lock(s_lock)
             {
                 foreach (var listener in s_listeners)
                 {
-                    listener.OnIncentivizedAdReward((AdType) adType,(AdProvider) adProvider,tmp,(uint) rewardAmount,rewardName,location);
+                    listener.OnIncentivizedAdReward((AdType) adType,(AdProvider) adProvider,isRewardDelivered,(uint) rewardAmount,rewardName,location);
                 }
             }
         }

@@ -83,12 +83,12 @@ namespace atlas
 				return ResponseValue.CALLBACK_IS_NULL;
 			}
 			s_readStreamingAssetCallback = deleg;
-			ResponseValue isRegistered = ATLAS_RegisterReadStreamingAssetCallback(Marshal.GetFunctionPointerForDelegate(s_readStreamingAssetCallback));
-			if (isRegistered == ResponseValue.BRIDGE_NOT_CREATED)
+			ResponseValue responseValue = ATLAS_RegisterReadStreamingAssetCallback(Marshal.GetFunctionPointerForDelegate(s_readStreamingAssetCallback));
+			if (responseValue == ResponseValue.BRIDGE_NOT_CREATED)
 			{
 				return ResponseValue.CALLBACK_SAVED;
 			}
-			return isRegistered;
+			return responseValue;
 		}
 
 		public  static ResponseValue		SetGameLanguage			(string isoCode)							{return ATLAS_SetGameLanguage(isoCode);}

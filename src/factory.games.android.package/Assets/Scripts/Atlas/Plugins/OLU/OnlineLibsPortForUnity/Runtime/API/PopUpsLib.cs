@@ -103,7 +103,7 @@ namespace atlas
             return ATLAS_PopUpsSetDefaultLayout(s);
         }
 
-        public static ResponseValue SetDefaulAnimatedtLayout(PopUpPosition position)
+        public static ResponseValue SetDefaultAnimatedLayout(PopUpPosition position)
         {
             string s = JsonUtility.ToJson(position);
             return ATLAS_PopUpsSetDefaultAnimatedLayout(s);
