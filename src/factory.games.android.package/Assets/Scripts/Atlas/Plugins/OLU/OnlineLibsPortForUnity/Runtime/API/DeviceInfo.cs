@@ -45,9 +45,7 @@ namespace atlas
             {
                 Bridge.PrintLog("OLU: In function GetConnectivityType from OLU api.");
 
-                var resp = (ConnectivityType)ATLAS_GetConnectivityType();
-
-                return resp;
+                return (ConnectivityType)ATLAS_GetConnectivityType();
             }
         }
     }

@@ -99,14 +99,12 @@ namespace atlas
 
         public static ResponseValue SetDefaultLayout(PopUpPosition position)
         {
-            string s = JsonUtility.ToJson(position);
-            return ATLAS_PopUpsSetDefaultLayout(s);
+            return ATLAS_PopUpsSetDefaultLayout(JsonUtility.ToJson(position));
         }
 
         public static ResponseValue SetDefaultAnimatedLayout(PopUpPosition position)
         {
-            string s = JsonUtility.ToJson(position);
-            return ATLAS_PopUpsSetDefaultAnimatedLayout(s);
+            return ATLAS_PopUpsSetDefaultAnimatedLayout(JsonUtility.ToJson(position));
         }
 
         public static PopUpsError ShowPopUpsView(string assetID, string crmData)

@@ -35,8 +35,7 @@ namespace atlas
 
         public static int SaveGame(string saveFileName, string data, int dataSize)
         {
-            int returnValue = ATLAS_SaveGame(saveFileName, data, dataSize);
-            return returnValue;
+            return ATLAS_SaveGame(saveFileName, data, dataSize);
         }
 
         public static int LoadGame(string saveFileName, ref System.IntPtr data, ref int dataSize)

@@ -9,50 +9,42 @@ namespace GartaNix
 
         internal override void AddParameter(string parameterName, int value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, uint value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, string value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, long value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, ulong value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, float value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, double value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void AddParameter(string parameterName, bool value)
         {
-            EventValue eventValue = new EventValue(value);
-            trackingEvent.AddParameter(parameterName, eventValue);
+            trackingEvent.AddParameter(parameterName, new EventValue(value));
         }
 
         internal override void Send()
