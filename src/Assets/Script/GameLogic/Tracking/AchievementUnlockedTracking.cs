@@ -10,7 +10,7 @@ public class AchievementUnlockedTracking : MonoBehaviour
 
     void Track(string achivementName, int total_achivements)
     {
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(51848);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_ACHIEVEMENTS_UNLOCKED_THROUGH_GAME_PLAY);
 
         TrackingEvents.TRACKING_ACHIEVEMENTS ach = default(TrackingEvents.TRACKING_ACHIEVEMENTS);
         ach = TrackingUtils.ParseEnum(ach, "TRACKING_ACHIEVEMENTS_", achivementName);

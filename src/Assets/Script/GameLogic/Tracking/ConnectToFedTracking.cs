@@ -23,13 +23,13 @@ public class ConnectToFedTracking
     public static void Track(int result)
     {
         Debug.Log("ConnectToFedTracking result = " + result);
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(106282);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_CONNECT_TO_FED_SERVICES);
         if (result == 0)
         {
             if (status == ConnectToFedStatus.SUCCESS) return;
             status = ConnectToFedStatus.SUCCESS;
             
-            tev.AddParameter("interaction_result", 121025);
+            tev.AddParameter("interaction_result", (int)TrackingEvents.TRACKING_INTERACTION_RESULT.TRACKING_INTERACTION_RESULT_SUCCESS);
         }
         else
         {
@@ -39,7 +39,7 @@ public class ConnectToFedTracking
             }
             status = ConnectToFedStatus.FAILURE;
             
-            tev.AddParameter("interaction_result", 121026);
+            tev.AddParameter("interaction_result", (int)TrackingEvents.TRACKING_INTERACTION_RESULT.TRACKING_INTERACTION_RESULT_FAILURE);
         }
         
         tev.Send();

@@ -5,7 +5,7 @@ public class CurrencySpentTracking
 {
     public static void Track(string item_name, int price, bool isGacha)
     {
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(51908);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_CURRENCY_SPENT);
         
         TrackingEvents.TRACKING_ITEM_NAME its = default(TrackingEvents.TRACKING_ITEM_NAME);
         its = TrackingUtils.ParseEnum(its, "TRACKING_ITEM_NAME_", item_name);
@@ -21,17 +21,17 @@ public class CurrencySpentTracking
         tev.AddParameter("price", price);
         
         tev.AddParameter("currency_paid", price);
-        tev.AddParameter("currency", 121384);
+        tev.AddParameter("currency", (int)TrackingEvents.TRACKING_CURRENCY.TRACKING_CURRENCY_SOFT_CURRENCY_1);
         
         //GACHA: 328921
         //OTHER: 111547
         if (isGacha)
         {
-            tev.AddParameter("spend_action", 328921);
+            tev.AddParameter("spend_action", (int)TrackingEvents.TRACKING_SPEND_ACTION.TRACKING_SPEND_ACTION_PAY_GACHA);
         }
         else
         {
-            tev.AddParameter("spend_action", 111547);
+            tev.AddParameter("spend_action", (int)TrackingEvents.TRACKING_SPEND_ACTION.TRACKING_SPEND_ACTION_BUY);
         }
         
         tev.AddParameter("purchase_location", 123359);

@@ -5,7 +5,7 @@ public class ItemCurrencyIncomeTracking
 {
     public static void TrackCurrencyEarned(int currency_earned, string income_source, string income_criteria)
     {
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(205672);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_CURRENCY_ITEM_INCOMES);
         tev.AddParameter("item_name01", 0);
         tev.AddParameter("item_amount01", 0);
         tev.AddParameter("soft_currency1_earned", currency_earned);
@@ -42,7 +42,7 @@ public class ItemCurrencyIncomeTracking
     
     public static void TrackItemEarned(string item_name, string income_source, string income_criteria)
     {
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(205672);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_CURRENCY_ITEM_INCOMES);
         TrackingEvents.TRACKING_ITEM_NAME its = default(TrackingEvents.TRACKING_ITEM_NAME);
         its = TrackingUtils.ParseEnum(its, "TRACKING_ITEM_NAME_", item_name);
         if (its != 0)

@@ -5,7 +5,7 @@ public class ProgressionTracking
 {
     public static void Track(int progress_index)
     {
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(51835);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_PROGRESSION);
         tev.AddParameter("progress_index", progress_index);
         tev.Send();
     }

@@ -30,7 +30,7 @@ public class SingleMissionPlayedTracking
     
     public static void Track(TrackingEvents.TRACKING_RESULT result)
     {
-        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent(51906);
+        LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_SINGLE_MISSION_PLAYED);
         tev.AddParameter("result", (int)result);
         
         if (result == TrackingEvents.TRACKING_RESULT.TRACKING_RESULT_INTERRUPT)
