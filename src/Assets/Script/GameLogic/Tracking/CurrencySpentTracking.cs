@@ -7,11 +7,11 @@ public class CurrencySpentTracking
     {
         LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_CURRENCY_SPENT);
         
-        TrackingEvents.TRACKING_ITEM_NAME its = default(TrackingEvents.TRACKING_ITEM_NAME);
-        its = TrackingUtils.ParseEnum(its, "TRACKING_ITEM_NAME_", item_name);
-        if (its != 0)
+        TrackingEvents.TRACKING_ITEM_NAME item = default(TrackingEvents.TRACKING_ITEM_NAME);
+        item = TrackingUtils.ParseEnum(item, "TRACKING_ITEM_NAME_", item_name);
+        if (item != 0)
         {
-            tev.AddParameter("item_name", (int)its);
+            tev.AddParameter("item_name", (int)item);
         }
         else
         {

@@ -43,11 +43,11 @@ public class ItemCurrencyIncomeTracking
     public static void TrackItemEarned(string item_name, string income_source, string income_criteria)
     {
         LoopWrapper.TrackingEvent tev = GartaNix.Singleton<LoopWrapper>.Instance.CreateTrackingEvent((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_CURRENCY_ITEM_INCOMES);
-        TrackingEvents.TRACKING_ITEM_NAME its = default(TrackingEvents.TRACKING_ITEM_NAME);
-        its = TrackingUtils.ParseEnum(its, "TRACKING_ITEM_NAME_", item_name);
-        if (its != 0)
+        TrackingEvents.TRACKING_ITEM_NAME item = default(TrackingEvents.TRACKING_ITEM_NAME);
+        item = TrackingUtils.ParseEnum(item, "TRACKING_ITEM_NAME_", item_name);
+        if (item != 0)
         {
-            tev.AddParameter("item_name01", (int)its);
+            tev.AddParameter("item_name01", (int)item);
         }
         else
         {

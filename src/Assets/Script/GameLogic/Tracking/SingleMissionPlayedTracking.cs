@@ -16,11 +16,11 @@ public class SingleMissionPlayedTracking
     
     static void ParseItemName(LoopWrapper.TrackingEvent ev, string parameterName, string itemName)
     {
-        TrackingEvents.TRACKING_ITEM_NAME its = default(TrackingEvents.TRACKING_ITEM_NAME);
-        its = TrackingUtils.ParseEnum(its, "TRACKING_ITEM_NAME_", itemName);
-        if (its != 0)
+        TrackingEvents.TRACKING_ITEM_NAME item = default(TrackingEvents.TRACKING_ITEM_NAME);
+        item = TrackingUtils.ParseEnum(item, "TRACKING_ITEM_NAME_", itemName);
+        if (item != 0)
         {
-            ev.AddParameter(parameterName, (int)its);
+            ev.AddParameter(parameterName, (int)item);
         }
         else
         {
