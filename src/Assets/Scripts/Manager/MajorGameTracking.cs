@@ -7,19 +7,19 @@ namespace GartaNix
 {
 	internal class LoopAppUnity : MonoSingleton<LoopAppUnity>
 	{
-		public float UpdatePerSecond {
+		public float UpdateInterval {
 			get;
 			set;
 		}
 
 		float mUpdateTimer;
 
-		public void Boot (float updateFPS = 0.05f)
+		public void Boot (float updateInterval = 0.05f)
 		{
 
 			LoopApp.Instance.Start ();
 
-			UpdatePerSecond = updateFPS;
+			UpdateInterval = updateInterval;
 			mUpdateTimer = 0;
             LoopApp.Instance.AskForNotificationPermission ();
             ConnectToFedTracking.RegisterSuccess ();
@@ -29,8 +29,8 @@ namespace GartaNix
 		{
             mUpdateTimer -= Time.unscaledDeltaTime;
 			if (mUpdateTimer <= 0) {
-				LoopApp.Instance.Update (UpdatePerSecond);
-				mUpdateTimer = UpdatePerSecond;
+				LoopApp.Instance.Update (UpdateInterval);
+				mUpdateTimer = UpdateInterval;
 			}
 		}
 
@@ -66,10 +66,10 @@ public class TutorialInteractionTracking
 		} else {
 			loop_event.AddParameter ("tutorial_action", (int)TrackingEvents.TRACKING_TUTORIAL_ACTION.TRACKING_TUTORIAL_ACTION_TUTORIAL_COMPLETED);
 		}
-		TrackingEvents.TRACKING_TUTORIAL_PROGRESS temp = 0;
-		temp = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_TUTORIAL_PROGRESS> (temp, "TRACKING_TUTORIAL_PROGRESS_", tutorial_progress);
-		if (temp != 0) {
-			loop_event.AddParameter ("tutorial_progress", (int)temp);
+		TrackingEvents.TRACKING_TUTORIAL_PROGRESS progress = 0;
+		progress = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_TUTORIAL_PROGRESS> (progress, "TRACKING_TUTORIAL_PROGRESS_", tutorial_progress);
+		if (progress != 0) {
+			loop_event.AddParameter ("tutorial_progress", (int)progress);
 		} else {
 			loop_event.AddParameter ("tutorial_progress", tutorial_progress);
 		}
@@ -84,10 +84,10 @@ public class TutorialInteractionTracking
 		var loop_event = LoopApp.Instance.CreateTrackingEvent ((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_TUTORIAL_INTERACTION);
 
 		loop_event.AddParameter ("tutorial_action", (int)TrackingEvents.TRACKING_TUTORIAL_ACTION.TRACKING_TUTORIAL_ACTION_TUTORIAL_INTERRUPTED);
-		TrackingEvents.TRACKING_TUTORIAL_PROGRESS temp = 0;
-		temp = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_TUTORIAL_PROGRESS> (temp, "TRACKING_TUTORIAL_PROGRESS_", Singleton<TrackingData>.Instance.tutorial_progress);
-		if (temp != 0) {
-			loop_event.AddParameter ("tutorial_progress", (int)temp);
+		TrackingEvents.TRACKING_TUTORIAL_PROGRESS progress = 0;
+		progress = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_TUTORIAL_PROGRESS> (progress, "TRACKING_TUTORIAL_PROGRESS_", Singleton<TrackingData>.Instance.tutorial_progress);
+		if (progress != 0) {
+			loop_event.AddParameter ("tutorial_progress", (int)progress);
 		} else {
 			loop_event.AddParameter ("tutorial_progress", Singleton<TrackingData>.Instance.tutorial_progress);
 		}
@@ -120,18 +120,18 @@ public class VisitScreenTracking : MonoBehaviour
 	public static void TrackVisitScreen (string screenFrom, string screenTo)
 	{
 		var loop_event = LoopApp.Instance.CreateTrackingEvent ((int)TrackingEvents.TRACKING_EVENTS.TRACKING_EVENTS_VISIT_SCREEN);
-		TrackingEvents.TRACKING_SCREEN temp = 0;
-		temp = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_SCREEN> (temp, "TRACKING_SCREEN_", screenFrom);
-		if (temp != 0) {
-			loop_event.AddParameter ("screen_from", (int)temp);
+		TrackingEvents.TRACKING_SCREEN screen = 0;
+		screen = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_SCREEN> (screen, "TRACKING_SCREEN_", screenFrom);
+		if (screen != 0) {
+			loop_event.AddParameter ("screen_from", (int)screen);
 		} else {
 			loop_event.AddParameter ("screen_from", screenFrom);
 		}
 
-		temp = 0;
-		temp = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_SCREEN> (temp, "TRACKING_SCREEN_", screenTo);
-		if (temp != 0) {
-			loop_event.AddParameter ("screen_to", (int)temp);
+		screen = 0;
+		screen = TrackingUtils.ParseEnum<TrackingEvents.TRACKING_SCREEN> (screen, "TRACKING_SCREEN_", screenTo);
+		if (screen != 0) {
+			loop_event.AddParameter ("screen_to", (int)screen);
 		} else {
 			loop_event.AddParameter ("screen_to", screenTo);
 		}
