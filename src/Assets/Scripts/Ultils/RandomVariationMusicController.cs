@@ -44,23 +44,23 @@ public class RandomVariationMusicController : MonoBehaviour {
     }
 
     private AudioClip GetClip() {
-        var gg = randomList.FindAll(x => x.randomDuplicateAllow > 0);
+        var candidates = randomList.FindAll(x => x.randomDuplicateAllow > 0);
 
-        foreach (var a in randomList) {
-            if (a.randomDuplicateAllow == 0) {
-                a.randomDuplicateAllow = randomDuplicateAllow;
+        foreach (var music in randomList) {
+            if (music.randomDuplicateAllow == 0) {
+                music.randomDuplicateAllow = randomDuplicateAllow;
             }
         }
-        if (gg.Count == 0) {
-            gg = randomList;
+        if (candidates.Count == 0) {
+            candidates = randomList;
         }
 
-        int randomIndex = Random.Range(0, gg.Count);
-        gg[randomIndex].randomDuplicateAllow--;
+        int randomIndex = Random.Range(0, candidates.Count);
+        candidates[randomIndex].randomDuplicateAllow--;
 
-        Debug.LogWarning("RandomVariationMusicController Music name: " + gg[randomIndex].clip.name);
+        Debug.LogWarning("RandomVariationMusicController Music name: " + candidates[randomIndex].clip.name);
 
-        return gg[randomIndex].clip;
+        return candidates[randomIndex].clip;
     }
 
     public void Play() {
