@@ -269,23 +269,23 @@ public class SoundMgr : MonoBehaviour {
 
         if (Time.frameCount % 10 == 0) {
             for (int i = 0; i < sfxAudioSrcChannel.Count; i++) {
-                AudioSource atSrc = sfxAudioSrcChannel[i];
-                if (!atSrc.isPlaying && atSrc.gameObject.activeSelf) {
-                    atSrc.gameObject.SetActive(false);
+                AudioSource aSrc = sfxAudioSrcChannel[i];
+                if (!aSrc.isPlaying && aSrc.gameObject.activeSelf) {
+                    aSrc.gameObject.SetActive(false);
                 }
             }
         }
     }
 
     private AudioSource GetFreeSFXChannel() {
-        var availables = sfxAudioSrcChannel.Find(x => !x.gameObject.activeSelf);
+        var freeSrc = sfxAudioSrcChannel.Find(x => !x.gameObject.activeSelf);
 
-        if (availables == null) {
+        if (freeSrc == null) {
             var aSrc = Instantiate(sfxPrefab, this.transform, false).GetComponent<AudioSource>();
             sfxAudioSrcChannel.Add(aSrc);
             return aSrc;
         }
-        return availables;
+        return freeSrc;
     }
 
     private AudioSource GetAloneAudioSource(ID soundID) {
