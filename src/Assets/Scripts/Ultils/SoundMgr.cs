@@ -306,9 +306,7 @@ public class SoundMgr : MonoBehaviour {
     }
 
     private AudioSource GetNewSFXChannel() {
-        var newAudioSrc = Instantiate(sfxPrefab, this.transform, false).GetComponent<AudioSource>();
-
-        return newAudioSrc;
+        return Instantiate(sfxPrefab, this.transform, false).GetComponent<AudioSource>();
     }
 
     public AudioSource PlaySFX(SFXData sfxData) {
