@@ -13,7 +13,7 @@ public class LoopData : ScriptableObject
 	// coins put in the reward bag when the cup is won (not in the CRM JSON: the asset's value)
 	public int softCurrencyReward = 200;
 
-	public StageData GetStageID(int stageId)
+	public StageData GetStage(int stageId)
 	{
 		if (StageDataList == null || StageDataList.Count == 0)
 			return null;

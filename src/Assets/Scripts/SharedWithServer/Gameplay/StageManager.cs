@@ -128,7 +128,7 @@ public class StageManager : MonoBehaviour
         }
         int loopIdx = Mathf.Min(m_data.currentLoopID, loops.Length - 1);
         currentLoop = loops[loopIdx];
-        currentStage = currentLoop.GetStageID(m_data.currentStageId);
+        currentStage = currentLoop.GetStage(m_data.currentStageId);
         Singleton<TrackingData>.Instance.currentStageId = m_data.currentStageId;
         Singleton<TrackingData>.Instance.currentLoopID = m_data.currentLoopID;
 
@@ -241,7 +241,7 @@ public class StageManager : MonoBehaviour
 
     private void GoNewStage()
     {
-        currentStage = currentLoop.GetStageID(m_data.currentStageId);
+        currentStage = currentLoop.GetStage(m_data.currentStageId);
         GameEvent.STAGE_CHANGE.Raise(CurrentStage);
         UIEvent.UI_SHOW_TRANSITION_SCREEN.Raise();
         Singleton<TrackingData>.Instance.currentStageId = m_data.currentStageId;
@@ -252,7 +252,7 @@ public class StageManager : MonoBehaviour
 
     private void Reset()
     {
-        currentStage = currentLoop.GetStageID(m_data.currentStageId);
+        currentStage = currentLoop.GetStage(m_data.currentStageId);
         GameEvent.STAGE_CHANGE.Raise(CurrentStage);
         UIEvent.UI_SHOW_TRANSITION_SCREEN.Raise();
         Singleton<TrackingData>.Instance.currentStageId = m_data.currentStageId;
@@ -300,7 +300,7 @@ public class StageManager : MonoBehaviour
         int loopIdx = Mathf.Min(m_data.currentLoopID, loops.Length - 1);
         currentLoop = loops[loopIdx];
 
-        currentStage = currentLoop.GetStageID(m_data.currentStageId);
+        currentStage = currentLoop.GetStage(m_data.currentStageId);
     }
 
     [SerializeField]
