@@ -34,13 +34,13 @@ public class Audience : MonoBehaviour
 
     private void OnEnable() 
     {
-        GameEvent.BEGIN_STAGE += OnBeginState;
+        GameEvent.BEGIN_STAGE += OnBeginStage;
         GameEvent.SHOOT_SUCCESS += OnShootSuccess;
     }
 
     private void OnDisable() 
     {
-        GameEvent.BEGIN_STAGE -= OnBeginState;
+        GameEvent.BEGIN_STAGE -= OnBeginStage;
         GameEvent.SHOOT_SUCCESS -= OnShootSuccess;
     }
 
@@ -65,7 +65,7 @@ public class Audience : MonoBehaviour
         }
     }
 
-    private void OnBeginState() 
+    private void OnBeginStage() 
     {
         // assign material && reset position
         childTransform.position = originalPos;

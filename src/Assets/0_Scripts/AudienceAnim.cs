@@ -14,13 +14,13 @@ public class AudienceAnim : MonoBehaviour
 
     private void OnEnable() 
     {
-        GameEvent.BEGIN_STAGE += OnBeginState;
+        GameEvent.BEGIN_STAGE += OnBeginStage;
         GameEvent.SHOOT_SUCCESS += OnShootSuccess;
     }
 
     private void OnDisable() 
     {
-        GameEvent.BEGIN_STAGE -= OnBeginState;
+        GameEvent.BEGIN_STAGE -= OnBeginStage;
         GameEvent.SHOOT_SUCCESS -= OnShootSuccess;
     }
 
@@ -29,7 +29,7 @@ public class AudienceAnim : MonoBehaviour
         
     }
 
-    private void OnBeginState() 
+    private void OnBeginStage() 
     {
         // assign material
         int i = Random.Range(0, CrowdController.Instance.pickableMaterials.Length);

@@ -26,15 +26,15 @@ public class CrowdController : MonoBehaviour
 
     private void OnEnable() 
     {
-        GameEvent.BEGIN_STAGE += OnBeginState;
+        GameEvent.BEGIN_STAGE += OnBeginStage;
     }
 
     private void OnDisable() 
     {
-        GameEvent.BEGIN_STAGE -= OnBeginState;
+        GameEvent.BEGIN_STAGE -= OnBeginStage;
     }
 
-    private void OnBeginState() 
+    private void OnBeginStage() 
     {
         // random active layers
         pickableLayerIndexes.Clear();
