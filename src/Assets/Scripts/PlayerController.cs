@@ -51,9 +51,8 @@ public class PlayerController : MonoBehaviour
 
 	private void LoadSetting(StageData stageData)
 	{
-		StageData data = stageData;
-		playerInOutSpeed = data.PlayerInOutSpeed;
-		playerRunSpeedInShootPhase = data.PlayerRunSpeedInShootPhase;
+		playerInOutSpeed = stageData.PlayerInOutSpeed;
+		playerRunSpeedInShootPhase = stageData.PlayerRunSpeedInShootPhase;
 	}
 
 	private void Start ()
