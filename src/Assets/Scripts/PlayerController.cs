@@ -251,15 +251,15 @@ public class PlayerController : MonoBehaviour
 				PlayerManager.Instance.IsInvincibleDribble = true;
 			}
 			else if (PlayerManager.Instance.Skill == PlayerSkill.EXTRA_DRIBBLE_CHANCE_1 || PlayerManager.Instance.Skill == PlayerSkill.EXTRA_DRIBBLE_CHANCE_2) {
-				float dy = Random.Range(0f, 1f);
-				float cc = 0;
+				float roll = Random.Range(0f, 1f);
+				float dribbleChance = 0;
 				if (PlayerManager.Instance.Skill == PlayerSkill.EXTRA_DRIBBLE_CHANCE_1) {
-					cc = GameSetting.Instance.ExtraDribbleChance_Lvl_1 ;	
+					dribbleChance = GameSetting.Instance.ExtraDribbleChance_Lvl_1 ;	
 				} else if (PlayerManager.Instance.Skill == PlayerSkill.EXTRA_DRIBBLE_CHANCE_2) {
-					cc = GameSetting.Instance.ExtraDribbleChance_Lvl_2;	
+					dribbleChance = GameSetting.Instance.ExtraDribbleChance_Lvl_2;	
 				}
 				
-				if (dy <= cc ) {
+				if (roll <= dribbleChance ) {
 					isDribbling= true;
 					StartCoroutine(Dribbling());
 					PlayerManager.Instance.IsInvincibleDribble = true;
