@@ -126,15 +126,15 @@ public class BallComboDetector : MonoBehaviour
 	private void SpawnFlyCoinVFX()
 	{
 		var viewportPoint = Camera.main.WorldToViewportPoint(transform.position);
-		float width = canvasUIRect.rect.width * viewportPoint.x;
-		float height = canvasUIRect.rect.height * viewportPoint.y;
+		float posX = canvasUIRect.rect.width * viewportPoint.x;
+		float posY = canvasUIRect.rect.height * viewportPoint.y;
 
 		var vfx = vfxCoinFly.Spawn(Vector3.zero);
 		vfx.transform.parent = canvasUIRect.transform;
 		vfx.transform.localScale = Vector3.one;
 
 		var rect = vfx.GetComponent<RectTransform>();
-		rect.anchoredPosition = new Vector2(width, height);
+		rect.anchoredPosition = new Vector2(posX, posY);
 		rect.localPosition = new Vector3(rect.localPosition.x, rect.localPosition.y, 0);
 	}
 }
