@@ -85,9 +85,9 @@ public class PlayerAppearance : MonoBehaviour
         else
         {
             // Since Resume the game is reset all appearance to default, the revived one must be special
-            OnFieldAllies deqQ = PlayerManager.Instance.Allies.Dequeue();
+            OnFieldAllies ally = PlayerManager.Instance.Allies.Dequeue();
 
-            if (deqQ == OnFieldAllies.MAIN)
+            if (ally == OnFieldAllies.MAIN)
             {
                 cachedModelName = DataManager.Instance.GetCharacterData(id).modelName;
                 if (headsDict.ContainsKey(cachedModelName))
@@ -96,12 +96,12 @@ public class PlayerAppearance : MonoBehaviour
                 }
                 PlayerManager.Instance.Allies.Enqueue(OnFieldAllies.MAIN);
             }
-            else if (deqQ == OnFieldAllies.ALLY_1)
+            else if (ally == OnFieldAllies.ALLY_1)
             {
                 currentHead = ally1;
                 PlayerManager.Instance.Allies.Enqueue(OnFieldAllies.ALLY_1);
             }
-            else if (deqQ == OnFieldAllies.ALLY_2)
+            else if (ally == OnFieldAllies.ALLY_2)
             {
                 currentHead = ally2;
                 PlayerManager.Instance.Allies.Enqueue(OnFieldAllies.ALLY_2);
