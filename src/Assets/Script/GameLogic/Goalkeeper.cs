@@ -150,8 +150,8 @@ public class Goalkeeper : MonoBehaviour
         Vector3 dis = projectedPosition - ballTrans.position;
         float time = dis.magnitude / ballSpeed;
 
-        Vector3 distance1 = pos - transform.position;
-        float GkSpeed = distance1.magnitude / time;
+        Vector3 jumpOffset = pos - transform.position;
+        float GkSpeed = jumpOffset.magnitude / time;
         StartCoroutine(Jumping(projectedPosition, GkSpeed, time));
 
     }
