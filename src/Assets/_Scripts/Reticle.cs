@@ -201,9 +201,7 @@ public class Reticle : MonoBehaviour
             {
                 Vector3 startPoint = wayPointsList[i];
                 Vector3 endPoint = wayPointsList[i + 1];
-                Vector3 retVal = Vector3.Lerp(startPoint, endPoint, (currentDistance - totalDistance) / waypointPath[i]);
-                
-                return retVal;
+                return Vector3.Lerp(startPoint, endPoint, (currentDistance - totalDistance) / waypointPath[i]);
             }
 
             totalDistance = subDistance;

@@ -220,8 +220,7 @@ public class Goalkeeper : MonoBehaviour
         float t = (z - p1.z) / dirNormalized.z;
         float x = dirNormalized.x * t + p1.x;
         float y = dirNormalized.y * t + p1.y;
-        Vector3 point = new Vector3(x, y, z);
-        return point;
+        return new Vector3(x, y, z);
     }
 
     private void OnTriggerEnter(Collider other)
