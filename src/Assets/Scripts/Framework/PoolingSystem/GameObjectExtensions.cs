@@ -19,8 +19,8 @@ public static class GameObjectExtensions
         return PoolManager.Spawn(prefab, position, rotation, scale, parent, useLocalPosition, useLocalRotation);
     }
 
-    public static void Kill(this GameObject obj, bool surpassWarning = false)
+    public static void Kill(this GameObject instance, bool surpassWarning = false)
     {
-        PoolManager.Kill(obj, surpassWarning);
+        PoolManager.Kill(instance, surpassWarning);
     }
 }

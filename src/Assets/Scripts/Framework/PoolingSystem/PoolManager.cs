@@ -16,32 +16,32 @@ public static class PoolManager
     public static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, Vector3 scale,
                                    Transform parent, bool useLocalPosition, bool useLocalRotation)
     {
-        GameObject obj = null;
+        GameObject instance = null;
         Stack<GameObject> pool;
         if (pools.TryGetValue(prefab, out pool))
         {
-            while (obj == null && pool.Count > 0)
+            while (instance == null && pool.Count > 0)
             {
-                obj = pool.Pop();   // a destroyed instance is null here
+                instance = pool.Pop();   // a destroyed instance is null here
             }
         }
 
-        if (obj != null)
+        if (instance != null)
         {
-            Place(obj.transform, position, rotation, scale, parent, useLocalPosition, useLocalRotation);
-            obj.SetActive(true);
+            Place(instance.transform, position, rotation, scale, parent, useLocalPosition, useLocalRotation);
+            instance.SetActive(true);
         }
         else
         {
             bool prefabActive = prefab.activeSelf;
             prefab.SetActive(false);    // the copy comes inactive
-            obj = Object.Instantiate(prefab, position, rotation);
+            instance = Object.Instantiate(prefab, position, rotation);
             prefab.SetActive(prefabActive);
-            Place(obj.transform, position, rotation, scale, parent, useLocalPosition, useLocalRotation);
-            obj.SetActive(true);
-            prefabOf[obj] = prefab;
+            Place(instance.transform, position, rotation, scale, parent, useLocalPosition, useLocalRotation);
+            instance.SetActive(true);
+            prefabOf[instance] = prefab;
         }
-        return obj;
+        return instance;
     }
 
     private static void Place(Transform t, Vector3 position, Quaternion rotation, Vector3 scale,
@@ -59,27 +59,27 @@ public static class PoolManager
         t.localScale = scale;
     }
 
-    public static void Kill(GameObject obj, bool surpassWarning)
+    public static void Kill(GameObject instance, bool surpassWarning)
     {
-        if (obj == null || !obj.activeSelf)
+        if (instance == null || !instance.activeSelf)
             return;
 
         GameObject prefab;
-        if (!prefabOf.TryGetValue(obj, out prefab))
+        if (!prefabOf.TryGetValue(instance, out prefab))
         {
             if (!surpassWarning)
-                Debug.LogWarning("PoolManager.Kill: " + obj.name + " was not spawned by the pool; destroyed");
-            Object.Destroy(obj);
+                Debug.LogWarning("PoolManager.Kill: " + instance.name + " was not spawned by the pool; destroyed");
+            Object.Destroy(instance);
             return;
         }
 
-        obj.SetActive(false);
+        instance.SetActive(false);
         Stack<GameObject> pool;
         if (!pools.TryGetValue(prefab, out pool))
         {
             pool = new Stack<GameObject>();
             pools[prefab] = pool;
         }
-        pool.Push(obj);
+        pool.Push(instance);
     }
 }
