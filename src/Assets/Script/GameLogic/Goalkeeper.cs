@@ -150,8 +150,8 @@ public class Goalkeeper : MonoBehaviour
         Vector3 dis = projectedPosition - ballTrans.position;
         float time = dis.magnitude / ballSpeed;
 
-        Vector3 distance1 = pos - transform.position;
-        float GkSpeed = distance1.magnitude / time;
+        Vector3 jumpOffset = pos - transform.position;
+        float GkSpeed = jumpOffset.magnitude / time;
         StartCoroutine(Jumping(projectedPosition, GkSpeed, time));
 
     }
@@ -220,8 +220,7 @@ public class Goalkeeper : MonoBehaviour
         float t = (z - p1.z) / dirNormalized.z;
         float x = dirNormalized.x * t + p1.x;
         float y = dirNormalized.y * t + p1.y;
-        Vector3 point = new Vector3(x, y, z);
-        return point;
+        return new Vector3(x, y, z);
     }
 
     private void OnTriggerEnter(Collider other)
