@@ -95,11 +95,7 @@ public class GachaMgr : MonoBehaviour
 
     public RewardItem[] GetGachaItem(int totalItem = 2)
     {
-        RewardItem[] item = new RewardItem[totalItem];
-
-        item = GachaNow(totalItem);
-
-        return item;
+        return GachaNow(totalItem);
     }
 
     void UpdateGachaElements()

@@ -767,7 +767,7 @@ public class InventoryManager : MonoBehaviour
             {
                 LoopWrapper.Instance.PostGameServiceLeaderboardScore(
                     LoopWrapper.LeaderboardID,
-                    (int)Instance.HighScore,
+                    Instance.HighScore,
                     null);
 
                 Instance.IsHSPostedToLb = true;

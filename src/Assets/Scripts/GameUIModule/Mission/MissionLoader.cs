@@ -31,7 +31,7 @@ public class MissionLoader : MonoBehaviour {
         {
             description.text = string.Format(row.Description, row.Target, row.SubTarget);
             progress.text = string.Format("{0}/{1}", row.record, row.Target);
-            bar.fillAmount = (float)row.record / (float)row.Target;
+            bar.fillAmount = (float)row.record / row.Target;
 
 			missionBanner.SetActive(true);
 
