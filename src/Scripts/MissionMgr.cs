@@ -93,12 +93,12 @@ public class MissionMgr : MonoBehaviour
 
         for (int i = 0; i < missions.Count; i++)
         {
-            JSONNode mark = missions[i].AsObject;
+            JSONNode missionNode = missions[i].AsObject;
 
-            string id = (string)mark["ID"];
-            string description = (string)mark["Description"];
-            int reward = mark["Reward"].AsInt;
-            int target = mark["Amount"].AsInt;
+            string id = (string)missionNode["ID"];
+            string description = (string)missionNode["Description"];
+            int reward = missionNode["Reward"].AsInt;
+            int target = missionNode["Amount"].AsInt;
 
             MissionElement missionID = (MissionElement)Enum.Parse(typeof(MissionElement), id);
             if (missionDB[(int)missionID] == null)
@@ -112,7 +112,7 @@ public class MissionMgr : MonoBehaviour
 
         }
 
-        LoadSomethingElse(missions);
+        LoadSubMissionData(missions);
     }
 
     public void SkipMission()
@@ -271,11 +271,11 @@ public class MissionMgr : MonoBehaviour
         subMissionDB[1].OnComplete += () => missionDB[(int)MissionElement.M_COIN_CUP_ONERUN].Add(1);
     }
 
-    void LoadSomethingElse(JSONArray db)
+    void LoadSubMissionData(JSONArray missions)
     {
         int id = (int)MissionElement.M_COMBO_ONERUN;
         int index = 0;
-        missionDB[id].SubTarget = db[id]["SubAmount"];
+        missionDB[id].SubTarget = missions[id]["SubAmount"];
 
         if (subMissionDB[index] == null)
         {
@@ -288,7 +288,7 @@ public class MissionMgr : MonoBehaviour
 
         id = (int)MissionElement.M_COIN_CUP_ONERUN;
         index = 1;
-        missionDB[id].SubTarget = db[id]["SubAmount"];
+        missionDB[id].SubTarget = missions[id]["SubAmount"];
 
         if (subMissionDB[index] == null)
         {

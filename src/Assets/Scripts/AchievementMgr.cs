@@ -45,14 +45,14 @@ public class AchievementMgr : MonoBehaviour
     
     public void LoadAchievementData(AchievementRow[] data)
     {
-    	SimpleJSON.JSONArray tempArray = GameDB.Instance.OFFLINE_HEAD["Achievements"].AsArray;
-    	for (int i = 0; i < tempArray.Count; ++i)
+    	SimpleJSON.JSONArray achievements = GameDB.Instance.OFFLINE_HEAD["Achievements"].AsArray;
+    	for (int i = 0; i < achievements.Count; ++i)
     	{
-    		SimpleJSON.JSONNode tempObj = tempArray[i].AsObject;
-    		string id = (string) tempObj["ID"];
-    		string idGameCenter = (string) tempObj["ID_GAMECENTER"];
-    		string idGoogle = (string) tempObj["ID_GOOGLE"];
-    		int target = tempObj["Target"].AsInt;
+    		SimpleJSON.JSONNode achievementNode = achievements[i].AsObject;
+    		string id = (string) achievementNode["ID"];
+    		string idGameCenter = (string) achievementNode["ID_GAMECENTER"];
+    		string idGoogle = (string) achievementNode["ID_GOOGLE"];
+    		int target = achievementNode["Target"].AsInt;
     		
     		AchieveElement achieveElem = (AchieveElement) System.Enum.Parse(typeof(AchieveElement), id);
     		data[(int) achieveElem] = new AchievementRow(id, 0, idGameCenter, idGoogle, target);

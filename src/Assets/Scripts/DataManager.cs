@@ -42,9 +42,9 @@ public class DataManager : MonoBehaviour
 	
 	private void LoadData ()
 	{
-		CharacterData[] characterDatas1 = Resources.LoadAll<CharacterData> ("Data/Character Data");
+		CharacterData[] loadedCharacters = Resources.LoadAll<CharacterData> ("Data/Character Data");
 		
-		foreach (var characterData in characterDatas1)
+		foreach (var characterData in loadedCharacters)
 		{
 			characterDatas.Add(characterData.name, characterData);
 
@@ -62,9 +62,9 @@ public class DataManager : MonoBehaviour
             	InventoryManager.Instance.UnlockItem(CustomType.CHARACTER, characterData.name);
 		}
 		
-		KitData[] kitDatas1 = Resources.LoadAll<KitData> ("Data/Kit Data");
+		KitData[] loadedKits = Resources.LoadAll<KitData> ("Data/Kit Data");
 		
-		foreach (var kitData in kitDatas1)
+		foreach (var kitData in loadedKits)
 		{
 			kitDatas.Add(kitData.name, kitData);
 
@@ -82,9 +82,9 @@ public class DataManager : MonoBehaviour
             	InventoryManager.Instance.UnlockItem(CustomType.KIT, kitData.name);
 		}
 
-		BallData[] ballDatas1 = Resources.LoadAll<BallData>("Data/Ball Data");
+		BallData[] loadedBalls = Resources.LoadAll<BallData>("Data/Ball Data");
 		
-		foreach (var ballData in ballDatas1)
+		foreach (var ballData in loadedBalls)
 		{
 			ballDatas.Add(ballData.name, ballData);
 
@@ -102,9 +102,9 @@ public class DataManager : MonoBehaviour
             	InventoryManager.Instance.UnlockItem(CustomType.BALL, ballData.name);
 		}
 		
-		CelebData[] celebDatas1 = Resources.LoadAll<CelebData>("Data/Celeb Data");
+		CelebData[] loadedCelebs = Resources.LoadAll<CelebData>("Data/Celeb Data");
 		
-		foreach (var celebData in celebDatas1)
+		foreach (var celebData in loadedCelebs)
 		{
 			celebDatas.Add(celebData.name, celebData);
 
