@@ -14,7 +14,7 @@ public class RateGameManager : MonoBehaviour
 
     //------------
     RateStep rateStep;
-    int playTime = 0;
+    int gameOverCount = 0;
     //------------
     public static RateGameManager Instance;
 
@@ -27,7 +27,7 @@ public class RateGameManager : MonoBehaviour
     void Start()
     {
         rateStep = (RateStep)PlayerPrefs.GetInt("RATEGAME_rateStep", (int)RateStep.INITIAL);
-        playTime = PlayerPrefs.GetInt("RATEGAME_playTime", 0);
+        gameOverCount = PlayerPrefs.GetInt("RATEGAME_playTime", 0);
 
         {
             string version = PlayerPrefs.GetString("RATEGAME_version", string.Empty);
@@ -89,13 +89,13 @@ public class RateGameManager : MonoBehaviour
 
     void OnGameOver()
     {
-        if (++playTime >= ((rateStep == RateStep.INITIAL) ? 3 : 10))
+        if (++gameOverCount >= ((rateStep == RateStep.INITIAL) ? 3 : 10))
         {
-            playTime = 0;
+            gameOverCount = 0;
             ShowRatePopUp();
         }
 
-        PlayerPrefs.SetInt("RATEGAME_playTime", playTime);
+        PlayerPrefs.SetInt("RATEGAME_playTime", gameOverCount);
 
     }
 
