@@ -8,24 +8,24 @@ public class PopUpControl : MonoBehaviour
     [SerializeField]
     private Text description;
 
-    private Action callback1;
-    private Action callback2;
+    private Action yesCallback;
+    private Action noCallback;
 
-    public void Setup(string _description, Action _callback1, Action _callback2)
+    public void Setup(string _description, Action _yesCallback, Action _noCallback)
     {
         if (!string.IsNullOrEmpty(_description))
             description.text = _description;
-        callback1 = _callback1;
-        callback2 = _callback2;
+        yesCallback = _yesCallback;
+        noCallback = _noCallback;
         GameManager.Instance.OnPopUpShowed(true);
         gameObject.SetActive(true);
     }
 
-    public void Setup(string _description, Action _callback1)
+    public void Setup(string _description, Action _yesCallback)
     {
         if (!string.IsNullOrEmpty(_description))
             description.text = _description;
-        callback1 = _callback1;
+        yesCallback = _yesCallback;
         GameManager.Instance.OnPopUpShowed(true);
         gameObject.SetActive(true);
     }
@@ -34,14 +34,14 @@ public class PopUpControl : MonoBehaviour
     {
         gameObject.SetActive(false);
         GameManager.Instance.OnPopUpShowed(false);
-        if (callback1 != null)
-            callback1();
+        if (yesCallback != null)
+            yesCallback();
     }
     public void OnNoClick()
     {
         gameObject.SetActive(false);
         GameManager.Instance.OnPopUpShowed(false);
-        if (callback2 != null)
-            callback2();
+        if (noCallback != null)
+            noCallback();
     }
 }
