@@ -56,10 +56,10 @@ public class ActionPhaseUIController : MonoBehaviour
         yield return HideMission(missionBanner);
     }
 
-    IEnumerator HideMission(GameObject obj)
+    IEnumerator HideMission(GameObject banner)
     {
         yield return new WaitForSeconds(GameSetting.Instance.missionAPCooldown);
-        obj.SetActive(false);
+        banner.SetActive(false);
     }
 
     void OnMissionComplete(MissionRow mission)
@@ -117,9 +117,9 @@ public class ActionPhaseUIController : MonoBehaviour
 
     void UpdateEnemyFlag()
     {
-        var list = InventoryManager.Instance.GetEnemyCountries();
-        var enemyFlagROID = list[StageManager.Instance.CurrentStageID];
-        enemyFlag.sprite = DataManager.Instance.GetKitData(enemyFlagROID).kitIcon;
+        var enemyCountries = InventoryManager.Instance.GetEnemyCountries();
+        var enemyKitId = enemyCountries[StageManager.Instance.CurrentStageID];
+        enemyFlag.sprite = DataManager.Instance.GetKitData(enemyKitId).kitIcon;
     }
 
     void DisablePauseButton()

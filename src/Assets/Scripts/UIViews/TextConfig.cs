@@ -27,12 +27,12 @@ public class TextConfig : MonoBehaviour
 
     private void OnEnable()
     {
-        string s = defaultValue;
+        string value = defaultValue;
         if (GameSetting.Instance.masterNode != null)
-            s = GameSetting.Instance.masterNode[field]["Value"].AsInt.ToString();
+            value = GameSetting.Instance.masterNode[field]["Value"].AsInt.ToString();
 
         if (Singleton<LoopWrapper>.Instance.IsOnline)
-            text.text = string.Format(originalText, s);
+            text.text = string.Format(originalText, value);
         else
             text.text = Localization.Instance.GetString("UI_OFFLINE_SHORT");
     }

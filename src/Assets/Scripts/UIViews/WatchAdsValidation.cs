@@ -17,16 +17,16 @@ public class WatchAdsValidation : MonoBehaviour {
 
     public void ShowConfirmPopUp () {
         showEvent.Invoke();
-        string s = Localization.Instance.GetString(textId);
+        string message = Localization.Instance.GetString(textId);
         string reward = defaultRewardValue;
 
         if (!string.IsNullOrEmpty(rewardField))
         {
             if (GameSetting.Instance.masterNode != null)
                 reward = GameSetting.Instance.masterNode[rewardField]["Value"].AsInt.ToString();
-            s = string.Format(s, reward);
+            message = string.Format(message, reward);
         }
-        UIEvent.UI_SHOW_ADS_CONFIRM.Raise(s,
+        UIEvent.UI_SHOW_ADS_CONFIRM.Raise(message,
             () => { confirmEvent.Invoke(); },
             () => { cancelEvent.Invoke(); });
     }

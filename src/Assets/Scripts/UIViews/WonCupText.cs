@@ -2,10 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class WonCupText : MonoBehaviour {
-	private Text txtWonCoupCount;
+	private Text txtWonCupCount;
 
 	void Awake () {
-		txtWonCoupCount = GetComponent<Text> ();
+		txtWonCupCount = GetComponent<Text> ();
 	}
 
 	void OnEnable () {
@@ -18,6 +18,6 @@ public class WonCupText : MonoBehaviour {
 	}
 
 	void UpdateWonCupText () {
-		txtWonCoupCount.text = "#" + (StageManager.Instance.CurrentLoopID + 1);
+		txtWonCupCount.text = "#" + (StageManager.Instance.CurrentLoopID + 1);
 	}
 }

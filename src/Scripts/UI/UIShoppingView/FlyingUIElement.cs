@@ -103,12 +103,12 @@ public class FlyingUIElement : MonoBehaviour {
         }
 
         if (endTransform == null) {
-            var go = GameObject.Find (EndTranformName);
-            if (go == null) {
+            var endObject = GameObject.Find (EndTranformName);
+            if (endObject == null) {
                 gameObject.SetActive (false);
                 return;
             } else {
-                endTransform = go.transform;
+                endTransform = endObject.transform;
                 endPoint = endTransform.position;
             }
         }

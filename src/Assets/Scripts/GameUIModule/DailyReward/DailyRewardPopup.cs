@@ -32,11 +32,11 @@ public class DailyRewardPopup : MonoBehaviour {
 	                toInstantiate = normalDayUnclaimPrefab;
 	            }
 
-                DailyRewardItem dr = Instantiate(toInstantiate, grid).GetComponent<DailyRewardItem>();
-                dr.SetData(i, item["TYPE"], item["ID"], item["AMOUNT"]);
-                dr.gameObject.SetActive(true);
+                DailyRewardItem dailyRewardItem = Instantiate(toInstantiate, grid).GetComponent<DailyRewardItem>();
+                dailyRewardItem.SetData(i, item["TYPE"], item["ID"], item["AMOUNT"]);
+                dailyRewardItem.gameObject.SetActive(true);
 
-                dailyRewardItems[i] = dr;
+                dailyRewardItems[i] = dailyRewardItem;
             } else {
                 GameObject toInstantiate;
                 if (i < currentReward) {
@@ -47,11 +47,11 @@ public class DailyRewardPopup : MonoBehaviour {
 	                toInstantiate = lastDayUnclaimPrefab;
 				}
 
-				DailyRewardItem dr = Instantiate(toInstantiate, grid).GetComponent<DailyRewardItem>();
-				dr.SetData(i, item["TYPE"], item["ID"], item["AMOUNT"]);
-				dr.gameObject.SetActive(true);
+				DailyRewardItem dailyRewardItem = Instantiate(toInstantiate, grid).GetComponent<DailyRewardItem>();
+				dailyRewardItem.SetData(i, item["TYPE"], item["ID"], item["AMOUNT"]);
+				dailyRewardItem.gameObject.SetActive(true);
 
-				dailyRewardItems[i] = dr;
+				dailyRewardItems[i] = dailyRewardItem;
 			}
 		}
 
@@ -61,12 +61,10 @@ public class DailyRewardPopup : MonoBehaviour {
 	}
 
 	private List<Dictionary<string, string>> GetCurrentWeekItemDictList(List<DailyReward.DailyItem> dailyItems) {
-		List<DailyReward.DailyItem> dailyItemList = dailyItems;
-
 		List<Dictionary<string, string>> currentWeekItemList = new List<Dictionary<string, string>>();
 		currentWeekItemList.Clear();
 
-		foreach (DailyReward.DailyItem dailyItem in dailyItemList) {
+		foreach (DailyReward.DailyItem dailyItem in dailyItems) {
 			Dictionary<string, string> itemDict = new Dictionary<string, string>();
 			itemDict.Add("ID", dailyItem.Id);
 			itemDict.Add("TYPE", dailyItem.Type);

@@ -12,9 +12,9 @@ public class MenuChooseOpponent : MonoBehaviour {
         List<string> allKits = DataManager.Instance.orderedKitIds;
         for (int i = 0; i < allKits.Count; i++)
         {
-            CheatFlag cf = Instantiate(nationPrefab, transform).GetComponent<CheatFlag>();
-            cf.UpdateInfo(DataManager.Instance.GetKitData(allKits[i]));
-            cf.gameObject.SetActive(true);
+            CheatFlag cheatFlag = Instantiate(nationPrefab, transform).GetComponent<CheatFlag>();
+            cheatFlag.UpdateInfo(DataManager.Instance.GetKitData(allKits[i]));
+            cheatFlag.gameObject.SetActive(true);
         }
         isInit = true;
     }
