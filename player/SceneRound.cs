@@ -25,13 +25,13 @@ public static partial class Scene
 
     static GameObject coinFly;
 
-    static GameObject RCollider<T>(GameObject go, params object[] fields) where T : Collider
+    static GameObject WithCollider<T>(GameObject go, params object[] fields) where T : Collider
     {
         Add<T>(go, fields);
         return go;
     }
 
-    static Transform[] RPoints(string root, params Vector3[] at)
+    static Transform[] Points(string root, params Vector3[] at)
     {
         return at.Select((p, i) => Go(root + "/P" + i).At(p.x, p.y, p.z).transform).ToArray();
     }
@@ -44,7 +44,7 @@ public static partial class Scene
         Add<Pitch>(pitch, "textures", new[] { Asset<Texture>() });
         // walk-offs are collected at the sides and behind the players
         foreach (var (name, x, z, size) in new[] { ("Left", -35f, 30f, new Vector3(10, 20, 200)), ("Right", 35f, 30f, new Vector3(10, 20, 200)), ("Back", 0f, -30f, new Vector3(100, 20, 10)) })
-            Add<OutboundCollector>(RCollider<BoxCollider>(Go("OutboundCollectors/" + name).At(x, 0, z), "isTrigger", true, "size", size));
+            Add<OutboundCollector>(WithCollider<BoxCollider>(Go("OutboundCollectors/" + name).At(x, 0, z), "isTrigger", true, "size", size));
         GameObject crowd = Go("Crowd");
         Add<CrowdController>(crowd, "layers", Enumerable.Range(0, LoopData.MAX_STAGE).Select(i => Go(crowd, "Layer" + i, false)).ToArray(),
             "pickableMaterials", new[] { Asset<Material>() });
@@ -53,12 +53,12 @@ public static partial class Scene
     static void BallAndGoal()
     {
         Go("Goal", tag: "Goal").At(0, 5, 60);
-        RCollider<BoxCollider>(Go("Goal/InsideGoal", tag: "InsideGoal").At(0, 6, 62), "isTrigger", true, "size", new Vector3(30, 12, 4));
-        RCollider<BoxCollider>(Go("Goal/PostLeft", tag: "Post").At(-15.75f, 6, 60), "size", new Vector3(1.5f, 12, 3));
-        RCollider<BoxCollider>(Go("Goal/PostRight", tag: "Post").At(15.75f, 6, 60), "size", new Vector3(1.5f, 12, 3));
-        RCollider<BoxCollider>(Go("Goal/Crossbar", tag: "Post").At(0, 12.75f, 60), "size", new Vector3(33, 1.5f, 3));
-        RCollider<BoxCollider>(Go("Goal/OutsideGoal", tag: "OutsideGoal").At(0, 20, 68), "isTrigger", true, "size", new Vector3(200, 40, 4));
-        RCollider<BoxCollider>(Go("PenaltyArea", tag: "PenaltyArea").At(0, 5, 50), "isTrigger", true, "size", new Vector3(60, 20, 20));
+        WithCollider<BoxCollider>(Go("Goal/InsideGoal", tag: "InsideGoal").At(0, 6, 62), "isTrigger", true, "size", new Vector3(30, 12, 4));
+        WithCollider<BoxCollider>(Go("Goal/PostLeft", tag: "Post").At(-15.75f, 6, 60), "size", new Vector3(1.5f, 12, 3));
+        WithCollider<BoxCollider>(Go("Goal/PostRight", tag: "Post").At(15.75f, 6, 60), "size", new Vector3(1.5f, 12, 3));
+        WithCollider<BoxCollider>(Go("Goal/Crossbar", tag: "Post").At(0, 12.75f, 60), "size", new Vector3(33, 1.5f, 3));
+        WithCollider<BoxCollider>(Go("Goal/OutsideGoal", tag: "OutsideGoal").At(0, 20, 68), "isTrigger", true, "size", new Vector3(200, 40, 4));
+        WithCollider<BoxCollider>(Go("PenaltyArea", tag: "PenaltyArea").At(0, 5, 50), "isTrigger", true, "size", new Vector3(60, 20, 20));
 
         // the reticle runs from the top right corner out wide, then back across the goal to the keeper: an early tap
         // scores, a later one hits the post or goes wide, a late one scores low or is caught
@@ -70,7 +70,7 @@ public static partial class Scene
 
         GameObject ball = Go("Ball", tag: "Ball").At(-6.5f, 0.5f, 0.5f);
         Add<Rigidbody>(ball, "useGravity", false);
-        RCollider<SphereCollider>(ball, "radius", 0.5f, "isTrigger", true);
+        WithCollider<SphereCollider>(ball, "radius", 0.5f, "isTrigger", true);
         Add<BallController>(ball, "animator", Add<Animator>(Go(ball, "Model")), "tutorialX", 13f, "tutorialY", 12f);
         Add<ShotController>(ball).enabled = false;
         Material normal = Asset<Material>();
@@ -85,12 +85,12 @@ public static partial class Scene
         coinFly = Prefab("CoinFly");
         Add<RectTransform>(coinFly);
         Add<AutoDestruct>(coinFly, "delay", 2f);
-        Add<BallComboDetector>(RCollider<SphereCollider>(Go(ball, "ComboDetector"), "isTrigger", true, "radius", 3.5f), "vfxCoinFly", coinFly, "maxCombo", 5);
-        Add<BallEnemyDetector>(RCollider<SphereCollider>(Go(ball, "EnemyDetector"), "isTrigger", true, "radius", 1f));
+        Add<BallComboDetector>(WithCollider<SphereCollider>(Go(ball, "ComboDetector"), "isTrigger", true, "radius", 3.5f), "vfxCoinFly", coinFly, "maxCombo", 5);
+        Add<BallEnemyDetector>(WithCollider<SphereCollider>(Go(ball, "EnemyDetector"), "isTrigger", true, "radius", 1f));
 
         GameObject gk = Go("Goalkeeper", tag: "Goalkeeper").At(0, 4, 58);
         Add<Rigidbody>(gk, "isKinematic", true, "useGravity", false);
-        RCollider<BoxCollider>(gk, "size", new Vector3(3, 8, 3));
+        WithCollider<BoxCollider>(gk, "size", new Vector3(3, 8, 3));
         Add<Goalkeeper>(gk, "topCornerPoint", Go(gk, "TopCorner").At(12, 11, 60).transform, "GKJumpRadius", 10f, "animator", Add<Animator>(Go(gk, "Model")),
             "MyCollider", gk.GetComponent<BoxCollider>(), "BallPoint", Go(gk, "Hands").At(0, 9, 59).transform, "GKChargeSpeed", 10f);
         GameObject jump = Go("GKJumpDetector").At(0, 0, 43);
@@ -121,36 +121,36 @@ public static partial class Scene
             "shadow", Add<ShadowComponent>(Go(player, "Shadow")));
         GameObject headCoin = Go(player, "HeadCoin").At(0, 4, 0);
         Add<PlayerCoin>(player, "headCoin", headCoin.transform, "coinAnimator", Add<Animator>(headCoin), "coinDuration", 1.5f, "vfxCoinFly", coinFly);
-        Add<PlayerEnemyDetector>(RCollider<SphereCollider>(Go(player, "EnemyDetector"), "isTrigger", true, "radius", 1.5f));
+        Add<PlayerEnemyDetector>(WithCollider<SphereCollider>(Go(player, "EnemyDetector"), "isTrigger", true, "radius", 1.5f));
         Add<CameraPoint>(Go(player, "Cam Point").At(0, 6, -10));
-        Add<PlayerManager>(Go("PlayerManager"), "playerPrefab", player, "leftSpawnPoints", RPoints("PlayerManager/Left", new Vector3(-8, 0, 0), new Vector3(-8, 0, 0)),
-            "rightSpawnPoints", RPoints("PlayerManager/Right", new Vector3(8, 0, 0), new Vector3(8, 0, 0)));
+        Add<PlayerManager>(Go("PlayerManager"), "playerPrefab", player, "leftSpawnPoints", Points("PlayerManager/Left", new Vector3(-8, 0, 0), new Vector3(-8, 0, 0)),
+            "rightSpawnPoints", Points("PlayerManager/Right", new Vector3(8, 0, 0), new Vector3(8, 0, 0)));
 
-        Add<EnemyManager>(Go("EnemyManager"), "defaultPrefab", REnemy<EnemyDefault>("EnemyDefault"), "sprinterPrefab", REnemy<EnemySprinter>("EnemySprinter"),
-            "magnetPrefab", REnemy<EnemyMagnet>("EnemyMagnet"), "heavyPrefab", REnemy<EnemyHeavy>("EnemyHeavy"), "defenderPrefab", REnemy<EnemyDefender>("EnemyDefender"),
-            "passPhaseSpawnPoints", RPoints("EnemyManager/Pass", new Vector3(-8, 0, 100), new Vector3(0, 0, 100), new Vector3(8, 0, 100)),
-            "shootPhaseSpawnPoints", RPoints("EnemyManager/Shoot", new Vector3(-20, 0, 35), new Vector3(-25, 0, 40), new Vector3(-30, 0, 45)));
+        Add<EnemyManager>(Go("EnemyManager"), "defaultPrefab", EnemyPrefab<EnemyDefault>("EnemyDefault"), "sprinterPrefab", EnemyPrefab<EnemySprinter>("EnemySprinter"),
+            "magnetPrefab", EnemyPrefab<EnemyMagnet>("EnemyMagnet"), "heavyPrefab", EnemyPrefab<EnemyHeavy>("EnemyHeavy"), "defenderPrefab", EnemyPrefab<EnemyDefender>("EnemyDefender"),
+            "passPhaseSpawnPoints", Points("EnemyManager/Pass", new Vector3(-8, 0, 100), new Vector3(0, 0, 100), new Vector3(8, 0, 100)),
+            "shootPhaseSpawnPoints", Points("EnemyManager/Shoot", new Vector3(-20, 0, 35), new Vector3(-25, 0, 40), new Vector3(-30, 0, 45)));
 
         GameObject bottle = Prefab("Bottle");
         bottle.tag = "Item";
-        RCollider<SphereCollider>(bottle, "isTrigger", true, "radius", 1f);
+        WithCollider<SphereCollider>(bottle, "isTrigger", true, "radius", 1f);
         Add<Rigidbody>(bottle, "isKinematic", true);
         GameObject collect = Prefab("VFX_ItemCollect");
         Add<AutoDestruct>(collect);
         Add<Bottle>(bottle, "vfxItemCollect", collect, "speed", 5f);
-        Add<ItemManager>(Go("ItemManager"), "itemPrefab", bottle, "spawnPoints", RPoints("ItemManager/Spawn", new Vector3(-4, 1, 50), new Vector3(0, 1, 50), new Vector3(4, 1, 50)));
+        Add<ItemManager>(Go("ItemManager"), "itemPrefab", bottle, "spawnPoints", Points("ItemManager/Spawn", new Vector3(-4, 1, 50), new Vector3(0, 1, 50), new Vector3(4, 1, 50)));
     }
 
-    static GameObject REnemy<T>(string name) where T : Enemy
+    static GameObject EnemyPrefab<T>(string name) where T : Enemy
     {
         GameObject e = Prefab(name);
         e.tag = "Enemy";
         Add<Rigidbody>(e, "isKinematic", true, "useGravity", false);
-        RCollider<CapsuleCollider>(e, "radius", 1f, "height", 2f, "center", new Vector3(0, 1, 0));
+        WithCollider<CapsuleCollider>(e, "radius", 1f, "height", 2f, "center", new Vector3(0, 1, 0));
         GameObject model = Go(e, "Model");
         Add<T>(e, "animator", Add<Animator>(model), "kitRenderer", Part(Go(e, "Kit"), typeof(SkinnedMeshRenderer)), "circleRenderer", Part(Go(e, "Circle"), typeof(SpriteRenderer)));
         if (typeof(T) == typeof(EnemyDefender)) Set(e.GetComponent<T>(), "display", model.transform);
-        Add<TackleRange>(RCollider<SphereCollider>(Go(e, "TackleRange"), "isTrigger", true, "radius", 3f));
+        Add<TackleRange>(WithCollider<SphereCollider>(Go(e, "TackleRange"), "isTrigger", true, "radius", 3f));
         return e;
     }
 
