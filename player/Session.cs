@@ -31,17 +31,17 @@ public class Session
         Host.Frame();
     }
 
-    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     // Runs one typed command; returns false once the game should end.
     public bool Exec(string line)
     {
-        string[] a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (a.Length == 0) return true;
-        switch (a[0])
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
         {
             case "tap":
-                float x = a.Length > 2 ? F(a[1]) : Screen.width / 2f, y = a.Length > 2 ? F(a[2]) : Screen.height / 2f;
+                float x = words.Length > 2 ? Number(words[1]) : Screen.width / 2f, y = words.Length > 2 ? Number(words[2]) : Screen.height / 2f;
                 // a full-screen button takes the touch too, as the event system would
                 Button under = Scene.FullScreen.FirstOrDefault(b => b.gameObject.activeInHierarchy && b.interactable);
                 Host.Tap(x, y);
@@ -49,19 +49,19 @@ public class Session
                 output.WriteLine("tapped " + x + " " + y);
                 break;
             case "drag":
-                Host.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]));
+                Host.Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
                 output.WriteLine("dragged");
                 break;
             case "click":
                 output.WriteLine(Click(line.Trim().Substring(5).Trim()));
                 break;
             case "key":
-                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
-                output.WriteLine("key " + a[1]);
+                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                output.WriteLine("key " + words[1]);
                 break;
             case "wait":
-                Host.Run(F(a[1]));
-                output.WriteLine("waited " + a[1] + " s");
+                Host.Run(Number(words[1]));
+                output.WriteLine("waited " + words[1] + " s");
                 break;
             case "show":
                 Show();
@@ -80,7 +80,7 @@ public class Session
                 output.WriteLine("quit");
                 return false;
             default:
-                output.WriteLine("unknown command: " + a[0]);
+                output.WriteLine("unknown command: " + words[0]);
                 break;
         }
         if (Host.QuitRequested)
