@@ -99,8 +99,7 @@ namespace UnityEngine
         {
             if (typeof(MonoBehaviour).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            object o = New(type);
-            return Fill(json, o);
+            return Fill(json, New(type));
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
