@@ -166,9 +166,9 @@ namespace UnityEngine
         {
             if (a is BoxCollider ba && b is BoxCollider bb)
             {
-                var (xl, xh) = Corners(ba);
-                var (yl, yh) = Corners(bb);
-                return xl.x <= yh.x && yl.x <= xh.x && xl.y <= yh.y && yl.y <= xh.y && xl.z <= yh.z && yl.z <= xh.z;
+                var (aLo, aHi) = Corners(ba);
+                var (bLo, bHi) = Corners(bb);
+                return aLo.x <= bHi.x && bLo.x <= aHi.x && aLo.y <= bHi.y && bLo.y <= aHi.y && aLo.z <= bHi.z && bLo.z <= aHi.z;
             }
             if (b is BoxCollider) (a, b) = (b, a);
             b.Shape(out Vector3 b0, out Vector3 b1, out float br);
