@@ -159,22 +159,22 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogWarning("PlayerPrefs: cannot read " + FilePath + ": " + e.Message); }
         }
 
-        static void Need() { if (!loaded) Load(); }
+        static void EnsureLoaded() { if (!loaded) Load(); }
 
         public static void Save()
         {
-            Need();
+            EnsureLoaded();
             File.WriteAllText(FilePath, JsonSerializer.Serialize(new Store { ints = ints, floats = floats, strings = strings }));
         }
 
         static void Drop(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
-        public static bool HasKey(string key) { Need(); return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
-        public static void SetInt(string key, int value) { Need(); Drop(key); ints[key] = value; }
-        public static void SetFloat(string key, float value) { Need(); Drop(key); floats[key] = value; }
-        public static void SetString(string key, string value) { Need(); Drop(key); strings[key] = value ?? ""; }
-        public static int GetInt(string key, int defaultValue = 0) { Need(); return ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { Need(); return floats.TryGetValue(key, out float v) ? v : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { Need(); return strings.TryGetValue(key, out string v) ? v : defaultValue; }
+        public static bool HasKey(string key) { EnsureLoaded(); return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
+        public static void SetInt(string key, int value) { EnsureLoaded(); Drop(key); ints[key] = value; }
+        public static void SetFloat(string key, float value) { EnsureLoaded(); Drop(key); floats[key] = value; }
+        public static void SetString(string key, string value) { EnsureLoaded(); Drop(key); strings[key] = value ?? ""; }
+        public static int GetInt(string key, int defaultValue = 0) { EnsureLoaded(); return ints.TryGetValue(key, out int v) ? v : defaultValue; }
+        public static float GetFloat(string key, float defaultValue = 0) { EnsureLoaded(); return floats.TryGetValue(key, out float v) ? v : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { EnsureLoaded(); return strings.TryGetValue(key, out string v) ? v : defaultValue; }
     }
 
     public static class Resources
