@@ -67,6 +67,7 @@ public static partial class Scene
         Set(iv, "isTriggerAfterFinished", true);
         Set(iv, "enableEvent", Event(enabled));
         Set(iv, "disableEvent", Event(disabled));
+        Set(iv, "finishedEvent", Event(() => GameManager.Instance.Resume()));   // its reward shows no popup to resume the game
         return iv;
     }
 
@@ -239,6 +240,7 @@ public static partial class Scene
         if (timeOut == null) return;
         Set(loader, "timeRemain", Text(timeOutPath + "/Time"));
         EnterSectionIV iv = IV(timeOutPath + "/ReplaceIV", AdsLocation.ENTER_SECTION_MISSION_REPLACE, () => MissionMgr.Instance.SkipCooldown());
+        Set(iv, "finishedEvent", Event(() => GameManager.Instance.Resume()));
         Button(timeOutPath + "/Replace", iv.ShowIV);
         Label(timeOutPath + "/UI_NEXT_MISSION");
     }

@@ -153,13 +153,15 @@ public class NativeOnlineTests
     }
 
     // The whole start in this process with the stand-in's rewarded ad; the library boots again, so the next test boots its own.
-    static string StartWithAnAd(string dir, string commands)
+    static string StartWithAnAd(string dir, string commands, bool online = false)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dir);
         ATLAS_Test_SetRewardedAdAvailable(1);
         var output = new System.IO.StringWriter();
         var session = new Session(output);
         session.Start();
+        if (online) LoopWrapper.Instance.ForceUpdateInternetStatus();   // the library, booted before in this process, checks again
+        Pump(() => !online || LoopWrapper.Instance.IsOnline, 2000, 5);
         foreach (string c in commands.Split('\n'))
             session.Exec(c);
         lw = null;
@@ -211,16 +213,21 @@ public class NativeOnlineTests
     }
 
     // The character shop asks for its ad when shown and after each ad: three ads unlock "Collector" and select it, for no coins.
+    // The time runs again after them: the hourly draw (only gold left to draw) ends with its popup, whose OK pays.
     [Fact]
     public void ThreeWatchedAdsUnlockAShopItemAndSelectIt()
     {
-        string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 0));
+        Func<string, int, string> owned = (kind, n) => string.Join(",", Enumerable.Range(0, n).Select(i => "\"" + kind + "_" + i.ToString("00") + "\""));
+        string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 0).Replace("\"char_00\"]", "\"char_00\",\"char_01\",\"char_02\",\"char_04\",\"char_05\"]")
+            .Replace("\"kit_00\"]", owned("kit", 12) + "]").Replace("\"ball_00\"]", owned("ball", 6) + "]").Replace("\"celeb_00\"]", owned("celeb", 5) + "]"));
         string output = StartWithAnAd(dir, "wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Prev\nclick Canvas/ShopMenu/CharacterShop/Prev\nwait 1\nshow\n"
-            + string.Concat(Enumerable.Repeat("click Canvas/ShopMenu/CharacterShop/WatchAds\nwait 1\n", 3)) + "show");
+            + string.Concat(Enumerable.Repeat("click Canvas/ShopMenu/CharacterShop/WatchAds\nwait 1\n", 3)) + "show\n"
+            + "click Canvas/ShopMenu/Back\nclick Canvas/MainMenu/HourlyClaim\nwait 5\nshow\nclick Canvas/Popups/Reward/OK\nwait 3", true);
         Assert.Contains("Canvas/ShopMenu/CharacterShop/WatchAds [button]", output);
         Assert.Equal(3, output.Split("clicked Canvas/ShopMenu/CharacterShop/WatchAds").Length - 1);
-        Assert.Contains("Canvas/ShopMenu/CharacterShop/Buy/Play/UI_PLAY: \"Play\"", output.Substring(output.LastIndexOf("waited")));
-        Assert.Contains("{\"Selection\":{\"Character\":\"char_03\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"},\"HighScore\":0,\"TotalCoin\":0",
+        Assert.Contains("Canvas/ShopMenu/CharacterShop/Buy/Play/UI_PLAY: \"Play\"", output.Substring(output.LastIndexOf("waited 1 s")));
+        Assert.Contains("Canvas/Popups/Reward/Message: \"You got", output.Substring(output.LastIndexOf("waited 5 s")));
+        Assert.Matches("\\{\"Selection\":\\{\"Character\":\"char_03\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"\\},\"HighScore\":0,\"TotalCoin\":[1-9]",
             RoundTests.SaveOf(dir));
     }
 
