@@ -160,8 +160,11 @@ public class NativeOnlineTests
         var output = new System.IO.StringWriter();
         var session = new Session(output);
         session.Start();
-        if (online) LoopWrapper.Instance.ForceUpdateInternetStatus();   // the library, booted before in this process, checks again
-        Pump(() => !online || LoopWrapper.Instance.IsOnline, 2000, 5);
+        if (online)
+        {
+            LoopWrapper.Instance.ForceUpdateInternetStatus();   // the library, booted before in this process, checks again
+            Pump(() => LoopWrapper.Instance.IsOnline, 2000, 5);
+        }
         foreach (string c in commands.Split('\n'))
             session.Exec(c);
         lw = null;
@@ -217,9 +220,8 @@ public class NativeOnlineTests
     [Fact]
     public void ThreeWatchedAdsUnlockAShopItemAndSelectIt()
     {
-        Func<string, int, string> owned = (kind, n) => string.Join(",", Enumerable.Range(0, n).Select(i => "\"" + kind + "_" + i.ToString("00") + "\""));
         string dir = RoundTests.Saved(RoundTests.AllHints + RoundTests.Inventory(0, 0).Replace("\"char_00\"]", "\"char_00\",\"char_01\",\"char_02\",\"char_04\",\"char_05\"]")
-            .Replace("\"kit_00\"]", owned("kit", 12) + "]").Replace("\"ball_00\"]", owned("ball", 6) + "]").Replace("\"celeb_00\"]", owned("celeb", 5) + "]"));
+            .Replace("\"kit_00\"]", RoundTests.Owned("kit", 12) + "]").Replace("\"ball_00\"]", RoundTests.Owned("ball", 6) + "]").Replace("\"celeb_00\"]", RoundTests.Owned("celeb", 5) + "]"));
         string output = StartWithAnAd(dir, "wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/CharacterShop/Prev\nclick Canvas/ShopMenu/CharacterShop/Prev\nwait 1\nshow\n"
             + string.Concat(Enumerable.Repeat("click Canvas/ShopMenu/CharacterShop/WatchAds\nwait 1\n", 3)) + "show\n"
             + "click Canvas/ShopMenu/Back\nclick Canvas/MainMenu/HourlyClaim\nwait 5\nshow\nclick Canvas/Popups/Reward/OK\nwait 3", true);

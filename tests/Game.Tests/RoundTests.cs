@@ -26,6 +26,12 @@ public class RoundTests
         return dir;
     }
 
+    // The quoted ids kind_00 … of the first count items of a kind, as a save lists them.
+    internal static string Owned(string kind, int count)
+    {
+        return string.Join(",", Enumerable.Range(0, count).Select(i => "\"" + kind + "_" + i.ToString("00") + "\""));
+    }
+
     internal static string Inventory(int highScore, int coins)
     {
         return ";Inventory={\"Selection\":{\"Character\":\"char_00\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"},\"HighScore\":" + highScore

@@ -68,7 +68,7 @@ public class ShopTests
         Assert.Contains("Canvas/MainMenu/Coins: \"10\"", output);
 
         // every kit unlocked: the slot is gone, Previous from the first kit goes round to the last
-        string kits = string.Join(",", Enumerable.Range(0, 12).Select(i => "\"kit_" + i.ToString("00") + "\""));
+        string kits = RoundTests.Owned("kit", 12);
         output = Harness.Play("wait 2\nclick Canvas/MainMenu/Play\nclick Canvas/ShopMenu/Kits\nclick Canvas/ShopMenu/KitShop/Gacha\nclick Canvas/ShopMenu/KitShop/Prev\nshow",
             RoundTests.Saved("Inventory={\"Selection\":{\"Character\":\"char_00\",\"Kit\":\"kit_00\",\"Ball\":\"ball_00\",\"Celeb\":\"celeb_00\"},\"TotalCoin\":5000,\"unlockedKits\":[" + kits + "]}"));
         Assert.DoesNotContain("Lucky Kit", output);
